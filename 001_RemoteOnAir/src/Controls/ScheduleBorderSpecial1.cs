@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace RemoteOnAir.Controls
+{
+    /// <summary>
+    /// An empty Border subclass. Its distinct type lets implicit styles target it.
+    /// </summary>
+    public class ScheduleBorderSpecial1 : Border
+    {
+        public ScheduleBorderSpecial1()
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace RemoteOnAir
+{
+    /// <summary>
+    /// Copies state from another instance; the return value reports success.
+    /// </summary>
+    public interface IDuplicated
+    {
+        bool duplicate(IDuplicated duplicated);
+    }
+}

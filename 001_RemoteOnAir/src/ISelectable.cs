@@ -1,0 +1,14 @@
+namespace RemoteOnAir
+{
+    /// <summary>
+    /// Items that the designer canvas can include in its selection.
+    /// </summary>
+    public interface ISelectable
+    {
+        bool IsSelected
+        {
+            get;
+            set;
+        }
+    }
+}
