@@ -9,7 +9,7 @@ using System.Windows.Ink;
 using System.Windows.Documents;
 using System.Windows.Interop;
 
-namespace RemoteOnAir
+namespace RemoteOnAir.Interfaces
 {
     /// <summary>
     /// 设备接口

@@ -86,7 +86,9 @@ namespace RemoteOnAir
 			Default1, 
 			Default2,
 			RPMFragment,
-			Empty
+			Empty,
+			Video7, Video8, Default3, Default4, NoVideo,
+			Undefined = Unknown, NotDefined = Unknown
 		}
 		
 		public bool m_bWait = false;
@@ -124,7 +126,8 @@ namespace RemoteOnAir
 			Movie, 
 			Script,
 			Off,
-			Empty
+			Empty,
+			NoTitle, Invalid = Unknown
 		}
 		
 		public bool m_bWait = false;
@@ -155,7 +158,8 @@ namespace RemoteOnAir
 			Off,
 			AuxOn,
 			AuxOff,
-			Empty
+			Empty,
+			NoSound, Undefined = Unknown, NotDefined = Unknown
 		}
 		
 		public bool m_bWait = false;
@@ -204,7 +208,8 @@ namespace RemoteOnAir
 			TitleObjGroupOn, 
 			TitleObjGroupOff, 
 			TitleObjGroupAbort,			
-			PauseAllFinish
+			PauseAllFinish,
+			Markstart, Markstop, NoPause, NotDefined = Unknown
 		}
 		
 		public bool m_bWait = false;
@@ -281,7 +286,7 @@ namespace RemoteOnAir
             Unknown = 3
         }
 
-        public enum BlockType {Unknown, Operator, Follow, Time, TimeActive, Empty, Misc}
+        public enum BlockType {Unknown, Operator, Follow, Time, TimeActive, Empty, Misc, NoCommand}
 
         public string m_startTime = "";
         public int m_line;
@@ -369,6 +374,11 @@ namespace RemoteOnAir
        
     }
 
+    /// <summary>
+    /// Icon kind of a folder file; no reply sets it yet.
+    /// </summary>
+    public enum IconType { Unknown }
+
     public partial class FileInfoCmdState
     {
         public int m_fileNumber;
@@ -378,6 +388,8 @@ namespace RemoteOnAir
         
         public string m_fileName = "";
         public IconType m_iconType;
+        public string CreatedStr { get; set; }
+        public string ModifiedStr { get; set; }
 
         public FileInfoCmdState() { }
     }

@@ -299,4 +299,56 @@ namespace RemoteOnAir
 	    return ValidationResult.ValidResult;
 	}
     }
+
+
+
+    public class OnAirHostRule : ValidationRule
+    {
+	private OnAirControlMgr m_onAirCtrlMgr;
+	public OnAirControlMgr OnAirCtrlMgr
+	{
+	    get { return m_onAirCtrlMgr; }
+	    set { m_onAirCtrlMgr = value; }
+	}
+
+	public override ValidationResult Validate(object value, CultureInfo cultureInfo)
+	{
+	    string host = value as string;
+	    if (string.IsNullOrEmpty(host))
+	    {
+		return new ValidationResult(false, StringResources.Tooltip_OnAir_HostEmpty);
+	    }
+	    return ValidationResult.ValidResult;
+	}
+    }
+
+
+
+    /// <summary>
+    /// Checks the OnAir number shown by OnAirNameToNumConverter: digits only, within an int.
+    /// </summary>
+    public class OnAirNumRule : ValidationRule
+    {
+	public override ValidationResult Validate(object value, CultureInfo cultureInfo)
+	{
+	    string num = value as string;
+	    if (string.IsNullOrEmpty(num))
+	    {
+		return new ValidationResult(false, StringResources.Tooltip_OnAir_NumEmpty);
+	    }
+	    foreach (char c in num)
+	    {
+		if (c < '0' || c > '9')
+		{
+		    return new ValidationResult(false, StringResources.Tooltip_OnAir_NumDigitOnly);
+		}
+	    }
+	    int n;
+	    if (!int.TryParse(num, out n))
+	    {
+		return new ValidationResult(false, StringResources.Tooltip_OnAir_NumOverflow);
+	    }
+	    return ValidationResult.ValidResult;
+	}
+    }
 }

@@ -1,4 +1,5 @@
 using System.Windows.Input;
+using RemoteOnAir.ShortCuts;
 
 namespace RemoteOnAir
 {
@@ -7,14 +8,14 @@ namespace RemoteOnAir
     /// </summary>
     public class ShortCutDesc
     {
-        public ShortCutDesc(ShortCutKey key, ActionDesc desc)
+        public ShortCutDesc(ShortCutKey key, Interfaces.ActionDesc desc)
         {
             m_key = key;
             m_actionDesc = desc;
         }
 
         private ShortCutKey m_key;
-        private ActionDesc m_actionDesc;
+        private Interfaces.ActionDesc m_actionDesc;
 
         public ShortCutKey Key
         {
@@ -27,7 +28,7 @@ namespace RemoteOnAir
             get { return m_key.ToString(); }
         }
 
-        public ActionDesc ActionDesc
+        public Interfaces.ActionDesc ActionDesc
         {
             get { return m_actionDesc; }
             set { m_actionDesc = value; }

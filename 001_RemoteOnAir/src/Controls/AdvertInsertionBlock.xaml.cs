@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using RemoteOnAir.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Windows.Media.Imaging;
@@ -9,6 +8,7 @@ using SLMessageQueue2Lib;
 
 namespace RemoteOnAir.Controls
 {
+    using RemoteOnAir.Interfaces;
     /// <summary>
     /// Interaction logic for AdvertInsertionBlock.xaml
     /// </summary>

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using StateMachineConfigLib;
 using RemoteOnAir.Interfaces;
 using RemoteOnAir.OnAirCommands;
 

@@ -3,12 +3,11 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using RemoteOnAir.OnAirCommands;
-using RemoteOnAir.Interfaces;
 using System.Xml.Serialization;
-using RemoteOnAir.StorableObjects;
 
 namespace RemoteOnAir.Controls
 {
+    using RemoteOnAir.Interfaces;
     /// <summary>
     /// Interaction logic for FullVideoSmallBlock.xaml
     /// </summary>

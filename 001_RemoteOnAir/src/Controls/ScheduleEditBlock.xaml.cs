@@ -1,4 +1,3 @@
-using RemoteOnAir.Interfaces;
 using RemoteOnAir.OnAirCommands;
 using SLMessageQueue2Lib;
 using System;
@@ -11,6 +10,7 @@ using System.Windows.Documents;
 
 namespace RemoteOnAir.Controls
 {
+    using RemoteOnAir.Interfaces;
     public partial class ScheduleEditBlock : OnAirItemBase, IActionProvider
     {
         /// <summary>

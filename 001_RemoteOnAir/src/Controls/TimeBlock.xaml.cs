@@ -1,4 +1,3 @@
-using RemoteOnAir.Interfaces;
 using RemoteOnAir.OnAirCommands;
 using SLMessageQueue2Lib;
 using System;
@@ -10,6 +9,7 @@ using System.Windows.Documents;
 
 namespace RemoteOnAir.Controls
 {
+    using RemoteOnAir.Interfaces;
     /// <summary>
     /// Interaction logic for TimeBlock.xaml
     /// </summary>

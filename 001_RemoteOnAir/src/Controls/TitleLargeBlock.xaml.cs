@@ -1,4 +1,3 @@
-using RemoteOnAir.Interfaces;
 using RemoteOnAir.OnAirCommands;
 using System;
 using System.Collections.Generic;
@@ -8,6 +7,7 @@ using System.Windows.Controls;
 
 namespace RemoteOnAir.Controls
 {
+    using RemoteOnAir.Interfaces;
     public partial class TitleLargeBlock : OnAirItemBase, IActionProvider
     {
         /// <summary>

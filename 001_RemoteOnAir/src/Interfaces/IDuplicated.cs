@@ -1,0 +1,7 @@
+namespace RemoteOnAir.Interfaces
+{
+    public interface IDuplicated
+    {
+        bool duplicate(IDuplicated duplicated);
+    }
+}

@@ -1,0 +1,11 @@
+namespace RemoteOnAir.Interfaces
+{
+    public interface ISelectable
+    {
+        bool IsSelected
+        {
+            get;
+            set;
+        }
+    }
+}
