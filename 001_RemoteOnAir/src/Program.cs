@@ -10,7 +10,7 @@ namespace RemoteOnAir
     class Program
     {
         // Load project name, instance number and/or autoConnect from command line
-        private static void ParseCommandLine(string[] cmdLineArgs, out int instanceNumber, out string projectFileName, out bool bAutoConnect)
+        internal static void ParseCommandLine(string[] cmdLineArgs, out int instanceNumber, out string projectFileName, out bool bAutoConnect)
         {
             instanceNumber = 1;
             projectFileName = string.Empty;

@@ -95,17 +95,11 @@ namespace RemoteOnAir
             // よく分からないが、起動時に背面に回る不具合が修正する
             this.SourceInitialized += RemoteOnAirWindow_SourceInitialized;
 
-            // InitializeComponent creates m_onAirCtrlMgr and m_mainGrid, so the grid insertion
-            // below must follow it; the SourceInitialized handler is attached before it so the
-            // hook is in place when the window handle is created.
+            // The SourceInitialized handler is attached before InitializeComponent so the
+            // hook is in place when the window handle is created. The manager shows its own
+            // MainGrid (OnAirControlMgr.xaml), so the window does not add it a second time.
             InitializeComponent();
 
-            //OnAir設定メニューのメインウィンドウへの登録
-            Grid.SetColumn(m_onAirCtrlMgr.MainGrid, 1);
-            // The manager's MainGrid is placed in the Auto-width second column, so it sits beside
-            // the control area, which takes the remaining width in column zero.
-            m_mainGrid.Children.Add(m_onAirCtrlMgr.MainGrid);
-            
             //イベントハンドラ登録
             this.Loaded += MainWindow_Loaded;
             this.Closing += this.MainWindow_Closing;
@@ -269,7 +263,8 @@ namespace RemoteOnAir
                 .AddValueChanged(this.m_onAirCtrlMgr, this.OnOnAirControlMgrEditModeChanged);
 
             //オプション設定読み込み
-            load(MainViewModel.ProjectName);
+            // Only a saved project has a full path; the default name of a new one is no file.
+            if (System.IO.Path.IsPathRooted(MainViewModel.ProjectName)) load(MainViewModel.ProjectName);
 
             //言語リストメニューの作成
             fillLanguageMenu();

@@ -292,6 +292,8 @@ namespace RemoteOnAir.ShortCuts
         public bool load(System.Xml.XmlElement currElement)
         {
             ShortCuts.Clear();
+            // A project saved without a ShortcutMgr section has no shortcuts.
+            if (currElement == null) return true;
 
             foreach (System.Xml.XmlElement el in currElement.SelectNodes(s_shortCutName))
             {

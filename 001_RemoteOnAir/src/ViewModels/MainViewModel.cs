@@ -384,7 +384,7 @@ namespace RemoteOnAir.ViewModels
                 top = restoreBounds.Top;
                 ws = PrevWindowState;
             }
-            Registry.SetValue(ConfigurationRegistryPath, _pcea_iconFileName.PropertyName, IconFileName);
+            Registry.SetValue(ConfigurationRegistryPath, _pcea_iconFileName.PropertyName, IconFileName ?? string.Empty);
             Registry.SetValue(ConfigurationRegistryPath, _pcea_configurationName.PropertyName, ConfigurationName);
             // A New project stores an empty name, so Load sets ProjectName to empty for it.
             Registry.SetValue(ConfigurationRegistryPath, _pcea_projectName.PropertyName, ProjectType == enumProjectType.New ? string.Empty : ProjectName);
