@@ -31,7 +31,7 @@ namespace RemoteOnAir
         {
             InitializeComponent();
 
-            if (string.IsNullOrEmpty(regPath) || owner == null || shortCutMgr == null)
+            if (string.IsNullOrEmpty(regPath))
             {
                 throw new ArgumentException();
             }
