@@ -4,11 +4,11 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using RemoteOnAir.Interfaces;
 using RemoteOnAir.OnAirCommands;
 
 namespace RemoteOnAir.Controls
 {
+    using RemoteOnAir.Interfaces;
     /// <summary>
     /// Interaction logic for AudioBlock.xaml
     /// </summary>
@@ -174,6 +174,7 @@ namespace RemoteOnAir.Controls
         public AudioBlock()
         {
             InitializeComponent();
+            initLinesList();
             // Item order matters: the index equals the AudioBound code sent to and received from
             // the server (0 = -48, 1 = -72, 2 = -96).
             m_cmbMinVolume.Items.Add("-48dB");
@@ -184,7 +185,6 @@ namespace RemoteOnAir.Controls
             m_cmbMinVolume.SelectedIndex = 0;
 
             fillRequestList();
-            initLinesList();
             btnMode.Content = s_modeCollapse;
         }
 
