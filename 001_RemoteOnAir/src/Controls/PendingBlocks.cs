@@ -5,5 +5,4 @@ namespace RemoteOnAir.Controls
     // once its file is in; the issue that brings a block in deletes its line here.
     public partial class AudioBlock { }         // issue 7
     public partial class TitleSmallBlock { }    // issue 7
-    public partial class ScheduleBlock { }      // issue 8
 }

@@ -1,4 +1,3 @@
-using RemoteOnAir.Interfaces;
 using RemoteOnAir.OnAirCommands;
 using RemoteOnAir.Resources;
 using RemoteOnAir.ViewModel;
@@ -23,6 +22,7 @@ using System.Xml;
 
 namespace RemoteOnAir.Controls
 {
+    using RemoteOnAir.Interfaces;
     /// <summary>
     /// Логика взаимодействия для ScheduleBlock.xaml
     /// </summary>
@@ -327,29 +327,29 @@ namespace RemoteOnAir.Controls
             }
 
             // Block
-            ((VisualTreeHelper.GetChild(rowPresenter, s_blockInd) as ContentPresenter).
-                    Visibility = ConfigModel == null || ConfigModel.ShowBlock ? Visibility.Visible : Visibility.Hidden);
+            (VisualTreeHelper.GetChild(rowPresenter, s_blockInd) as ContentPresenter).
+                    Visibility = ConfigModel == null || ConfigModel.ShowBlock ? Visibility.Visible : Visibility.Hidden;
             // Start
-            ((VisualTreeHelper.GetChild(rowPresenter, s_startInd) as ContentPresenter).
-                    Visibility = ConfigModel == null || ConfigModel.ShowStart ? Visibility.Visible : Visibility.Hidden);
+            (VisualTreeHelper.GetChild(rowPresenter, s_startInd) as ContentPresenter).
+                    Visibility = ConfigModel == null || ConfigModel.ShowStart ? Visibility.Visible : Visibility.Hidden;
             //Length
-            ((VisualTreeHelper.GetChild(rowPresenter, s_lengthInd) as ContentPresenter).
-                    Visibility = ConfigModel == null || ConfigModel.ShowLength ? Visibility.Visible : Visibility.Hidden);
+            (VisualTreeHelper.GetChild(rowPresenter, s_lengthInd) as ContentPresenter).
+                    Visibility = ConfigModel == null || ConfigModel.ShowLength ? Visibility.Visible : Visibility.Hidden;
             // Transition
-            ((VisualTreeHelper.GetChild(rowPresenter, s_transitionInd) as ContentPresenter).
-                    Visibility = ConfigModel == null || ConfigModel.ShowTransition ? Visibility.Visible : Visibility.Hidden);
+            (VisualTreeHelper.GetChild(rowPresenter, s_transitionInd) as ContentPresenter).
+                    Visibility = ConfigModel == null || ConfigModel.ShowTransition ? Visibility.Visible : Visibility.Hidden;
             // Logo
-            ((VisualTreeHelper.GetChild(rowPresenter, s_logoInd) as ContentPresenter).
-                    Visibility = ConfigModel == null || ConfigModel.ShowLogo ? Visibility.Visible : Visibility.Hidden);
+            (VisualTreeHelper.GetChild(rowPresenter, s_logoInd) as ContentPresenter).
+                    Visibility = ConfigModel == null || ConfigModel.ShowLogo ? Visibility.Visible : Visibility.Hidden;
             // Titles
-            ((VisualTreeHelper.GetChild(rowPresenter, s_titlesInd) as ContentPresenter).
-                    Visibility = ConfigModel == null || ConfigModel.ShowTitles ? Visibility.Visible : Visibility.Hidden);
+            (VisualTreeHelper.GetChild(rowPresenter, s_titlesInd) as ContentPresenter).
+                    Visibility = ConfigModel == null || ConfigModel.ShowTitles ? Visibility.Visible : Visibility.Hidden;
             // ItemType
-            ((VisualTreeHelper.GetChild(rowPresenter, s_itemTypeInd) as ContentPresenter).
-                    Visibility = ConfigModel == null || ConfigModel.ShowItemType ? Visibility.Visible : Visibility.Hidden);
+            (VisualTreeHelper.GetChild(rowPresenter, s_itemTypeInd) as ContentPresenter).
+                    Visibility = ConfigModel == null || ConfigModel.ShowItemType ? Visibility.Visible : Visibility.Hidden;
             // Simultaneously
-            ((VisualTreeHelper.GetChild(rowPresenter, s_simultaneouslyInd) as ContentPresenter).
-                    Visibility = ConfigModel == null || ConfigModel.ShowSimultaneously ? Visibility.Visible : Visibility.Hidden);
+            (VisualTreeHelper.GetChild(rowPresenter, s_simultaneouslyInd) as ContentPresenter).
+                    Visibility = ConfigModel == null || ConfigModel.ShowSimultaneously ? Visibility.Visible : Visibility.Hidden;
         }
 
         /// <summary>

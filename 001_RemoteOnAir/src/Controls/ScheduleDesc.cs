@@ -6,11 +6,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using RemoteOnAir.Interfaces;
-using RemoteOnAir.OnAirCommands;
 using RemoteOnAir.Helpers;
 
 namespace RemoteOnAir.Controls
 {
+    using RemoteOnAir.OnAirCommands;
     /// <summary>
     /// Keeps one playout schedule's blocks and a pool of reusable TreeListViewItem rows, and turns
     /// server block info into tree rows and batched requests.

@@ -121,7 +121,7 @@ namespace RemoteOnAir.ViewModel
                 OnPropertyChanged(_pcea_showSimultaneously);
             }
         }
-        private static readonly PropertyChangedEventArgs _pcea_showSimultaneously = new PropertyChangedEventArgs("ShowSimultaneoulsy");
+        private static readonly PropertyChangedEventArgs _pcea_showSimultaneously = new PropertyChangedEventArgs("ShowSimultaneously");
         #endregion
         #endregion
 
