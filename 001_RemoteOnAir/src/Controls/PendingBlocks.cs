@@ -4,5 +4,4 @@ namespace RemoteOnAir.Controls
     // OnAirToolTipStorage compiles meanwhile. Each empty part merges with the real partial class
     // once its file is in; the issue that brings a block in deletes its line here.
     public partial class TitleSmallBlock { }    // issue 7
-    public partial class ScheduleBlock { }      // issue 8
 }
