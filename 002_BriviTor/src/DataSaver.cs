@@ -25,8 +25,8 @@ namespace BriviTor {
 					xmlTextWriter.WriteAttributeString("Name", dgv?.Name ?? "");
 					xmlTextWriter.WriteAttributeString("CurrentColumn", dgv?.CurrentCell == null ? "-1" : dgv.CurrentCell.ColumnIndex.ToString());
 					xmlTextWriter.WriteAttributeString("CurrentRow", dgv?.CurrentCell == null ? "-1" : dgv.CurrentCell.RowIndex.ToString());
-					xmlTextWriter.WriteAttributeString("VCellColumn", dgv?.CurrentCell == null ? "-1" : dgv.FirstDisplayedCell.ColumnIndex.ToString());
-					xmlTextWriter.WriteAttributeString("VCellRow", dgv?.CurrentCell == null ? "-1" : dgv.FirstDisplayedCell.RowIndex.ToString());
+					xmlTextWriter.WriteAttributeString("VCellColumn", dgv?.FirstDisplayedCell == null ? "-1" : dgv.FirstDisplayedCell.ColumnIndex.ToString());
+					xmlTextWriter.WriteAttributeString("VCellRow", dgv?.FirstDisplayedCell == null ? "-1" : dgv.FirstDisplayedCell.RowIndex.ToString());
 					xmlTextWriter.WriteStartElement("Columns");
 					for (int c = 0; c < dgv.Columns.Count; c++) {
 						xmlTextWriter.WriteStartElement("Column");
