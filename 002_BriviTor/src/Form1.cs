@@ -648,7 +648,6 @@ namespace BriviTor
                         TypeOfColumn name = new TypeOfColumn(csv.Fields[i], true);
 
                         // итого
-                        DataGridViewTextBoxColumn dgvc;
                         dgvc = new DataGridViewTextBoxColumn()
                         {
                             Name = dgv.Name + name.Name, // имя с префиксом

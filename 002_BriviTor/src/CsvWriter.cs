@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace BriviTor
+{
+    /// <summary>
+    /// Writes a CsvFile as UTF-8 with BOM. A field holding a comma, a quote, a line break or
+    /// leading or trailing spaces is quoted, with its quotes doubled.
+    /// </summary>
+    public class CsvWriter : IDisposable
+    {
+        public void WriteCsv(CsvFile csvFile, string path)
+        {
+            using (StreamWriter sw = new StreamWriter(path, false, new UTF8Encoding(true)))
+            {
+                foreach (CsvRecord record in csvFile.Records)
+                {
+                    sw.Write(string.Join(",", record.Fields.Select(Quote)));
+                    sw.Write("\r\n");
+                }
+            }
+        }
+
+        private static string Quote(string field)
+        {
+            if (field == null)
+                return "";
+            if (field.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0 && field.Trim().Length == field.Length)
+                return field;
+            return "\"" + field.Replace("\"", "\"\"") + "\"";
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}
