@@ -2565,7 +2565,8 @@ namespace BriviTor
             ImportOrad f = new ImportOrad("", _dbf, BriviTor.Properties.Settings.Default.PathToLog, dgvSTeamInfo, dgvSTeamPlayers);
             if (f.ShowDialog(this) == DialogResult.OK)
             {
-                string CSVPath = f.PathToPhoto;
+                string CSVPath = f.PathToTeamFolder;
+                Directory.CreateDirectory(CSVPath);
                 WriteCSV(Path.Combine(CSVPath, "TeamInfo.csv"), dgvSTeamInfo);
                 WriteCSV(Path.Combine(CSVPath, "TeamPlayers.csv"), dgvSTeamPlayers);
                 Changed = true;
@@ -2603,7 +2604,7 @@ namespace BriviTor
                 {
                     if (f.ShowDialog(this) == DialogResult.OK)
                     {
-                        KHLInputPath = f.Sourcer;
+                        KHLStatFile = f.Sourcer;
                         KHLInputLogin = f.Sourcer;
                         KHLInputPassword = f.Sourcer;
                     }
