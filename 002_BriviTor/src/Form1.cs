@@ -648,7 +648,6 @@ namespace BriviTor
                         TypeOfColumn name = new TypeOfColumn(csv.Fields[i], true);
 
                         // итого
-                        DataGridViewTextBoxColumn dgvc;
                         dgvc = new DataGridViewTextBoxColumn()
                         {
                             Name = dgv.Name + name.Name, // имя с префиксом
@@ -2565,7 +2564,8 @@ namespace BriviTor
             ImportOrad f = new ImportOrad("", _dbf, BriviTor.Properties.Settings.Default.PathToLog, dgvSTeamInfo, dgvSTeamPlayers);
             if (f.ShowDialog(this) == DialogResult.OK)
             {
-                string CSVPath = f.PathToPhoto;
+                string CSVPath = f.PathToTeamFolder;
+                Directory.CreateDirectory(CSVPath);
                 WriteCSV(Path.Combine(CSVPath, "TeamInfo.csv"), dgvSTeamInfo);
                 WriteCSV(Path.Combine(CSVPath, "TeamPlayers.csv"), dgvSTeamPlayers);
                 Changed = true;
@@ -2603,7 +2603,7 @@ namespace BriviTor
                 {
                     if (f.ShowDialog(this) == DialogResult.OK)
                     {
-                        KHLInputPath = f.Sourcer;
+                        KHLStatFile = f.Sourcer;
                         KHLInputLogin = f.Sourcer;
                         KHLInputPassword = f.Sourcer;
                     }
