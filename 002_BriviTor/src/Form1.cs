@@ -95,7 +95,7 @@ namespace BriviTor
         Dictionary<string, string> change = new Dictionary<string, string>();
 
         // Event DataGridView
-        DataGridView dgvGameEvent = new DataGridView();
+        DataGridView dgvGameEvent = new DataGridView() { AllowUserToAddRows = false };
 
         private int[] cmdprf = new int[] { 1000, 2000 };
 
