@@ -16,6 +16,8 @@ namespace RemoteOnAir.Designer {
     [TemplatePart(Name = "PART_ContentPresenter", Type = typeof(ContentPresenter))]
     public class DesignerItem : ContentControl, Interfaces.ISelectable, Interfaces.IStorable {
 
+        private static readonly string s_contentElementName = "OnAirItem";
+
         public static readonly DependencyProperty IsSelectedProperty = DependencyProperty.Register("IsSelected", typeof(bool), typeof(DesignerItem), new FrameworkPropertyMetadata(false));
         /// <summary>
         /// Attached property that a block's root visual can set to supply its own drag thumb
@@ -121,13 +123,13 @@ namespace RemoteOnAir.Designer {
                     FrameworkElement contentElement = VisualTreeHelper.GetChild(contentPresenter, 0) as FrameworkElement;
                     // Size limits are copied from the block only on the first load. Loading from a
                     // file sets AlreadyLoaded first, so saved sizes are kept. Example: a block
-                    // with MinWidth 120 starts 120 wide.
+                    // with MinWidth 120 starts 120 wide; one with no minimum keeps sizing to its content.
                     if (contentElement != null && !AlreadyLoaded) {
-                        if (!double.IsNaN(contentElement.MinWidth)) {
+                        if (contentElement.MinWidth > 0) {
                             MinWidth = contentElement.MinWidth;
                             Width = MinWidth;
                         }
-                        if (!double.IsNaN(contentElement.MinHeight)) {
+                        if (contentElement.MinHeight > 0) {
                             MinHeight = contentElement.MinHeight;
                             Height = MinHeight;
                         }
@@ -181,7 +183,8 @@ namespace RemoteOnAir.Designer {
         /// <summary>
         /// Returns false for a null element. A missing or unparsable attribute makes double.Parse
         /// throw. Values are parsed with the current culture, matching how save writes them. The
-        /// item has to be a child of a DesignerCanvas already for the AttachMgr call.
+        /// block reads its own settings from the child element that save writes; the item joins
+        /// the canvas's AttachMgr in Loaded, once it is laid out.
         /// </summary>
         public bool load(XmlElement currElement) {
             if (currElement == null) {
@@ -189,18 +192,19 @@ namespace RemoteOnAir.Designer {
             }
             Interfaces.IOnAirItem onAirItem = OnAirItemStorage.createItem(currElement.GetAttribute("Name"));
             Content = onAirItem;
+            (onAirItem as Interfaces.IStorable)?.load(currElement[s_contentElementName]);
             this.Width = double.Parse(currElement.GetAttribute("Width"));
             this.Height = double.Parse(currElement.GetAttribute("Height"));
             Canvas.SetTop(this, double.Parse(currElement.GetAttribute("Canvas.Top")));
             Canvas.SetLeft(this, double.Parse(currElement.GetAttribute("Canvas.Left")));
             AlreadyLoaded = true;
-            (VisualTreeHelper.GetParent(this) as DesignerCanvas).AttachMgr.addElement(this);
             return true;
         }
 
         /// <summary>
         /// Only the short type name is stored, and load resolves it through OnAirItemStorage.
-        /// Nothing is written when Content is null.
+        /// Nothing is written when Content is null. The block's own settings go to a child
+        /// element, so its size attributes don't overwrite the item's.
         /// </summary>
         public void save(XmlElement currElement, XmlDocument doc) {
             if (currElement == null) {
@@ -214,6 +218,11 @@ namespace RemoteOnAir.Designer {
                 currElement.SetAttribute("Height", this.Height.ToString());
                 currElement.SetAttribute("Canvas.Top", this.GetValue(Canvas.TopProperty).ToString());
                 currElement.SetAttribute("Canvas.Left", this.GetValue(Canvas.LeftProperty).ToString());
+                if (Content is Interfaces.IStorable storable) {
+                    XmlElement contentElement = doc.CreateElement(s_contentElementName);
+                    storable.save(contentElement, doc);
+                    currElement.AppendChild(contentElement);
+                }
             }
         } 
     }
