@@ -290,7 +290,8 @@ namespace RemoteOnAir
 
         /// <summary>
         /// Does nothing while running, so the worker threads never lose the COM objects they use.
-        /// Otherwise it releases them and resets the info to defaults.
+        /// Otherwise it releases them (only COM objects take a release; the stand-in queue's plain
+        /// objects need none) and resets the info to defaults.
         /// </summary>
         public void deinitialize()
         {
@@ -301,13 +302,13 @@ namespace RemoteOnAir
 
             if (_msConnecton != null)
             {
-                Marshal.ReleaseComObject(_msConnecton);
+                if (Marshal.IsComObject(_msConnecton)) Marshal.ReleaseComObject(_msConnecton);
                 _msConnecton = null;
             }
 
             if (_msQueue != null)
             {
-                Marshal.ReleaseComObject(_msQueue);
+                if (Marshal.IsComObject(_msQueue)) Marshal.ReleaseComObject(_msQueue);
                 _msQueue = null;
             }
 
@@ -489,7 +490,7 @@ namespace RemoteOnAir
 
             if (_msQueue != null)
             {
-                Marshal.ReleaseComObject(_msQueue);
+                if (Marshal.IsComObject(_msQueue)) Marshal.ReleaseComObject(_msQueue);
                 _msQueue = null;
             }
 
@@ -738,7 +739,7 @@ namespace RemoteOnAir
             }
             if (!createNewQueue(_onAirInfo.QueueName))
             {
-                Marshal.ReleaseComObject(_msConnecton);
+                if (Marshal.IsComObject(_msConnecton)) Marshal.ReleaseComObject(_msConnecton);
                 _msConnecton = null;
 
                 string s = String.Format(StringResources.Err_Queue_CreationFail, _onAirInfo.QueueName);

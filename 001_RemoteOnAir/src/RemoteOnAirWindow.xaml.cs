@@ -638,6 +638,23 @@ namespace RemoteOnAir
         }
 
         /// <summary>
+        /// Fills the toolbox (shown in edit mode) with one disabled sample of each block type; a
+        /// block dragged from it onto a row's canvas becomes a new DesignerItem there.
+        /// </summary>
+        private void Toolbox_Loaded(object sender, RoutedEventArgs e)
+        {
+            foreach (Type blockType in OnAirItemStorage.ItemTypes)
+            {
+                var block = OnAirItemStorage.createItem(blockType.Name) as UIElement;
+                if (block != null)
+                {
+                    block.IsEnabled = false;
+                    m_toolbox.Items.Add(new Designer.ToolboxItem { Content = new Viewbox { Child = block }, ToolTip = OnAirToolTipStorage.getToolTip(blockType.Name) });
+                }
+            }
+        }
+
+        /// <summary>
         /// オンエアリストの新規作成
         /// </summary>
         /// <param name="sender"></param>
