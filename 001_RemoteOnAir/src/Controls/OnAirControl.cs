@@ -46,6 +46,9 @@ namespace RemoteOnAir.Controls
             // The canvas adds a block dropped from the toolbox in its own OnDrop, which marks the
             // event handled; this handler runs after it and joins the new block.
             m_designerCanvas.AddHandler(DragDrop.DropEvent, new DragEventHandler(OnDesignerCanvasDrop), true);
+            // Blocks snap to the canvas's edges and its guide lines span it: the snapping
+            // viewport follows the canvas's size.
+            m_designerCanvas.SizeChanged += (sender, e) => m_designerCanvas.AttachMgr.setViewPort(0, (int)e.NewSize.Width, 0, (int)e.NewSize.Height);
             updateConnectionState();
         }
 
