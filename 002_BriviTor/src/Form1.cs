@@ -2215,7 +2215,7 @@ namespace BriviTor
                     if (dgv[e.ColumnIndex, e.RowIndex].IsInEditMode)
                     {
                         // Restarts editing so an open editor shows the new value.
-                        dgv.EndEdit();
+                        dgv.CancelEdit();
                         dgv.BeginEdit(false);
                     }
                     Changed = true;
