@@ -128,7 +128,9 @@ namespace RemoteOnAir.Controls
                         _widthBeforeCollapsed = Width;
                         // Keeps roughly 3 of the 7 column widths, less 2 pixels. For example, a
                         // width of 700 becomes 3*700/7 - 2 = 298.
-                        double newWidth = 3 * Width / (7) - 2;
+                        // The block's own Width stays NaN (auto) in its DesignerItem, so the
+                        // rendered width is taken.
+                        double newWidth = 3 * ActualWidth / (7) - 2;
                         MinWidth = newWidth;
                         Width = newWidth;
                         Grid.SetColumn(btnMode, 2);

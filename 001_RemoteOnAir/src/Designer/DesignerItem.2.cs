@@ -141,6 +141,9 @@ namespace RemoteOnAir.Designer {
                         }
                         AlreadyLoaded = true;                        
                     }
+                    // Loaded comes again whenever OnAirControlMgr rebuilds its grid of rows: the
+                    // item's old entry, at the same place, goes first, so it is kept once.
+                    (VisualTreeHelper.GetParent(this) as DesignerCanvas).AttachMgr.removeElement(this);
                     (VisualTreeHelper.GetParent(this) as DesignerCanvas).AttachMgr.addElement(this);
                     ToolTip = OnAirToolTipStorage.getToolTip(contentElement.GetType().Name);
                 }
