@@ -176,6 +176,11 @@ namespace BriviTor.Tests
             Pump();
         }
 
+        public static string Resource(string name)
+        {
+            return (string)typeof(Form1).Assembly.GetType("BriviTor.Properties.Resources").GetProperty(name, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null);
+        }
+
         public T Field<T>(string name) { return (T)Get(F, name); }
         public DataGridView Grid(string name) { return Field<DataGridView>(name); }
         public string DbFile { get { return (string)Get(F, "dbfile"); } }
