@@ -82,6 +82,7 @@ namespace BriviTor.Tests
                 Assert.Equal(new[] { "Dan", "Ann", "Cid" }, Names(ui, "dgvFTeamPlayers"));
 
                 ui.Press("saveToolStripMenuItem");
+                Assert.Equal(6, ui.Query("PRAGMA table_info(GameEvent)").Count);
                 Assert.Equal("Ice Palace", ui.Query("SELECT Value FROM GameInfo WHERE Key='Arena'")[0]["Value"]);
                 Assert.Equal(new object[] { "Lions", "Bears" }, ui.Query("SELECT Name FROM Teams ORDER BY ID").Select(r => r["Name"]));
                 var players = ui.Query("SELECT ID, TeamID, FirstName FROM Players");
