@@ -132,6 +132,24 @@ namespace BriviTor.Tests
             }
         }
 
+        [Fact]
+        public void FeedSource_FromEditSettings_IsPolledUntilStopped()
+        {
+            using (var ui = new Ui("feedsource"))
+            {
+                SaveTeams(ui);
+                string feed = Write(ui, "feed.json", Feed);
+                ui.OnDialog<SettingForm>(d => d.Sourcer = feed);
+                ui.Press("settingsToolStripMenuItem");
+                ui.Press("toolStripButton3");
+                // the feed saves what it read, then waits for the next minute
+                ui.WaitFor(() => "2".Equals(ui.Query("SELECT _goals FROM Players WHERE Number=7")[0]["_goals"]));
+                Assert.Equal("3", ui.Grid("dgvFTeamInfo")["dgvFTeamInfo_score", 0].Value);
+                ui.Press("toolStripButton3");
+                WaitStopped(ui);
+            }
+        }
+
         static void Serve(IAsyncResult ar)
         {
             var http = (HttpListener)ar.AsyncState;
