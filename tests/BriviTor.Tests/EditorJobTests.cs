@@ -28,7 +28,7 @@ namespace BriviTor.Tests
         }
 
         [Fact]
-        public void FirstStart_AsksWhereTheDatabaseGoes_AndSeedsItsCsvFolder()
+        public void FirstStart_AsksWhereTheDatabaseGoes_AndMakesItsCsvFolder()
         {
             using (var ui = new Ui("first", storeDb: false))
             {

@@ -13,7 +13,7 @@ namespace BriviTor.Tests
         static bool IsMessageBox(Form f) { return f.GetType().Name == "MessageBoxForm"; }
 
         [Fact]
-        public void ReadCsv_KeyValueTermAndDataLayouts_WithQuotedFields()
+        public void ReadCsv_KeyValueAndDataLayouts_WithQuotedFields()
         {
             using (var ui = new Ui("readcsv"))
             {

@@ -169,13 +169,6 @@ namespace BriviTor.Tests
             catch (TargetInvocationException e) { throw e.InnerException; }
         }
 
-        /// <summary>Clicks a handler with the named menu item or tool button as sender.</summary>
-        public void Click(string handler, string sender = null)
-        {
-            Call(handler, sender == null ? (object)F : Get(F, sender), EventArgs.Empty);
-            Pump();
-        }
-
         public static string Resource(string name)
         {
             return (string)typeof(Form1).Assembly.GetType("BriviTor.Properties.Resources").GetProperty(name, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null);
