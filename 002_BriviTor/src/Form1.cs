@@ -687,7 +687,7 @@ namespace BriviTor
                             try
                             {
                                 int id = Convert.ToInt32(dr.Cells[0].Value);
-                                if (id > MaxNum)
+                                if (id >= MaxNum)
                                 {
                                     MaxNum = id + 1;
                                 }
@@ -704,7 +704,7 @@ namespace BriviTor
                             try
                             {
                                 int id = Convert.ToInt32(dr.Cells[0].Value);
-                                if (id > MaxNum)
+                                if (id >= MaxNum)
                                 {
                                     MaxNum = id + 1;
                                 }
@@ -1089,6 +1089,17 @@ namespace BriviTor
                 }
                 #endregion
             }
+
+            // The snapshot holds no GameEvent and no MaxNum, and a database not saved yet has no
+            // file: the next save copies GameEvent from this file or declares it from its template.
+            if (loaded)
+            {
+                _olddbf = dbfile;
+                foreach (DataGridViewRow r in dgvFTeamPlayers.Rows) if (GetLong(r.Cells[0].Value) >= MaxNum) MaxNum = GetLong(r.Cells[0].Value) + 1;
+                foreach (DataGridViewRow r in dgvSTeamPlayers.Rows) if (GetLong(r.Cells[0].Value) >= MaxNum) MaxNum = GetLong(r.Cells[0].Value) + 1;
+            }
+            if (dgvGameEvent.ColumnCount == 0 && !String.IsNullOrEmpty(dbfile))
+                ReadCSV(Path.Combine(Path.GetDirectoryName(dbfile), @"CSV\GameEvent.csv"), dgvGameEvent);
         }
 
         /// <summary>
@@ -1660,7 +1671,7 @@ namespace BriviTor
 
                         File.Move(path + ".$$$", path);
 
-                        _olddbf = _dbf;
+                        _olddbf = path;
 
                         // Both the default value DataBaseFileName and, when different, this form's
                         // own key under HockeyDataBase point to the saved file, so the next start
@@ -2354,7 +2365,7 @@ namespace BriviTor
                         catch
                         {
                             // читаем из CSV
-                            ReadCSV(Path.Combine(Path.GetDirectoryName(dbfile), @"CSV\GameEvent.csv"), dgvGameEvent);
+                            ReadCSV(Path.Combine(Path.GetDirectoryName(fileDB), @"CSV\GameEvent.csv"), dgvGameEvent);
                         }
                         
                         // -- читаем настройки вещания (GameInfo)
