@@ -27,7 +27,8 @@ namespace BriviTor.Tests
         static readonly System.Configuration.ApplicationSettingsBase settings = (System.Configuration.ApplicationSettingsBase)typeof(Form1).Assembly
             .GetType("BriviTor.Properties.Settings").GetProperty("Default").GetValue(null);
         readonly object language = settings["Language"];
-        readonly System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentUICulture;
+        readonly System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        readonly System.Globalization.CultureInfo uiCulture = System.Threading.Thread.CurrentThread.CurrentUICulture;
         readonly List<Form1> forms = new List<Form1>();
 
         public LanguageAndSaveTests()
@@ -42,7 +43,8 @@ namespace BriviTor.Tests
             DataSaver.Clear();
             settings["Language"] = language;
             settings.Save();
-            System.Threading.Thread.CurrentThread.CurrentUICulture = culture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            System.Threading.Thread.CurrentThread.CurrentUICulture = uiCulture;
             using (var k = Registry.LocalMachine.CreateSubKey(RegPath))
             {
                 k.DeleteValue(key, false);
