@@ -1082,7 +1082,6 @@ namespace BriviTor
                     {
                         OpenDB(regPath);
                     }
-                    else ReadCSV(System.IO.Path.Combine(Path.GetDirectoryName(regPath), @"CSV\GameEvent.csv"), dgvGameEvent); // columns for the first save
                     Changed = false;
                 }
                 catch
