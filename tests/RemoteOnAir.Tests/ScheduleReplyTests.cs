@@ -25,6 +25,7 @@ namespace RemoteOnAir.Tests
             Assert.Equal(6, info.BlockLength);
             Assert.Null(info.Command);
             Assert.Null(OnAirCmdParser.parseBlockInfoCmd("Player.BlockInfo 1 0 10:00:00 00:00:00 00:05:00 3 9 4"));
+            Assert.Null(OnAirCmdParser.parseBlockInfoCmd("Player.BlockInfo 2 x 10:00:00 00:00:12 00:01:30 7 42 100 3"));
         }
 
         [Fact]
