@@ -7,7 +7,8 @@ namespace RemoteOnAir.Interfaces
     public delegate void OnAPRemovedHandler(string name);
 
     /// <summary>
-    /// A part whose actions can be bound to shortcut keys; its actions are named after the provider.
+    /// Source of named actions that can be bound to shortcuts; the events let holders update or
+    /// drop references when the provider is renamed or removed.
     /// </summary>
     public interface IActionProvider
     {
