@@ -13,8 +13,6 @@ namespace RemoteOnAir
         public const string SubjectQuery = "OnAirQuery";
         public const string SubjectAnswer = "OnAirAnswer";
 
-        private string _queueName;
-
         public OnAirInfo()
         {
             setDefault();
@@ -34,12 +32,11 @@ namespace RemoteOnAir
         public string OnAirName { get; set; }
 
         /// <summary>
-        /// Local queue; unless set, named after the OnAir and the alias.
+        /// Local queue, named after the OnAir and the alias.
         /// </summary>
         public string QueueName
         {
-            get { return _queueName ?? string.Format("RemoteOnAir_{0}_{1}", OnAirName, Alias); }
-            set { _queueName = value; }
+            get { return string.Format("RemoteOnAir_{0}_{1}", OnAirName, Alias); }
         }
 
         /// <summary>
@@ -55,7 +52,6 @@ namespace RemoteOnAir
             Alias = info.Alias;
             HostName = info.HostName;
             OnAirName = info.OnAirName;
-            _queueName = info._queueName;
         }
 
         public void setDefault()
@@ -63,7 +59,6 @@ namespace RemoteOnAir
             Alias = string.Empty;
             HostName = "localhost";
             OnAirName = "OnAir1";
-            _queueName = null;
         }
 
         public void load(XmlElement currElement)
@@ -75,8 +70,6 @@ namespace RemoteOnAir
                 HostName = currElement.GetAttribute("HostName");
             if (currElement.HasAttribute("OnAirName"))
                 OnAirName = currElement.GetAttribute("OnAirName");
-            if (currElement.HasAttribute("QueueName"))
-                _queueName = currElement.GetAttribute("QueueName");
         }
 
         public void save(XmlElement currElement, XmlDocument doc)
@@ -84,8 +77,6 @@ namespace RemoteOnAir
             currElement.SetAttribute("Alias", Alias);
             currElement.SetAttribute("HostName", HostName);
             currElement.SetAttribute("OnAirName", OnAirName);
-            if (_queueName != null)
-                currElement.SetAttribute("QueueName", _queueName);
         }
     }
 
