@@ -109,13 +109,12 @@ namespace SLMessageQueue2Lib
     public class SLMSQueue : ISLMSQueue
     {
         private readonly Queue<SLMSMessage> _messages = new Queue<SLMSMessage>();
+        private readonly string _name;
 
         internal SLMSQueue(string name)
         {
-            Name = name;
+            _name = name;
         }
-
-        public string Name { get; private set; }
 
         internal void Enqueue(SLMSMessage message)
         {
@@ -127,7 +126,7 @@ namespace SLMessageQueue2Lib
 
         public void SendMessage(out SLMSErrorCode errorCode, out int resultCode, int messageId, int timeOutFactor, int flags, string hostName, string queueName, string subject, string body)
         {
-            SLMSConnection.Deliver(out errorCode, out resultCode, messageId, timeOutFactor, hostName, Name, queueName, subject, body);
+            SLMSConnection.Deliver(out errorCode, out resultCode, messageId, timeOutFactor, hostName, _name, queueName, subject, body);
         }
 
         public void GetCounts(out int count, out int undelivered)
