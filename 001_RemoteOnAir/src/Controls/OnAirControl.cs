@@ -111,7 +111,8 @@ namespace RemoteOnAir.Controls
 
         /// <summary>
         /// Registers the blocks' requests and runs the communicator. A refused run (the server's
-        /// registration check, which the stand-in queue never passes) shows its error in the row.
+        /// registration check, which the stand-in queue never passes) sets the communicator's
+        /// error text, which the row shows (OnCommunicatorPropertyChanged).
         /// </summary>
         public void connect()
         {
@@ -122,10 +123,7 @@ namespace RemoteOnAir.Controls
 
             registerRequests();
             forEachItem(item => item.resetState());
-            if (!OnAirCommunicator.run())
-            {
-                setErrorString(OnAirCommunicator.ErrorStateStr);
-            }
+            OnAirCommunicator.run();
         }
 
         public void disconnect()
