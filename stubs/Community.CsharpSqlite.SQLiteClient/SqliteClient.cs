@@ -41,16 +41,13 @@ namespace Community.CsharpSqlite.SQLiteClient
 
     public class SqliteParameter
     {
+        // The value's own type decides the binding, not dbType.
         public SqliteParameter(string parameterName, DbType dbType)
         {
             ParameterName = parameterName;
-            DbType = dbType;
         }
 
         public string ParameterName { get; set; }
-
-        // Kept for the caller; the value's own type decides the binding.
-        public DbType DbType { get; set; }
 
         public object Value { get; set; }
     }
@@ -142,7 +139,7 @@ namespace Community.CsharpSqlite.SQLiteClient
         public void Dispose() { }
     }
 
-    public class SqliteDataReader : IDisposable
+    public class SqliteDataReader
     {
         private readonly string[] _names;
         private readonly string[] _types;
@@ -200,9 +197,5 @@ namespace Community.CsharpSqlite.SQLiteClient
             Array.Copy(_rows[_pos], values, n);
             return n;
         }
-
-        public void Close() { }
-
-        public void Dispose() { }
     }
 }

@@ -94,7 +94,8 @@ namespace BriviTor.Tests
                 using (var cmd = (SqliteCommand)con.CreateCommand())
                 {
                     cmd.CommandText = sql;
-                    using (var r = cmd.ExecuteReader()) while (r.Read()) rows.Add(r[0]);
+                    var r = cmd.ExecuteReader();
+                    while (r.Read()) rows.Add(r[0]);
                 }
             }
             return rows;
