@@ -79,7 +79,7 @@ namespace BriviTor
                         field.Append((char)c);
                     }
                 }
-                else if (c == '"' && (field.Length == 0 || field.ToString().Trim().Length == 0))
+                else if (c == '"' && field.ToString().Trim().Length == 0)
                 {
                     field.Length = 0;
                     quoted = wasQuoted = true;
