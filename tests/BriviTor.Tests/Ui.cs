@@ -46,12 +46,7 @@ namespace BriviTor.Tests
             Directory.CreateDirectory(desktop);
             // Under the test host the program folder is the host's, so the database folder gets
             // the templates the build puts beside the exe (and here) as its CSV folder.
-            if (storeDb)
-            {
-                Directory.CreateDirectory(Path.Combine(Dir, "CSV"));
-                foreach (var csv in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.csv"))
-                    File.Copy(csv, Path.Combine(Dir, "CSV", Path.GetFileName(csv)));
-            }
+            if (storeDb) Templates(Dir);
             using (var reg = Registry.LocalMachine.CreateSubKey(RegPath))
             {
                 oldDefault = reg.GetValue("DataBaseFileName") as string;
@@ -65,14 +60,25 @@ namespace BriviTor.Tests
 
         public readonly System.Configuration.ApplicationSettingsBase Settings;
         readonly Dictionary<string, object> savedSettings = new Dictionary<string, object>();
+        readonly System.Globalization.CultureInfo culture = Thread.CurrentThread.CurrentCulture, uiCulture = Thread.CurrentThread.CurrentUICulture;
 
-        /// <summary>Starts the form as Program.Main does; closing it first makes this a restart.</summary>
+        /// <summary>Gives folder a CSV folder with the templates, as File > New does.</summary>
+        public static void Templates(string folder)
+        {
+            Directory.CreateDirectory(Path.Combine(folder, "CSV"));
+            foreach (var csv in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.csv"))
+                File.Copy(csv, Path.Combine(folder, "CSV", Path.GetFileName(csv)));
+        }
+
+        /// <summary>Starts the form as Program.Main does; closing it first makes this a restart,
+        /// while a form that closed itself for a language switch leaves its snapshot.</summary>
         public void Start(bool fiba = false)
         {
-            if (F != null) Close();
+            if (F != null && !F.IsDisposed) Close();
             F = new Form1(Key, fiba);
             F.Show();
             Pump();
+            Assert.Equal(Db, DbFile);
         }
 
         /// <summary>Closes the form as the user would after a save (no prompt), so FormClosing
@@ -210,6 +216,8 @@ namespace BriviTor.Tests
                 timer.Dispose();
                 foreach (var kv in savedSettings) Settings[kv.Key] = kv.Value;
                 Settings.Save();
+                Thread.CurrentThread.CurrentCulture = culture;
+                Thread.CurrentThread.CurrentUICulture = uiCulture;
                 using (var reg = Registry.LocalMachine.CreateSubKey(RegPath))
                 {
                     reg.DeleteValue(Key, false);
