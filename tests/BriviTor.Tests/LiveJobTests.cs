@@ -2,9 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -55,12 +53,6 @@ namespace BriviTor.Tests
             ui.Press("saveToolStripMenuItem");
         }
 
-        static void WaitStopped(Ui ui)
-        {
-            ui.WaitFor(() => (bool)Ui.Get(ui.F, "Stoped") && !((Thread)Ui.Get(ui.F, "thrd")).IsAlive);
-            Assert.False(ui.Field<ToolStripButton>("toolStripButton3").Checked);
-        }
-
         static object Cell(Ui ui, string grid, long number, string column)
         {
             var g = ui.Grid(grid);
@@ -76,7 +68,7 @@ namespace BriviTor.Tests
                 string log = Write(ui, "log.xml", Log);
                 ui.OnDialog<SettingFIBA>(d => { d.FileName = log; d.Single = true; });
                 ui.Press("toolStripButton3");
-                WaitStopped(ui);
+                ui.WaitStopped();
                 Assert.Equal(new object[] { "12", "3", "20" }, ui.Query("SELECT Points FROM Players ORDER BY TeamID, Number").Select(r => r["Points"].ToString()));
                 Assert.Equal("12", Cell(ui, "dgvFTeamPlayers", 7, "Points").ToString());
                 Assert.Equal("1", Cell(ui, "dgvSTeamPlayers", 4, "Fouls").ToString());
@@ -111,17 +103,14 @@ namespace BriviTor.Tests
                 string uri = new Uri(Write(ui, "feed.json", Feed)).AbsoluteUri;
                 if (source == "http")
                 {
-                    var l = new TcpListener(IPAddress.Loopback, 0);
-                    l.Start();
-                    uri = "http://127.0.0.1:" + ((IPEndPoint)l.LocalEndpoint).Port + "/stat/";
-                    l.Stop();
+                    uri = Ui.FreeHttpUri("/stat/");
                     http.Prefixes.Add(uri);
                     http.Start();
                     http.BeginGetContext(Serve, http);
                 }
                 ui.OnDialog<SettingKHLStat>(d => { d.URI = uri; d.Single = true; });
                 ui.Press("toolStripButton3");
-                WaitStopped(ui);
+                ui.WaitStopped();
                 Assert.Equal("2", ui.Grid("dgvGameInfo")["dgvGameInfo_period", 0].Value);
                 Assert.Equal("3", ui.Grid("dgvFTeamInfo")["dgvFTeamInfo_score", 0].Value);
                 Assert.Equal("1", Cell(ui, "dgvFTeamPlayers", 7, "_assists"));
@@ -146,7 +135,7 @@ namespace BriviTor.Tests
                 ui.WaitFor(() => "2".Equals(ui.Query("SELECT _goals FROM Players WHERE Number=7")[0]["_goals"]));
                 Assert.Equal("3", ui.Grid("dgvFTeamInfo")["dgvFTeamInfo_score", 0].Value);
                 ui.Press("toolStripButton3");
-                WaitStopped(ui);
+                ui.WaitStopped();
             }
         }
 

@@ -142,13 +142,10 @@ namespace BriviTor.Tests
                 g["dgvFTeamPlayers_goals", 0].Value = "5";
                 g["dgvFTeamPlayers_json", 0].Value = "1";
                 ui.Grid("dgvFTeamInfo")["dgvFTeamInfo_score", 0].Value = "9";
-                var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-                l.Start();
-                string uri = "http://127.0.0.1:" + ((System.Net.IPEndPoint)l.LocalEndpoint).Port + "/none";
-                l.Stop();
+                string uri = Ui.FreeHttpUri("/none");
                 ui.OnDialog<SettingKHLStat>(d => { d.URI = uri; d.Single = true; d.ClearStat = true; });
                 ui.Press("toolStripButton3");
-                ui.WaitFor(() => (bool)Ui.Get(ui.F, "Stoped") && !((System.Threading.Thread)Ui.Get(ui.F, "thrd")).IsAlive);
+                ui.WaitStopped();
                 Assert.Null(g["dgvFTeamPlayers_goals", 0].Value);
                 Assert.Equal("0", g["dgvFTeamPlayers_json", 0].Value);
                 Assert.Null(ui.Grid("dgvFTeamInfo")["dgvFTeamInfo_score", 0].Value);

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -149,6 +151,23 @@ namespace BriviTor.Tests
             var end = DateTime.Now.AddSeconds(15);
             while (!cond() && DateTime.Now < end) Pump(20);
             Assert.True(cond(), "timed out");
+        }
+
+        /// <summary>Waits until the live statistics loop has stopped and its start button is up.</summary>
+        public void WaitStopped()
+        {
+            WaitFor(() => (bool)Get(F, "Stoped") && !((Thread)Get(F, "thrd")).IsAlive);
+            Assert.False(Field<ToolStripButton>("toolStripButton3").Checked);
+        }
+
+        /// <summary>An http address on 127.0.0.1 at a port that was free a moment ago.</summary>
+        public static string FreeHttpUri(string path)
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            string uri = "http://127.0.0.1:" + ((IPEndPoint)l.LocalEndpoint).Port + path;
+            l.Stop();
+            return uri;
         }
 
         public static object Get(object o, string name)
