@@ -102,12 +102,17 @@ namespace BriviTor
         }
 
         /// <summary>
-        /// Player ID as LoadInfoFromLog makes it: (team ID + 1) * 10000 + number, else by row.
+        /// Adds a player row: its ID as LoadInfoFromLog makes it, (team ID + 1) * 10000 + number,
+        /// else by row; the team ID; the next position. Returns the row.
         /// </summary>
-        public static long PlayerID(long teamID, string number, int row)
+        public static int AddPlayer(DataGridView g, long teamID, string number)
         {
+            int row = g.Rows.Add();
             int n;
-            return (teamID + 1) * 10000 + (int.TryParse(number, out n) ? n : 5000 + row);
+            g[0, row].Value = (teamID + 1) * 10000 + (int.TryParse(number, out n) ? n : 5000 + row);
+            g[1, row].Value = teamID;
+            g[2, row].Value = (long)(row + 1);
+            return row;
         }
 
         public static long TeamID(DataGridView info)

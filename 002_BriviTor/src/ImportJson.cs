@@ -81,10 +81,7 @@ namespace BriviTor
             g.Rows.Clear();
             foreach (JProperty p in list.Children<JProperty>())
             {
-                int row = g.Rows.Add();
-                g[0, row].Value = DialogLayout.PlayerID(teamID, p.Name, row);
-                g[1, row].Value = teamID;
-                g[2, row].Value = (long)(row + 1);
+                int row = DialogLayout.AddPlayer(g, teamID, p.Name);
                 DialogLayout.Put(g, DialogLayout.Column(g, "Number"), row, p.Name, null, null);
                 DialogLayout.Put(g, DialogLayout.Column(g, "_json"), row, "1", null, null);
                 Fill(g, row, p.Value);

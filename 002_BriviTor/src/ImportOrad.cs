@@ -108,10 +108,7 @@ namespace BriviTor
                 if (p.Attributes["ID"] == null || String.IsNullOrEmpty(p.Attributes["ID"].Value))
                     continue;
                 string number = p.Attributes["Number"] == null ? "" : p.Attributes["Number"].Value;
-                int row = players.Rows.Add();
-                players[0, row].Value = DialogLayout.PlayerID(teamID, number, row);
-                players[1, row].Value = teamID;
-                players[2, row].Value = (long)(row + 1);
+                int row = DialogLayout.AddPlayer(players, teamID, number);
                 Put(players, row, "Number", p, "Number");
                 Put(players, row, "FirstName", p, "Name");
                 Put(players, row, "ShortName", p, "Surname");
