@@ -11,15 +11,6 @@ namespace BriviTor.Tests
     /// <summary>The editor's jobs (issue 2), each through Form1's own menus and handlers.</summary>
     public class EditorJobTests
     {
-        static void AddPlayer(Ui ui, string button, string first)
-        {
-            ui.Press(button);
-            var g = ui.Grid(button.EndsWith("4") ? "dgvSTeamPlayers" : "dgvFTeamPlayers");
-            g.EndEdit();
-            // the new row has the highest ID
-            g.Rows.Cast<DataGridViewRow>().OrderBy(r => Convert.ToInt64(r.Cells[0].Value)).Last().Cells[g.Name + "FirstName"].Value = first;
-        }
-
         static string[] Names(Ui ui, string grid)
         {
             var g = ui.Grid(grid);
@@ -63,8 +54,8 @@ namespace BriviTor.Tests
                 ui.Grid("dgvGameInfo")["dgvGameInfoArena", 0].Value = "Ice Palace";
                 ui.Grid("dgvFTeamInfo")["dgvFTeamInfoName", 0].Value = "Lions";
                 ui.Grid("dgvSTeamInfo")["dgvSTeamInfoName", 0].Value = "Bears";
-                foreach (var n in new[] { "Ann", "Bob", "Cid", "Dan" }) AddPlayer(ui, "addToolStripButton3", n);
-                AddPlayer(ui, "addToolStripButton4", "Eve");
+                foreach (var n in new[] { "Ann", "Bob", "Cid", "Dan" }) ui.AddPlayer("addToolStripButton3", "FirstName", n);
+                ui.AddPlayer("addToolStripButton4", "FirstName", "Eve");
 
                 // remove Bob: the later positions move up
                 var g = ui.Grid("dgvFTeamPlayers");
@@ -123,7 +114,7 @@ namespace BriviTor.Tests
         {
             using (var ui = new Ui("reload"))
             {
-                AddPlayer(ui, "addToolStripButton3", "Ann");
+                ui.AddPlayer("addToolStripButton3", "FirstName", "Ann");
                 ui.Press("saveToolStripMenuItem");
                 ui.Grid("dgvFTeamPlayers")["dgvFTeamPlayersFirstName", 0].Value = "Zed";
                 Assert.True(ui.Field<ToolStripButton>("toolStripButton6").Enabled);
@@ -155,7 +146,7 @@ namespace BriviTor.Tests
         {
             using (var ui = new Ui("csv"))
             {
-                AddPlayer(ui, "addToolStripButton3", "Ann \"the\" First, Jr.");
+                ui.AddPlayer("addToolStripButton3", "FirstName", "Ann \"the\" First, Jr.");
                 ui.Grid("dgvFTeamPlayers")["dgvFTeamPlayersNumber", 0].Value = 17L;
                 string csv = Path.Combine(ui.Dir, "players.csv");
                 ui.OnFileDialog(csv);
@@ -205,7 +196,7 @@ namespace BriviTor.Tests
                 string photo = Path.Combine(ui.Dir, "photo", "7.png");
                 Directory.CreateDirectory(Path.GetDirectoryName(photo));
                 File.WriteAllText(photo, "");
-                AddPlayer(ui, "addToolStripButton3", "Ann");
+                ui.AddPlayer("addToolStripButton3", "FirstName", "Ann");
                 var g = ui.Grid("dgvFTeamPlayers");
                 int col = g.Columns["dgvFTeamPlayersPhoto"].Index;
                 ui.OnFileDialog(photo);

@@ -44,12 +44,7 @@ namespace BriviTor.Tests
         static void SaveTeams(Ui ui)
         {
             foreach (var p in new[] { Tuple.Create(3, 7L), Tuple.Create(3, 9L), Tuple.Create(4, 4L) })
-            {
-                ui.Press("addToolStripButton" + p.Item1);
-                var g = ui.Grid(p.Item1 == 3 ? "dgvFTeamPlayers" : "dgvSTeamPlayers");
-                g.EndEdit();
-                g.Rows.Cast<DataGridViewRow>().OrderBy(r => Convert.ToInt64(r.Cells[0].Value)).Last().Cells[g.Name + "Number"].Value = p.Item2;
-            }
+                ui.AddPlayer("addToolStripButton" + p.Item1, "Number", p.Item2);
             ui.Press("saveToolStripMenuItem");
         }
 

@@ -101,6 +101,16 @@ namespace BriviTor.Tests
             Pump();
         }
 
+        /// <summary>Adds a player with a team's add button and sets one cell of the new row, the
+        /// one with the highest ID.</summary>
+        public void AddPlayer(string button, string column, object value)
+        {
+            Press(button);
+            var g = Grid(button.EndsWith("4") ? "dgvSTeamPlayers" : "dgvFTeamPlayers");
+            g.EndEdit();
+            g.Rows.Cast<DataGridViewRow>().OrderBy(r => Convert.ToInt64(r.Cells[0].Value)).Last().Cells[g.Name + column].Value = value;
+        }
+
         /// <summary>The next modal form (dialog, file dialog or message box) that match accepts is
         /// handed to act, posted so that a dialog act opens in turn is answered too.</summary>
         public void OnDialog(Func<Form, bool> match, Action<Form> act) { answers.Enqueue(Tuple.Create(match, act)); }
