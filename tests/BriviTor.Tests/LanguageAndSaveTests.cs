@@ -9,7 +9,8 @@ namespace BriviTor.Tests
 {
     /// <summary>
     /// Issue 4: the language switch, Save As then Save, player IDs and OpenDB's GameEvent
-    /// fallback, driven through Form1 as Program starts it.
+    /// fallback, driven through Form1 as Program starts it (the first save of a new start
+    /// writing GameEvent is EditorJobTests' edit-and-save test).
     /// </summary>
     public class LanguageAndSaveTests
     {
@@ -22,16 +23,6 @@ namespace BriviTor.Tests
 
         static void AddEvent(Ui ui, string db, string text) =>
             ui.Query($"INSERT INTO GameEvent (ID, Event) VALUES ((SELECT COUNT(*) FROM GameEvent), '{text}')", db);
-
-        [Fact]
-        public void FirstStartSaveWritesGameEvent()
-        {
-            using (var ui = new Ui("langfirst"))
-            {
-                ui.Press("saveToolStripMenuItem");
-                Assert.Single(ui.Query("SELECT name FROM sqlite_master WHERE name='GameEvent'"));
-            }
-        }
 
         [Fact]
         public void LanguageSwitchKeepsGridsNameAndGameEvent()
