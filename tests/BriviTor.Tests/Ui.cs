@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -46,12 +48,7 @@ namespace BriviTor.Tests
             Directory.CreateDirectory(desktop);
             // Under the test host the program folder is the host's, so the database folder gets
             // the templates the build puts beside the exe (and here) as its CSV folder.
-            if (storeDb)
-            {
-                Directory.CreateDirectory(Path.Combine(Dir, "CSV"));
-                foreach (var csv in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.csv"))
-                    File.Copy(csv, Path.Combine(Dir, "CSV", Path.GetFileName(csv)));
-            }
+            if (storeDb) Templates(Dir);
             using (var reg = Registry.LocalMachine.CreateSubKey(RegPath))
             {
                 oldDefault = reg.GetValue("DataBaseFileName") as string;
@@ -65,14 +62,25 @@ namespace BriviTor.Tests
 
         public readonly System.Configuration.ApplicationSettingsBase Settings;
         readonly Dictionary<string, object> savedSettings = new Dictionary<string, object>();
+        readonly System.Globalization.CultureInfo culture = Thread.CurrentThread.CurrentCulture, uiCulture = Thread.CurrentThread.CurrentUICulture;
 
-        /// <summary>Starts the form as Program.Main does; closing it first makes this a restart.</summary>
+        /// <summary>Gives folder a CSV folder with the templates, as File > New does.</summary>
+        public static void Templates(string folder)
+        {
+            Directory.CreateDirectory(Path.Combine(folder, "CSV"));
+            foreach (var csv in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.csv"))
+                File.Copy(csv, Path.Combine(folder, "CSV", Path.GetFileName(csv)));
+        }
+
+        /// <summary>Starts the form as Program.Main does; closing it first makes this a restart,
+        /// while a form that closed itself for a language switch leaves its snapshot.</summary>
         public void Start(bool fiba = false)
         {
-            if (F != null) Close();
+            if (F != null && !F.IsDisposed) Close();
             F = new Form1(Key, fiba);
             F.Show();
             Pump();
+            Assert.Equal(Db, DbFile);
         }
 
         /// <summary>Closes the form as the user would after a save (no prompt), so FormClosing
@@ -91,6 +99,16 @@ namespace BriviTor.Tests
         {
             ((ToolStripItem)Get(F, item)).PerformClick();
             Pump();
+        }
+
+        /// <summary>Adds a player with a team's add button and sets one cell of the new row, the
+        /// one with the highest ID.</summary>
+        public void AddPlayer(string button, string column, object value)
+        {
+            Press(button);
+            var g = Grid(button.EndsWith("4") ? "dgvSTeamPlayers" : "dgvFTeamPlayers");
+            g.EndEdit();
+            g.Rows.Cast<DataGridViewRow>().OrderBy(r => Convert.ToInt64(r.Cells[0].Value)).Last().Cells[g.Name + column].Value = value;
         }
 
         /// <summary>The next modal form (dialog, file dialog or message box) that match accepts is
@@ -143,6 +161,23 @@ namespace BriviTor.Tests
             var end = DateTime.Now.AddSeconds(15);
             while (!cond() && DateTime.Now < end) Pump(20);
             Assert.True(cond(), "timed out");
+        }
+
+        /// <summary>Waits until the live statistics loop has stopped and its start button is up.</summary>
+        public void WaitStopped()
+        {
+            WaitFor(() => (bool)Get(F, "Stoped") && !((Thread)Get(F, "thrd")).IsAlive);
+            Assert.False(Field<ToolStripButton>("toolStripButton3").Checked);
+        }
+
+        /// <summary>An http address on 127.0.0.1 at a port that was free a moment ago.</summary>
+        public static string FreeHttpUri(string path)
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            string uri = "http://127.0.0.1:" + ((IPEndPoint)l.LocalEndpoint).Port + path;
+            l.Stop();
+            return uri;
         }
 
         public static object Get(object o, string name)
@@ -210,6 +245,8 @@ namespace BriviTor.Tests
                 timer.Dispose();
                 foreach (var kv in savedSettings) Settings[kv.Key] = kv.Value;
                 Settings.Save();
+                Thread.CurrentThread.CurrentCulture = culture;
+                Thread.CurrentThread.CurrentUICulture = uiCulture;
                 using (var reg = Registry.LocalMachine.CreateSubKey(RegPath))
                 {
                     reg.DeleteValue(Key, false);
