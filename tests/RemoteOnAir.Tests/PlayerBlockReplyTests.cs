@@ -22,6 +22,10 @@ namespace RemoteOnAir.Tests
             TimeSpan rem = OnAirStringTimeUtil.convert(movie.m_durationTimeStr) - OnAirStringTimeUtil.convert(movie.m_playedTimeStr);
             Assert.Equal("00:00:17", OnAirStringTimeUtil.cutMilliSeconds(rem.ToString()));
 
+            // A quoted name is taken from inside the quotes; a picture's name follows its delay.
+            Assert.Equal("MOVIE.MQF", OnAirCmdParser.parsePlayerVideoCmd("Player.Video 00:00:00.00 00:00:05.00 0 movie 00:00:20.00 \"MOVIE.MQF\"").m_fileName);
+            Assert.Equal(@"c:\pic\A.TGA", OnAirCmdParser.parsePlayerVideoCmd(@"Player.Video 00:00:00.00 00:00:05.00 0 picture (00:00:10.00) [0.50] ""c:\pic\A.TGA""").m_fileName);
+
             // Inputs and defaults light the matching button; the last token is the duration.
             var input = OnAirCmdParser.parsePlayerVideoCmd("Player.Video 00:00:00.00 00:00:05.00 0 video3 00:01:00.00");
             Assert.Equal(PlayerVideoCmdState.VideoType.Video3, input.m_videoType);
@@ -39,11 +43,8 @@ namespace RemoteOnAir.Tests
         public void VideoReplyErrorsAreWhatTheBlocksReport()
         {
             // An unknown type is the value each block compares against to report the reply.
-            var unknown = OnAirCmdParser.parsePlayerVideoCmd("Player.Video 00:00:00.00 00:00:00.00 0 live 00:00:01.00");
-            Assert.Equal(PlayerVideoCmdState.VideoType.Undefined, unknown.m_videoType);
-            Assert.Equal(PlayerVideoCmdState.VideoType.NotDefined, unknown.m_videoType);
-            Assert.Equal(PlayerVideoCmdState.VideoType.Unknown, unknown.m_videoType);
-            Assert.NotEqual(PlayerVideoCmdState.VideoType.NoVideo, unknown.m_videoType);
+            Assert.Equal(PlayerVideoCmdState.VideoType.Undefined,
+                OnAirCmdParser.parsePlayerVideoCmd("Player.Video 00:00:00.00 00:00:00.00 0 live 00:00:01.00").m_videoType);
 
             Assert.Null(OnAirCmdParser.parsePlayerVideoCmd("Player.Video 00:00:00.00 00:00:00.00"));
             Assert.Null(OnAirCmdParser.parsePlayerVideoCmd("Player.Video 00:00:00.00 00:00:00.00 0 movie 00:00:20.00"));
@@ -57,6 +58,7 @@ namespace RemoteOnAir.Tests
             Assert.True(sound.m_bCurrWaitState);
             Assert.Equal("00:01:00.00", sound.m_durationTimeStr);
             Assert.Equal("00:00:29.50", sound.m_playedTimeStr);
+            Assert.Equal(@"{c:\tempMount\studio.mqf}", sound.m_fileName);
 
             // A negative played time from the server reads as zero.
             Assert.Equal("00:00:00.00", OnAirCmdParser.parsePlayerSoundCmd("Player.Sound 00:00:00.00 -99:99:94:4000 0 soundOff 00:00:05.00 [0.00] ").m_playedTimeStr);
@@ -119,6 +121,7 @@ namespace RemoteOnAir.Tests
             Assert.True(title.m_bCurrWaitState);
             Assert.Equal("00:00:10.00", title.m_durationTimeStr);
             Assert.Equal("00:00:02.00", title.m_playedTimeStr);
+            Assert.Equal(@"{C:\title\PT060706.MQF}", title.m_fileName);
 
             Assert.Equal(PlayerTitleCmdState.TitleType.Off, OnAirCmdParser.parsePlayerTitleCmd("Player.Title 00:00:00.00 00:00:00.00 0 titleOff 00:00:05.00 [0.00] ").m_titleType);
             Assert.Equal(PlayerTitleCmdState.TitleType.Empty, OnAirCmdParser.parsePlayerTitleCmd("Player.Title 00:00:00.00 00:00:00.00 0  ").m_titleType);

@@ -67,6 +67,8 @@ namespace RemoteOnAir.Tests
             var mark = OnAirCmdParser.parseScheduleCmd("Shedule.Item 0 13 0 0 markstart 00:00:05.00 1 Kick off");
             Assert.Equal(PlayerPauseCmdState.PauseType.Markstart, mark.m_pauseCmdState.m_pauseType);
             Assert.Equal("Kick off", mark.m_pauseCmdState.m_pauseName);
+            // a quoted name is taken from inside the quotes
+            Assert.Equal("Caption", OnAirCmdParser.parseScheduleCmd("Shedule.Item 0 15 0 0 titleObjOn 3 (0:00:10.00) [1.5] \"Caption\"").m_pauseCmdState.m_fileName);
 
             var repeat = OnAirCmdParser.parseScheduleCmd("Shedule.Item 0 14 0 0 repeat block");
             Assert.Equal(ScheduleCmdState.BlockType.Misc, repeat.m_blockType);

@@ -408,7 +408,7 @@ namespace RemoteOnAir.Controls
             {
                 allProcessed = parsePlayerVideoCmd(cmd);
             }
-            else if (cmd.Contains("Player.Block"))
+            else if (cmd.Contains("Player.Block "))
             {
                 allProcessed = parsePlayerBlockCmd(cmd);
             }

@@ -176,7 +176,7 @@ namespace RemoteOnAir.Controls
                 {
                     m_currTimeBlock.Text = OnAirStringTimeUtil.cutMilliSeconds(time);
                 }
-            } else if (cmd.Contains("Player.Block")) //обновляет содержимое вкладки StateBlock
+            } else if (cmd.Contains("Player.Block ")) //обновляет содержимое вкладки StateBlock
             {
                 success = parserPlayerBlockCmd(cmd);
             }

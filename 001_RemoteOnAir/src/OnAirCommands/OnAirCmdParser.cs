@@ -796,7 +796,7 @@ namespace RemoteOnAir.OnAirCommands
                     nextpos = cmd.IndexOf("\"", pos + 1);
                     if (nextpos != -1)
                     {
-                        cmdState.m_fileName = cmd.Substring(pos + 1, nextpos - pos - 2);
+                        cmdState.m_fileName = cmd.Substring(pos + 1, nextpos - pos - 1);
 
                         pos = nextpos + 1;
                     }
@@ -844,6 +844,10 @@ namespace RemoteOnAir.OnAirCommands
                         // [0.00] ... はディレイ（秒）。[0.00]削除
                         tmp = tmp.Trim('[', ']');
                         cmdState.m_delay = StringToDouble(tmp);
+                        if (nextpos != -1)
+                        {
+                            pos = nextpos + 1;
+                        }
                     }
             
 
@@ -859,7 +863,7 @@ namespace RemoteOnAir.OnAirCommands
                             nextpos = cmd.IndexOf("\"", pos + 1);
                             if (nextpos != -1)
                             {
-                                cmdState.m_fileName = cmd.Substring(pos + 1, nextpos - pos - 2);
+                                cmdState.m_fileName = cmd.Substring(pos + 1, nextpos - pos - 1);
                                 pos = nextpos + 1;
                             }
                         }
@@ -896,6 +900,7 @@ namespace RemoteOnAir.OnAirCommands
                         // [0.00] ... はディレイ（秒）。[0.00]削除
                         tmp = tmp.Trim('[', ']');
                         cmdState.m_delay = StringToDouble(tmp);
+                        pos = nextpos + 1;
                     }
                     else
                     {
@@ -1048,6 +1053,7 @@ namespace RemoteOnAir.OnAirCommands
                     // [0.00] ... はディレイ（秒）。[0.00]削除
                     tmp = tmp.Trim('[', ']');
                     cmdState.m_delay = StringToDouble(tmp);
+                    pos = nextpos + 1;
                 }
                 else
                 {
@@ -1231,6 +1237,7 @@ namespace RemoteOnAir.OnAirCommands
                         // [0.00] ... はディレイ（秒）。[0.00]削除
                         tmp = tmp.Trim('[', ']');
                         cmdState.m_delay = StringToDouble(tmp);
+                        pos = nextpos + 1;
                     }
                     else
                     {
@@ -1425,7 +1432,7 @@ namespace RemoteOnAir.OnAirCommands
                             nextpos = cmd.IndexOf("\"", pos + 1);
                             if (nextpos != -1)
                             {
-                                cmdState.m_fileName = cmd.Substring(pos + 1, nextpos - pos - 2);
+                                cmdState.m_fileName = cmd.Substring(pos + 1, nextpos - pos - 1);
                             }
                         }
                     }

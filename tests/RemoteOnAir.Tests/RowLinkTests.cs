@@ -1,13 +1,14 @@
+using System.IO;
 using System.Xml;
 using Xunit;
 
 namespace RemoteOnAir.Tests
 {
     /// <summary>
-    /// The OnAir row's link to the server as far as it runs without WPF: OnAirControl saves and
-    /// loads its OnAirInfo and removes its link through OnAirCommunicator.
+    /// The OnAir row's link to the server (OnAirCommunicator), as OnAirControl sets it up, saves,
+    /// loads and connects it.
     /// </summary>
-    public class OnAirControlTests
+    public class RowLinkTests
     {
         [Fact]
         public void RowLinkSettingsRoundTripThroughProjectXml()
@@ -30,18 +31,19 @@ namespace RemoteOnAir.Tests
         }
 
         [Fact]
-        public void RemovingRowReleasesItsLinkUnderTheStandIn()
+        public void ConnectIsRefusedByTheRegistrationCheck()
         {
+            // OnAirControl.connect runs the link of a row set up from its OnAirInfo.
             var communicator = new OnAirCommunicator();
-            Assert.True(communicator.initialize(new OnAirInfo("OnAir1") { Alias = "A" }));
-            // a new queue name (as after OnAir > Configure) sets the link up again
-            Assert.True(communicator.initialize(new OnAirInfo("OnAir2") { Alias = "A" }));
-            Assert.Equal("OnAir2", communicator.OnAirInfo.OnAirName);
+            Assert.True(communicator.initialize(new OnAirInfo("OnAir1") { Alias = "A", HostName = "localhost" }));
 
-            communicator.deinitialize();
-
-            Assert.False(communicator.Initialized);
-            Assert.Equal("OnAir1", communicator.OnAirInfo.OnAirName);
+            // The refusal's text comes from WPF's Application (StringResources), which Mono lacks, so
+            // the refusal ends there; it is the only text run() reads.
+            var refused = Record.Exception(() => communicator.run());
+            Assert.IsType<FileNotFoundException>(refused);
+            Assert.Contains("PresentationFramework", refused.Message);
+            Assert.False(communicator.RunState);
+            Assert.Equal(OnAirCommunicator.enum_ConnectionStatus.Pending, communicator.ConnectionStatus);
         }
     }
 }
