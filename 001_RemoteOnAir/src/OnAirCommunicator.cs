@@ -302,13 +302,19 @@ namespace RemoteOnAir
 
             if (_msConnecton != null)
             {
-                if (Marshal.IsComObject(_msConnecton)) Marshal.ReleaseComObject(_msConnecton);
+                if (Marshal.IsComObject(_msConnecton))
+                {
+                    Marshal.ReleaseComObject(_msConnecton);
+                }
                 _msConnecton = null;
             }
 
             if (_msQueue != null)
             {
-                if (Marshal.IsComObject(_msQueue)) Marshal.ReleaseComObject(_msQueue);
+                if (Marshal.IsComObject(_msQueue))
+                {
+                    Marshal.ReleaseComObject(_msQueue);
+                }
                 _msQueue = null;
             }
 
@@ -490,7 +496,10 @@ namespace RemoteOnAir
 
             if (_msQueue != null)
             {
-                if (Marshal.IsComObject(_msQueue)) Marshal.ReleaseComObject(_msQueue);
+                if (Marshal.IsComObject(_msQueue))
+                {
+                    Marshal.ReleaseComObject(_msQueue);
+                }
                 _msQueue = null;
             }
 
@@ -739,7 +748,10 @@ namespace RemoteOnAir
             }
             if (!createNewQueue(_onAirInfo.QueueName))
             {
-                if (Marshal.IsComObject(_msConnecton)) Marshal.ReleaseComObject(_msConnecton);
+                if (Marshal.IsComObject(_msConnecton))
+                {
+                    Marshal.ReleaseComObject(_msConnecton);
+                }
                 _msConnecton = null;
 
                 string s = String.Format(StringResources.Err_Queue_CreationFail, _onAirInfo.QueueName);

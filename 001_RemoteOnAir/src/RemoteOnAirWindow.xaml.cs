@@ -264,7 +264,10 @@ namespace RemoteOnAir
 
             //オプション設定読み込み
             // Only a saved project has a full path; the default name of a new one is no file.
-            if (System.IO.Path.IsPathRooted(MainViewModel.ProjectName)) load(MainViewModel.ProjectName);
+            if (System.IO.Path.IsPathRooted(MainViewModel.ProjectName))
+            {
+                load(MainViewModel.ProjectName);
+            }
 
             //言語リストメニューの作成
             fillLanguageMenu();

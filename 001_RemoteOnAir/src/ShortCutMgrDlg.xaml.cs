@@ -41,8 +41,14 @@ namespace RemoteOnAir
             this.FullRegPath = Path.Combine(regPath, typeof(ShortCutMgrDlg).Name);
 
             double d;
-            if (double.TryParse(Convert.ToString(Registry.GetValue(FullRegPath, s_width, null)), out d)) this.Width = d;
-            if (double.TryParse(Convert.ToString(Registry.GetValue(FullRegPath, s_height, null)), out d)) this.Height = d;
+            if (double.TryParse(Convert.ToString(Registry.GetValue(FullRegPath, s_width, null)), out d))
+            {
+                this.Width = d;
+            }
+            if (double.TryParse(Convert.ToString(Registry.GetValue(FullRegPath, s_height, null)), out d))
+            {
+                this.Height = d;
+            }
 
             // One row per action; an action without a key gets an empty one.
             if (_shortCutMgr.ActionProvider != null)
@@ -51,7 +57,12 @@ namespace RemoteOnAir
                 {
                     ShortCutKey key = new ShortCutKey();
                     foreach (KeyValuePair<ShortCutKey, string> pair in _shortCutMgr.ShortCuts)
-                        if (pair.Value == action.Name) key = (ShortCutKey)pair.Key.Clone();
+                    {
+                        if (pair.Value == action.Name)
+                        {
+                            key = (ShortCutKey)pair.Key.Clone();
+                        }
+                    }
                     _rows.Add(new ShortCutDesc(key, action));
                 }
             }
@@ -70,17 +81,26 @@ namespace RemoteOnAir
             // Tab and Escape keep their meaning in the dialog.
             Key key = (e.Key == Key.System) ? e.SystemKey : e.Key;
             if ((key >= Key.LeftShift && key <= Key.RightAlt) || key == Key.Tab || key == Key.Escape)
+            {
                 return;
+            }
 
             e.Handled = true;
             ShortCutDesc row = m_actionsList.SelectedItem as ShortCutDesc;
             ShortCutKey shortCutKey = new ShortCutKey(key, Keyboard.Modifiers);
             if (row == null || _shortCutMgr.NotAssignableKeys.Contains(shortCutKey))
+            {
                 return;
+            }
 
             // A key starts one action only, so the row that had it loses it.
             foreach (ShortCutDesc other in _rows)
-                if (other.Key == shortCutKey) other.Key = new ShortCutKey();
+            {
+                if (other.Key == shortCutKey)
+                {
+                    other.Key = new ShortCutKey();
+                }
+            }
             row.Key = shortCutKey;
             m_keyBox.Text = row.ShortCutString;
             m_actionsList.Items.Refresh();
@@ -101,20 +121,30 @@ namespace RemoteOnAir
         {
             var shortCuts = new Dictionary<ShortCutKey, string>();
             foreach (ShortCutDesc row in _rows)
-                if (row.Key.Key != Key.None) shortCuts[row.Key] = row.ActionDesc.Name;
+            {
+                if (row.Key.Key != Key.None)
+                {
+                    shortCuts[row.Key] = row.ActionDesc.Name;
+                }
+            }
 
             bool bChanged = shortCuts.Count != _shortCutMgr.ShortCuts.Count;
             foreach (KeyValuePair<ShortCutKey, string> pair in shortCuts)
             {
                 string action;
-                if (!_shortCutMgr.ShortCuts.TryGetValue(pair.Key, out action) || action != pair.Value) bChanged = true;
+                if (!_shortCutMgr.ShortCuts.TryGetValue(pair.Key, out action) || action != pair.Value)
+                {
+                    bChanged = true;
+                }
             }
 
             if (bChanged)
             {
                 _shortCutMgr.ShortCuts.Clear();
                 foreach (KeyValuePair<ShortCutKey, string> pair in shortCuts)
+                {
                     _shortCutMgr.ShortCuts.Add(pair.Key, pair.Value);
+                }
                 _mainWindow.Modified = true;
             }
 

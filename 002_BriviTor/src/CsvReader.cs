@@ -21,7 +21,7 @@ namespace BriviTor
         }
 
         /// <summary>
-        /// Trim spaces around fields that are not quoted.
+        /// Trim spaces around fields.
         /// </summary>
         public bool TrimColumns { get; set; }
 
@@ -52,7 +52,7 @@ namespace BriviTor
                 return false;
 
             StringBuilder field = new StringBuilder();
-            bool quoted = false, wasQuoted = false;
+            bool quoted = false;
             while (true)
             {
                 c = reader.Read();
@@ -82,13 +82,12 @@ namespace BriviTor
                 else if (c == '"' && field.ToString().Trim().Length == 0)
                 {
                     field.Length = 0;
-                    quoted = wasQuoted = true;
+                    quoted = true;
                 }
                 else if (c == ',' || c == '\r' || c == '\n' || c == -1)
                 {
-                    Fields.Add(TrimColumns && !wasQuoted ? field.ToString().Trim() : field.ToString());
+                    Fields.Add(TrimColumns ? field.ToString().Trim() : field.ToString());
                     field.Length = 0;
-                    wasQuoted = false;
                     if (c == ',')
                     {
                         continue;

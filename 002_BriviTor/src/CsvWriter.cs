@@ -6,8 +6,8 @@ using System.Text;
 namespace BriviTor
 {
     /// <summary>
-    /// Writes a CsvFile as UTF-8 with BOM. A field holding a comma, a quote, a line break or
-    /// leading or trailing spaces is quoted, with its quotes doubled.
+    /// Writes a CsvFile as UTF-8 with BOM. A field holding a comma, a quote or a line break is
+    /// quoted, with its quotes doubled.
     /// </summary>
     public class CsvWriter : IDisposable
     {
@@ -27,7 +27,7 @@ namespace BriviTor
         {
             if (field == null)
                 return "";
-            if (field.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0 && field.Trim().Length == field.Length)
+            if (field.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0)
                 return field;
             return "\"" + field.Replace("\"", "\"\"") + "\"";
         }

@@ -1095,8 +1095,16 @@ namespace BriviTor
             if (loaded)
             {
                 _olddbf = dbfile;
-                foreach (DataGridViewRow r in dgvFTeamPlayers.Rows) if (GetLong(r.Cells[0].Value) >= MaxNum) MaxNum = GetLong(r.Cells[0].Value) + 1;
-                foreach (DataGridViewRow r in dgvSTeamPlayers.Rows) if (GetLong(r.Cells[0].Value) >= MaxNum) MaxNum = GetLong(r.Cells[0].Value) + 1;
+                foreach (DataGridView grid in new[] { dgvFTeamPlayers, dgvSTeamPlayers })
+                {
+                    foreach (DataGridViewRow r in grid.Rows)
+                    {
+                        if (GetLong(r.Cells[0].Value) >= MaxNum)
+                        {
+                            MaxNum = GetLong(r.Cells[0].Value) + 1;
+                        }
+                    }
+                }
             }
             if (dgvGameEvent.ColumnCount == 0 && !String.IsNullOrEmpty(dbfile))
                 ReadCSV(Path.Combine(Path.GetDirectoryName(dbfile), @"CSV\GameEvent.csv"), dgvGameEvent);

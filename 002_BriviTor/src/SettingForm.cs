@@ -16,7 +16,6 @@ namespace BriviTor
         public string Sourcer
         {
             get { return tbSource.Text.Trim(); }
-            set { tbSource.Text = value; }
         }
 
         public SettingForm()

@@ -40,7 +40,8 @@ namespace BriviTor.Tests
                 ui.Press("newToolStripMenuItem");
                 Assert.Equal(db, ui.DbFile);
                 Assert.True(Directory.Exists(Path.Combine(ui.Dir, "BASE")));
-                Assert.Equal(6, ui.Query("SELECT * FROM GameEvent", db).Count + ui.Query("PRAGMA table_info(GameEvent)", db).Count);
+                Assert.Empty(ui.Query("SELECT * FROM GameEvent", db));
+                Assert.Equal(6, ui.Query("PRAGMA table_info(GameEvent)", db).Count);
                 var tables = ui.Query("SELECT name FROM sqlite_master WHERE type='table' ORDER BY name", db).Select(r => (string)r["name"]);
                 Assert.Equal(new[] { "GameEvent", "GameInfo", "Players", "Teams" }, tables);
             }
@@ -91,6 +92,7 @@ namespace BriviTor.Tests
                 ui.Grid("dgvFTeamInfo")["dgvFTeamInfoName", 0].Value = "Lions";
                 ui.Grid("dgvGameInfo")["dgvGameInfoLogo", 0].Value = "img/logo.png";
                 ui.Press("saveToolStripMenuItem");
+                ui.Query("INSERT INTO GameEvent (ID, Event) VALUES (0, 'old')");
 
                 string copy = Path.Combine(ui.Dir, "copy", "copy.TitleDB");
                 ui.Grid("dgvFTeamInfo")["dgvFTeamInfoName", 0].Value = "Tigers";
@@ -101,6 +103,10 @@ namespace BriviTor.Tests
                 // the path cell follows the database into its new folder
                 Assert.Equal(Path.Combine("..", "img", "logo.png"), ui.Query("SELECT Value FROM GameInfo WHERE Key='Logo'", copy)[0]["Value"]);
                 Assert.Equal("Tigers", ui.Query("SELECT Name FROM Teams ORDER BY ID", copy)[0]["Name"]);
+                // Save now copies GameEvent from the new file
+                ui.Query("INSERT INTO GameEvent (ID, Event) VALUES (1, 'new')", copy);
+                ui.Press("saveToolStripMenuItem");
+                Assert.Equal(new object[] { "old", "new" }, ui.Query("SELECT Event FROM GameEvent ORDER BY ID", copy).Select(r => r["Event"]));
 
                 ui.OnFileDialog(ui.Db);
                 ui.Press("openToolStripMenuItem");

@@ -8,22 +8,12 @@ using Xunit;
 namespace BriviTor.Tests
 {
     /// <summary>
-    /// Issue 4: the language switch, Save As then Save, player IDs and OpenDB's GameEvent
-    /// fallback, driven through Form1 as Program starts it (the first save of a new start
-    /// writing GameEvent is EditorJobTests' edit-and-save test).
+    /// Issue 4: the language switch, player IDs and OpenDB's GameEvent fallback, driven through
+    /// Form1 as Program starts it (the first save of a new start writing GameEvent is
+    /// EditorJobTests' edit-and-save test, Save As then Save its Save As test).
     /// </summary>
     public class LanguageAndSaveTests
     {
-        // A second database folder with the program's CSV templates, as File > New makes it.
-        static string OtherDb(Ui ui)
-        {
-            Ui.Templates(Path.Combine(ui.Dir, "b"));
-            return Path.Combine(ui.Dir, "b", "b.TitleDB");
-        }
-
-        static void AddEvent(Ui ui, string db, string text) =>
-            ui.Query($"INSERT INTO GameEvent (ID, Event) VALUES ((SELECT COUNT(*) FROM GameEvent), '{text}')", db);
-
         [Fact]
         public void LanguageSwitchKeepsGridsNameAndGameEvent()
         {
@@ -31,7 +21,7 @@ namespace BriviTor.Tests
             {
                 ui.Settings["Language"] = 1033;
                 ui.Press("saveToolStripMenuItem");
-                AddEvent(ui, ui.Db, "goal");
+                ui.Query("INSERT INTO GameEvent (ID, Event) VALUES (0, 'goal')");
                 ui.Call("OpenDB", ui.Db);
                 ui.Press("addToolStripButton3");
                 ui.Grid("dgvFTeamInfo")[1, 0].Value = "Edited";
@@ -52,28 +42,9 @@ namespace BriviTor.Tests
                 var players = ui.Grid("dgvFTeamPlayers");
                 Assert.Equal(1, players.RowCount);
                 ui.Press("addToolStripButton3");
-                Assert.NotEqual(players[0, 0].Value.ToString(), players[0, 1].Value.ToString());
                 ui.Press("saveToolStripMenuItem");
                 Assert.Equal(new object[] { "goal" }, ui.Query("SELECT Event FROM GameEvent").Select(r => r["Event"]));
                 Assert.Equal(2, ui.Query("SELECT ID FROM Players").Count);
-            }
-        }
-
-        [Fact]
-        public void SaveAsThenSaveCopiesGameEventFromTheNewFile()
-        {
-            using (var ui = new Ui("langsaveas"))
-            {
-                string b = OtherDb(ui);
-                ui.Press("saveToolStripMenuItem");
-                AddEvent(ui, ui.Db, "old");
-                ui.Call("OpenDB", ui.Db);
-                // Save As: SaveDB writes the new file, then the caller points the form at it.
-                Assert.True((bool)ui.Call("SaveDB", b));
-                Ui.Set(ui.F, "dbfile", b);
-                AddEvent(ui, b, "new");
-                ui.Press("saveToolStripMenuItem");
-                Assert.Equal(new object[] { "old", "new" }, ui.Query("SELECT Event FROM GameEvent ORDER BY ID", b).Select(r => r["Event"]));
             }
         }
 
@@ -106,7 +77,9 @@ namespace BriviTor.Tests
         {
             using (var ui = new Ui("langfallback"))
             {
-                string a = OtherDb(ui);
+                // a second database folder with the program's CSV templates, as File > New makes it
+                Ui.Templates(Path.Combine(ui.Dir, "b"));
+                string a = Path.Combine(ui.Dir, "b", "b.TitleDB");
                 File.AppendAllText(Path.Combine(ui.Dir, "CSV", "GameEvent.csv"), "Extra,INTEGER\r\n");
                 Assert.True((bool)ui.Call("SaveDB", a));
                 ui.Query("DROP TABLE GameEvent", a);

@@ -123,7 +123,7 @@ namespace BriviTor.Tests
             {
                 SaveTeams(ui);
                 string feed = Write(ui, "feed.json", Feed);
-                ui.OnDialog<SettingForm>(d => d.Sourcer = feed);
+                ui.OnDialog<SettingForm>(d => ((TextBox)Ui.Get(d, "tbSource")).Text = feed);
                 ui.Press("settingsToolStripMenuItem");
                 ui.Press("toolStripButton3");
                 // the feed saves what it read, then waits for the next minute

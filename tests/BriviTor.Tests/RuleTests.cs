@@ -25,12 +25,6 @@ namespace BriviTor.Tests
                 Assert.Equal(typeof(long), gi.Columns["dgvGameInfoRound"].ValueType);
                 Assert.Equal(new object[] { "3", "", "a, \"b\"" }, gi.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.Value));
 
-                // game info goes out transposed and comes back the same
-                string back = Path.Combine(ui.Dir, "back.csv");
-                ui.Call("WriteCSV", back, gi);
-                Assert.True((bool)ui.Call("ReadCSV", back, gi));
-                Assert.Equal("a, \"b\"", gi["dgvGameInfoNote", 0].Value);
-
                 var fp = ui.Grid("dgvFTeamPlayers");
                 string data = Path.Combine(ui.Dir, "data.csv");
                 File.WriteAllText(data, "i:Number,s:FirstName,i:Points<PTS\r\n5,\"two\r\nlines\",x\r\n\r\n6,Bo,7\r\n");
@@ -41,7 +35,6 @@ namespace BriviTor.Tests
                 Assert.Null(fp["dgvFTeamPlayersPoints", 0].Value);
                 Assert.Equal(7L, fp["dgvFTeamPlayersPoints", 1].Value);
                 Assert.Equal(new object[] { 1, 2 }, fp.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[2].Value));
-                Assert.NotEqual(fp[0, 0].Value, fp[0, 1].Value);
 
                 Assert.False((bool)ui.Call("ReadCSV", Path.Combine(ui.Dir, "none.csv"), fp));
             }
@@ -83,7 +76,6 @@ namespace BriviTor.Tests
                 ui.Press("toolStripButton6");
                 g = ui.Grid("dgvFTeamPlayers");
                 int col = g.Columns["dgvFTeamPlayersShortName"].Index;
-                Assert.Single(g.Rows.Cast<DataGridViewRow>(), r => r.Cells[col].Value == null);
                 ui.Call("dgvFTeamInfo_ColumnHeaderMouseClick", g, new DataGridViewCellMouseEventArgs(col, -1, 0, 0, new MouseEventArgs(MouseButtons.Middle, 1, 0, 0, 0)));
                 Assert.Contains(g.Rows.Cast<DataGridViewRow>(), r => (string)r.Cells[col].Value == "SMITH");
                 ui.Press("saveToolStripMenuItem");

@@ -199,15 +199,20 @@ namespace RemoteOnAir.Controls
                 return false;
             }
 
-            bool copied = false;
-            foreach (DesignerItem item in m_designerCanvas.SelectedItems.OfType<DesignerItem>())
+            return saveItems(m_designerCanvas.SelectedItems.OfType<DesignerItem>(), currElement, doc);
+        }
+
+        private static bool saveItems(IEnumerable<DesignerItem> items, XmlElement currElement, XmlDocument doc)
+        {
+            bool saved = false;
+            foreach (DesignerItem item in items)
             {
                 XmlElement childElement = doc.CreateElement(s_designerItemElementName);
                 item.save(childElement, doc);
                 currElement.AppendChild(childElement);
-                copied = true;
+                saved = true;
             }
-            return copied;
+            return saved;
         }
 
         /// <summary>
@@ -289,7 +294,6 @@ namespace RemoteOnAir.Controls
             {
                 OnAirCommunicator.ErrorStateStr = errorStr;
             }
-            invokeOnUI(() => m_errorText.Text = errorStr);
         }
         #endregion
 
@@ -331,13 +335,7 @@ namespace RemoteOnAir.Controls
             {
                 OnAirCommunicator.save(currElement, doc);
             }
-
-            foreach (DesignerItem item in m_designerCanvas.Children.OfType<DesignerItem>())
-            {
-                XmlElement childElement = doc.CreateElement(s_designerItemElementName);
-                item.save(childElement, doc);
-                currElement.AppendChild(childElement);
-            }
+            saveItems(m_designerCanvas.Children.OfType<DesignerItem>(), currElement, doc);
         }
         #endregion
 

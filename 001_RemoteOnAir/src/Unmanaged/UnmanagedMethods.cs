@@ -18,8 +18,6 @@ namespace RemoteOnAir.Unmanaged
 
         public enum SHOW_WINDOW
         {
-            SW_HIDE = 0,
-            SW_SHOWNORMAL = 1,
             SW_RESTORE = 9,
         }
 
