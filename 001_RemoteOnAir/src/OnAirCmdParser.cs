@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 
 namespace RemoteOnAir
@@ -420,7 +421,7 @@ namespace RemoteOnAir
                             // failure throws to the outer catch, and the item becomes null.
                             try
                             {
-                                cmdState.m_fadeOut = Double.Parse(fadeStr);
+                                cmdState.m_fadeOut = Double.Parse(fadeStr, NumberStyles.Float);
                             }
                             catch (FormatException)
                             {
@@ -789,7 +790,7 @@ namespace RemoteOnAir
                         // failure throw.
                         try
                         {
-                            cmdState.m_delay = Double.Parse(delayStr);
+                            cmdState.m_delay = Double.Parse(delayStr, NumberStyles.Float);
                         }
                         catch (FormatException)
                         {
@@ -867,7 +868,7 @@ namespace RemoteOnAir
 
                         try
                         {
-                            cmdState.m_delay = Double.Parse(delayStr);
+                            cmdState.m_delay = Double.Parse(delayStr, NumberStyles.Float);
                         }
                         catch (FormatException)
                         {
@@ -882,10 +883,14 @@ namespace RemoteOnAir
                             
                             cmdState.m_delay = Double.Parse(delayStr);
                         }
+
+                        if (currIndex != -1)
+                        {
+                            startIndex = currIndex + 1;
+                        }
                     }
 
-                    // Only pictures carry a file name. startIndex is not advanced past the delay,
-                    // so a bracketed delay stays at the front of the stored name.
+                    // Only pictures carry a file name.
                     if (cmdState.m_videoType == PlayerVideoCmdState.VideoType.Picture)
                     {
                         cmdState.m_fileName = cmd.Substring(startIndex);
@@ -920,7 +925,7 @@ namespace RemoteOnAir
 
                         try
                         {
-                            cmdState.m_delay = Double.Parse(delayStr);
+                            cmdState.m_delay = Double.Parse(delayStr, NumberStyles.Float);
                         }
                         catch (FormatException)
                         {
@@ -934,6 +939,8 @@ namespace RemoteOnAir
                             }
                             cmdState.m_delay = Double.Parse(delayStr);
                         }
+
+                        startIndex = currIndex + 1;
                     }
                     else
                     {
@@ -1083,7 +1090,7 @@ namespace RemoteOnAir
 
                     try
                     {
-                        cmdState.m_delay = Double.Parse(delayStr);
+                        cmdState.m_delay = Double.Parse(delayStr, NumberStyles.Float);
                     }
                     catch (FormatException)
                     {
@@ -1097,6 +1104,8 @@ namespace RemoteOnAir
                         }
                         cmdState.m_delay = Double.Parse(delayStr);
                     }
+
+                    startIndex = currIndex + 1;
                 }
                 else
                 {
@@ -1293,7 +1302,7 @@ namespace RemoteOnAir
 
                         try
                         {
-                            cmdState.m_delay = Double.Parse(delayStr);
+                            cmdState.m_delay = Double.Parse(delayStr, NumberStyles.Float);
                         }
                         catch (FormatException)
                         {
@@ -1307,6 +1316,8 @@ namespace RemoteOnAir
                             }
                             cmdState.m_delay = Double.Parse(delayStr);
                         }
+
+                        startIndex = currIndex + 1;
                     }
                     else
                     {
@@ -1344,7 +1355,7 @@ namespace RemoteOnAir
 
                         try
                         {
-                            cmdState.m_delay = Double.Parse(delayStr);
+                            cmdState.m_delay = Double.Parse(delayStr, NumberStyles.Float);
                         }
                         catch (FormatException)
                         {
@@ -1510,7 +1521,7 @@ namespace RemoteOnAir
 
                     try
                     {
-                        cmdState.m_delay = Double.Parse(delayStr);
+                        cmdState.m_delay = Double.Parse(delayStr, NumberStyles.Float);
                     }
                     catch (FormatException)
                     {
@@ -1732,7 +1743,7 @@ namespace RemoteOnAir
                 if (cmdParts.Length >= 3)
                 {
                     lineNum = Int32.Parse(cmdParts[1]);
-                    peak = Double.Parse(cmdParts[2]);
+                    peak = Double.Parse(cmdParts[2], NumberStyles.Float);
 
                     return true;
                 }

@@ -22,9 +22,11 @@ namespace RemoteOnAir.Tests
             TimeSpan rem = OnAirStringTimeUtil.convert(movie.m_durationTimeStr) - OnAirStringTimeUtil.convert(movie.m_playedTimeStr);
             Assert.Equal("00:00:17", OnAirStringTimeUtil.cutMilliSeconds(rem.ToString()));
 
-            // A quoted name is taken from inside the quotes; a picture's name follows its delay.
+            // A quoted name is taken from inside the quotes; a picture's or fragment's name follows
+            // its delay.
             Assert.Equal("MOVIE.MQF", OnAirCmdParser.parsePlayerVideoCmd("Player.Video 00:00:00.00 00:00:05.00 0 movie 00:00:20.00 \"MOVIE.MQF\"").m_fileName);
             Assert.Equal(@"c:\pic\A.TGA", OnAirCmdParser.parsePlayerVideoCmd(@"Player.Video 00:00:00.00 00:00:05.00 0 picture (00:00:10.00) [0.50] ""c:\pic\A.TGA""").m_fileName);
+            Assert.Equal(@"c:\frag\F.RPM", OnAirCmdParser.parsePlayerVideoCmd(@"Player.Video 00:00:00.00 00:00:05.00 0 rpmfragment (00:00:10.00) [0.50] c:\frag\F.RPM").m_fileName);
 
             // Inputs and defaults light the matching button; the last token is the duration.
             var input = OnAirCmdParser.parsePlayerVideoCmd("Player.Video 00:00:00.00 00:00:05.00 0 video3 00:01:00.00");

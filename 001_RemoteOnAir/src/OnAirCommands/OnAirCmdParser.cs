@@ -109,7 +109,7 @@ namespace RemoteOnAir.OnAirCommands
 
             // NumberFormatInfo.CurrentInfo.NumberDecimalSeparator が使えなかった。
             // 小数点の違いをここで調整する
-            if (!Double.TryParse(str, out result))
+            if (!Double.TryParse(str, NumberStyles.Float, NumberFormatInfo.CurrentInfo, out result))
             {
                 // Parsing first uses the current culture. If that fails, the decimal mark is
                 // swapped and parsing is tried once more. For example, "1.50" under a culture that
@@ -560,7 +560,7 @@ namespace RemoteOnAir.OnAirCommands
                     nextpos = ptbCmdState.m_taskName.IndexOf('"', pos + 1);
                     if (nextpos != -1)
                     {
-                        ptbCmdState.m_taskName = ptbCmdState.m_taskName.Substring(pos + 1, nextpos - 1);
+                        ptbCmdState.m_taskName = ptbCmdState.m_taskName.Substring(pos + 1, nextpos - pos - 1);
                     }
                     else
                     {
@@ -1670,7 +1670,7 @@ namespace RemoteOnAir.OnAirCommands
                     lineNum = int.Parse(arr[1]);
                     // double.Parse uses the current culture, so a "." decimal may fail under a
                     // culture that uses a comma and return false.
-                    peak = double.Parse(arr[2]);
+                    peak = double.Parse(arr[2], NumberStyles.Float);
 
                     return true;
                 }
