@@ -19,6 +19,7 @@ namespace RemoteOnAir
         public int flags;
         [MarshalAs(UnmanagedType.FunctionPtr)] public BrowseCallBackProc callback;
         public IntPtr lparam;
+        public int image;
     }
     /// <summary>
     /// COM IMalloc, the shell allocator; item ID lists returned by the dialog are freed through it.

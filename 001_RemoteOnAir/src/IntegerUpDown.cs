@@ -17,14 +17,15 @@ namespace RemoteOnAir
         public static readonly DependencyProperty MaxLengthProperty =
             DependencyProperty.Register("MaxLength", typeof(Int32), typeof(IntegerUpDown), new PropertyMetadata(0));
         /// <summary>
-        /// The setter writes the inner TextBox directly, but bindings and styles bypass this CLR
-        /// setter, so the length is also reapplied on each keystroke.
+        /// The setter writes the inner TextBox directly once the template has made it, but bindings
+        /// and styles bypass this CLR setter, so the length is also reapplied on each keystroke.
         /// </summary>
         public int MaxLength
         {
             get { return (int)GetValue(MaxLengthProperty); }
             set {
-                this.TextBox.MaxLength = value;
+                if (this.TextBox != null)
+                    this.TextBox.MaxLength = value;
                 SetValue(MaxLengthProperty, value);
             }
         }
@@ -43,8 +44,8 @@ namespace RemoteOnAir
         }
         /// <summary>
         /// A character is rejected when it matches RegExString, so the pattern describes forbidden
-        /// input, not allowed input. An empty pattern matches everything and would block all
-        /// typing.
+        /// input, not allowed input. An empty pattern, which would match everything, blocks
+        /// nothing.
         /// </summary>
         private void IntegerUpDown_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
@@ -55,7 +56,7 @@ namespace RemoteOnAir
                 this.TextBox.MaxLength = this.MaxLength;
             }
             Regex reg = new Regex(RegExString);
-            e.Handled = reg.IsMatch(e.Text);
+            e.Handled = RegExString.Length > 0 && reg.IsMatch(e.Text);
         }
     }
 }

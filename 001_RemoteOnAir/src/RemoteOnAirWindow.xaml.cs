@@ -166,11 +166,12 @@ namespace RemoteOnAir
         ///     設定の保存
         /// </summary>
         /// <param name="fileName">設定ファイルパス</param>
-        private void save(string fileName)
+        private bool save(string fileName)
         {
-            // Only XmlException is caught here; other exceptions from writing the file reach the
-            // caller. On any failure the project name and modified flag are left unchanged, so the
-            // user is still asked to save at close.
+            // Only XmlException is caught here: it is shown in a message box and false is
+            // returned; other exceptions from writing the file reach the caller. On any failure
+            // the project name and modified flag are left unchanged, so the user is still asked to
+            // save at close.
             try
             {
                 //ルートのエレメントを作りドキュメントに追加
@@ -198,9 +199,12 @@ namespace RemoteOnAir
                 MainViewModel.ProjectName = fileName;
                 MainViewModel.Modified = false;
                 MainViewModel.ProjectType = MainViewModel.enumProjectType.Loaded;
+                return true;
             }
-            catch (XmlException)
+            catch (XmlException e)
             {
+                MessageBox.Show(e.Message, Application.Current.MainWindow.Title, MessageBoxButton.OK, MessageBoxImage.Error);
+                return false;
             }
         }
 
@@ -306,9 +310,9 @@ namespace RemoteOnAir
                         //カスタムアイコンファイルの読み込み
                         using (var stream = new System.IO.FileStream(MainViewModel.IconFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read))
                         {
-                            // BitmapCacheOption.None decodes lazily, so the first frame is taken
-                            // inside the using block while the stream is still open.
-                            var decoder = new IconBitmapDecoder(stream, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.None);
+                            // BitmapCacheOption.OnLoad reads the frames here, before the using
+                            // block closes the stream.
+                            var decoder = new IconBitmapDecoder(stream, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.OnLoad);
                             Icon = decoder?.Frames[0];
                         }
                     }
@@ -366,7 +370,11 @@ namespace RemoteOnAir
                 if (result == MessageBoxResult.Yes)
                 {
                     //変更を保存し、それから終了する
-                    save(MainViewModel.ProjectName);
+                    if (!save(MainViewModel.ProjectName))
+                    {
+                        e.Cancel = true;
+                        return;
+                    }
                 }
                 else if (result == MessageBoxResult.Cancel)
                 {//Cancelの場合は終了を中断する
@@ -923,15 +931,14 @@ namespace RemoteOnAir
         private bool internalSaveAs()
         {
             // On OK the file is saved at once; the return value tells callers whether a file was
-            // chosen, and says nothing about whether the save succeeded.
+            // chosen and saved.
             var saveFileDlg = new Microsoft.Win32.SaveFileDialog();
             saveFileDlg.InitialDirectory = RemoteOnAir.Helpers.DirectoryPathHelper.GetInitialDirectory(MainViewModel.ProjectName);
             saveFileDlg.Filter = StringResources.FileDlg_Filter;
             var result = saveFileDlg.ShowDialog();
             if (result.HasValue && result.Value)
             {
-                save(saveFileDlg.FileName);
-                return true;
+                return save(saveFileDlg.FileName);
             }
             return false;
         }
@@ -998,8 +1005,8 @@ namespace RemoteOnAir
         }
 
         /// <summary>
-        /// Returns false when the user cancels the prompt or the Save As dialog; the prompts and
-        /// outcomes are the same as in MainWindow_Closing.
+        /// Returns false when the user cancels the prompt or the Save As dialog, or the save
+        /// fails; the prompts and outcomes are the same as in MainWindow_Closing.
         /// </summary>
         private bool checkModified()
         {
@@ -1030,7 +1037,10 @@ namespace RemoteOnAir
                 if (result == MessageBoxResult.Yes)
                 {
                     //変更を保存
-                    save(MainViewModel.ProjectName);
+                    if (!save(MainViewModel.ProjectName))
+                    {
+                        return false;
+                    }
                 }
                 else if (result == MessageBoxResult.Cancel)
                 {//Cancelの場合は処理を中断する

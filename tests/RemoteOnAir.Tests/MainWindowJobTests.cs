@@ -3,6 +3,7 @@ using System.IO;
 using System.Windows.Input;
 using System.Xml;
 using RemoteOnAir.ShortCuts;
+using RemoteOnAir.ViewModels;
 using Xunit;
 
 namespace RemoteOnAir.Tests
@@ -71,6 +72,25 @@ namespace RemoteOnAir.Tests
 
             Assert.True(mgr.load(doc.DocumentElement.SelectSingleNode("ShortcutMgr") as XmlElement));
             Assert.Empty(mgr.ShortCuts);
+        }
+
+        [Fact]
+        public void ConfigurationSettingsCopyKeepsMagnifications()
+        {
+            var settings = new ConfigurationSettingsViewModel
+            {
+                ConfigurationName = "Studio",
+                IconFileName = "studio.ico",
+                SimpleMagnification = 150,
+                ButtonMagnification = 200
+            };
+
+            var copy = (ConfigurationSettingsViewModel)settings.Clone();
+
+            Assert.Equal("Studio", copy.ConfigurationName);
+            Assert.Equal("studio.ico", copy.IconFileName);
+            Assert.Equal(150, copy.SimpleMagnification);
+            Assert.Equal(200, copy.ButtonMagnification);
         }
     }
 }

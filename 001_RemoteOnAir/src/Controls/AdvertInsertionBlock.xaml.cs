@@ -160,6 +160,7 @@ namespace RemoteOnAir.Controls
                 TimeSpan played = OnAirStringTimeUtil.convert(playedTimeStr);
 
                 TimeSpan totalTimeLeft = duration - played;
+                m_blockTimeTxtBlock.Text = totalTimeLeft.ToString(@"hh\:mm\:ss\.f");
 
                 // The bar shows the remaining share, not the played share. For example, a duration
                 // of 60 s with 15 s played gives 75. A zero duration would divide by zero, so it

@@ -614,10 +614,12 @@ namespace RemoteOnAir.Controls
                 }
                 // Converts the reported crossfade in milliseconds to slider units: 1.0 per second,
                 // 25 per second for PAL frames, 30 per second for NTSC frames. Example: 400 ms in
-                // PAL mode gives 25 * 400 / 1000 = 10 on the slider. Because the slider's
-                // ValueChanged handler runs on this assignment, a changed value is sent back to
-                // the player as a SetBackFade command.
+                // PAL mode gives 25 * 400 / 1000 = 10 on the slider. The slider's ValueChanged
+                // handler is detached for this assignment, so the player's own value (or the one
+                // the slider clamps it to) is not sent back as a SetBackFade command.
+                m_fadeSlider.ValueChanged -= OnFadeSliderValueChanged;
                 m_fadeSlider.Value = muli_1s * time / 1000;
+                m_fadeSlider.ValueChanged += OnFadeSliderValueChanged;
             }
             else if ( cmd.Contains("Player.LineEnabled"))
             {

@@ -228,8 +228,8 @@ namespace RemoteOnAir.Controls
                 }
 
                 // This is the inverse of the conversion in onFromOnAirCmdInternal. PAL example: 10
-                // frames * 1000 / 25 = 400 ms. Setting the slider from a player report also raises
-                // ValueChanged, so each reported fade is sent back to the player.
+                // frames * 1000 / 25 = 400 ms. A player report sets the slider with this handler
+                // detached, so the player's own fade is not sent back to it.
                 OnAirCtrl.onOnAirItemStatusChanged(String.Format("Player.SetBackFade {0}", m_fadeSlider.Value * 1000 / coef));
             }
         }
@@ -296,7 +296,9 @@ namespace RemoteOnAir.Controls
                 // The player reports the fade in milliseconds and the slider shows seconds or
                 // frames. PAL example: 400 ms becomes 25 * 400 / 1000 = 10 frames. An unparsable
                 // value sets the slider to 0 and also reports an error.
+                m_fadeSlider.ValueChanged -= OnFadeSliderValueChanged;
                 m_fadeSlider.Value = coef * fadeVal / 1000.0; //мс
+                m_fadeSlider.ValueChanged += OnFadeSliderValueChanged;
             }
             else if (cmd.Contains("Player.LineEnabled"))
             {

@@ -12,12 +12,12 @@ namespace RemoteOnAir.Controls
     public class OnAirVolumeConverter : IMultiValueConverter
     {
         /// <summary>
-        /// Expects the dB value first and an optional minimum second; with fewer than two values it
-        /// shows "0" instead of reading them.
+        /// Expects the dB value first and an optional minimum second; with fewer than two values,
+        /// or a first value that is not yet a number, it shows "0" instead of reading them.
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            if (values.Length < 2)
+            if (values.Length < 2 || !(values[0] is double))
                 return "0";
 
             // get volume in dB

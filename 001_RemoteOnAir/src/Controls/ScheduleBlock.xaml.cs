@@ -642,6 +642,10 @@ namespace RemoteOnAir.Controls
                         imgInsPos.Visibility = Visibility.Hidden;
                 }
             }
+            // A row whose template is not applied yet, e.g. inside a collapsed block, has no
+            // header to draw into.
+            if (rowPresenter == null)
+                return true;
 
             // Item lines, meaning Empty with a sub-command or Misc, get their cells from the
             // process methods and lose every mode icon. Other block types are drawn as block

@@ -271,9 +271,9 @@ namespace RemoteOnAir.Controls
                 return null;
             foreach(BlockDesc tbd in _blocks)
             {
-                // Stops at the first block whose position+1 reaches the line, so it returns the
-                // block before that one, or null when the first block already qualifies.
-                if (tbd.BlockInfo.BlockPosition + 1 >= line)
+                // Picks the last block starting at or before the line, as
+                // getTreeListViewItemByLine does; null when the line comes before the first block.
+                if (tbd.BlockInfo.BlockPosition > line)
                     break;
                 bd = tbd;
             }
@@ -305,8 +305,10 @@ namespace RemoteOnAir.Controls
                     {
                         _blocks.Remove(bd);
                         // Insert by BlockNumber assumes the list already holds at least that many
-                        // blocks once bd is removed.
+                        // blocks once bd is removed. The view's rows follow the same order.
                         _blocks.Insert(blockInfo.BlockNumber, bd);
+                        _scheduleView.Items.Remove(bd.BlockItem);
+                        _scheduleView.Items.Insert(blockInfo.BlockNumber, bd.BlockItem);
                     }
                     if (blockInfo.BlockLength > bd.BlockInfo.BlockLength)
                     {

@@ -166,7 +166,7 @@ namespace RemoteOnAir.Controls
                         // there the loop below flushes at 4046.
                         if (lastRequest.Length < 4050)
                         {
-                            newFolderReq.AppendFormat("{0}\n", lastRequest);
+                            newFolderReq.Append(lastRequest);
                             FileInfoRequests.RemoveAt(FileInfoRequests.Count - 1);
                         }
                     }
@@ -201,10 +201,17 @@ namespace RemoteOnAir.Controls
                     }
                 }
                 FileInfoRequests.Clear();
+                // The last folder also closes its type's tab update, which removes the tabs not
+                // refreshed in this round.
+                if (TabCtrls.ContainsKey(cmdSate.m_folderType))
+                {
+                    TabCtrls[cmdSate.m_folderType].endTabUpdate();
+                }
             }
 
             // Tracked even when the type has no tab, so the next change of type is still detected.
-            LastFolderType = cmdSate.m_folderType;
+            // It is cleared after the last folder, so the next round begins a new tab update.
+            LastFolderType = cmdSate.m_number == _foldersCount - 1 ? FolderInfoCmdState.FolderType.Unknown : cmdSate.m_folderType;
             return true;
         }
 

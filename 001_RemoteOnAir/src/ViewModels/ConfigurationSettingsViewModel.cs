@@ -99,7 +99,9 @@ namespace RemoteOnAir.ViewModels
             return new ConfigurationSettingsViewModel()
             {
                 ConfigurationName = ConfigurationName,
-                IconFileName = IconFileName
+                IconFileName = IconFileName,
+                SimpleMagnification = SimpleMagnification,
+                ButtonMagnification = ButtonMagnification
             };
         }
         /// <summary>

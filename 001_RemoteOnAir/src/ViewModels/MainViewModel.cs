@@ -337,10 +337,11 @@ namespace RemoteOnAir.ViewModels
                 else
                     try
                     {
-                        using (var stream = new FileStream(fileName, FileMode.Open))
+                        using (var stream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
                         {
-                            // Only the first frame of the .ico file is used.
-                            Icon = new IconBitmapDecoder(stream, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.None)?.Frames[0];
+                            // Only the first frame of the .ico file is used. OnLoad reads it
+                            // before the stream is closed.
+                            Icon = new IconBitmapDecoder(stream, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.OnLoad)?.Frames[0];
                         }
                     }
                     catch
