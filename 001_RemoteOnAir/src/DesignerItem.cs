@@ -215,13 +215,13 @@ namespace RemoteOnAir
 
             this.Content = item;
 
-            // Attributes are parsed with the current culture, matching how save writes them; a
-            // file saved under another decimal separator may fail to parse or give wrong sizes.
-            this.Width = double.Parse(currElement.GetAttribute("Width"));
-            this.Height = double.Parse(currElement.GetAttribute("Height"));
+            // Attributes are parsed with the invariant culture, matching how save writes them, so
+            // a file reads the same under any decimal separator.
+            this.Width = double.Parse(currElement.GetAttribute("Width"), System.Globalization.CultureInfo.InvariantCulture);
+            this.Height = double.Parse(currElement.GetAttribute("Height"), System.Globalization.CultureInfo.InvariantCulture);
 
-            System.Windows.Controls.Canvas.SetTop(this, double.Parse(currElement.GetAttribute("Canvas.Top")));
-            System.Windows.Controls.Canvas.SetLeft(this, double.Parse(currElement.GetAttribute("Canvas.Left")));
+            System.Windows.Controls.Canvas.SetTop(this, double.Parse(currElement.GetAttribute("Canvas.Top"), System.Globalization.CultureInfo.InvariantCulture));
+            System.Windows.Controls.Canvas.SetLeft(this, double.Parse(currElement.GetAttribute("Canvas.Left"), System.Globalization.CultureInfo.InvariantCulture));
 
             // Set before Loaded fires so the stored Width/Height are not replaced by limits taken
             // from the fresh content.
@@ -251,13 +251,13 @@ namespace RemoteOnAir
                 // Only the short type name is stored; load rebuilds the content through
                 // OnAirItemStorage.createItem using this name.
                 currElement.SetAttribute("Name", type.Name);
-                currElement.SetAttribute("Width", this.Width.ToString());
-                currElement.SetAttribute("Height", this.Height.ToString());
+                currElement.SetAttribute("Width", this.Width.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                currElement.SetAttribute("Height", this.Height.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
                 // An item with no Canvas.Top/Left set writes "NaN", which load then parses back as
                 // NaN.
-                currElement.SetAttribute("Canvas.Top", GetValue(System.Windows.Controls.Canvas.TopProperty).ToString());
-                currElement.SetAttribute("Canvas.Left", GetValue(System.Windows.Controls.Canvas.LeftProperty).ToString());
+                currElement.SetAttribute("Canvas.Top", ((double)GetValue(System.Windows.Controls.Canvas.TopProperty)).ToString(System.Globalization.CultureInfo.InvariantCulture));
+                currElement.SetAttribute("Canvas.Left", ((double)GetValue(System.Windows.Controls.Canvas.LeftProperty)).ToString(System.Globalization.CultureInfo.InvariantCulture));
             }
         }
        

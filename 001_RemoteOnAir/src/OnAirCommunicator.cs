@@ -275,6 +275,10 @@ namespace RemoteOnAir
             }
             if (!createNewQueue(onAirInfo.QueueName))
             {
+                if (Marshal.IsComObject(_msConnecton))
+                {
+                    Marshal.ReleaseComObject(_msConnecton);
+                }
                 _msConnecton = null;
                 string s = String.Format(StringResources.Err_Queue_CreationFail, onAirInfo.QueueName);
                 // Sets the text before throwing so that bound UI can show the reason.
@@ -583,8 +587,9 @@ namespace RemoteOnAir
         }
 
         /// <summary>
-        /// Any exception ends the thread quietly; nothing is reported and RunState is left as it
-        /// was.
+        /// Any exception ends the thread. Other than an abort, it is reported as an unknown COM
+        /// error with its HResult as the result code; RunState is left as it was, so a disconnect
+        /// still stops both threads.
         /// </summary>
         private static void onAirUpdateThreadStart(object obj)
         {
@@ -599,8 +604,9 @@ namespace RemoteOnAir
             catch (ThreadAbortException)
             {
             }
-            catch
+            catch (Exception ex)
             {
+                c.communicationErrorHandler(SLMSErrorCode.mcSuccess, ex.HResult);
             }
         }
 
@@ -657,8 +663,9 @@ namespace RemoteOnAir
             catch (ThreadAbortException)
             {
             }
-            catch
+            catch (Exception ex)
             {
+                c.communicationErrorHandler(SLMSErrorCode.mcSuccess, ex.HResult);
             }
         }
 

@@ -73,11 +73,11 @@ namespace RemoteOnAir
             //check if a shortcut is defined
             if ((m_modifier != ModifierKeys.None) && (m_key != Key.None))
             {
-                // The enum lists set flags separated by commas; those become plus signs and
+                // The enum lists set flags separated by ", "; those become plus signs and
                 // Control is shortened to Ctrl before the key name is appended.
                 string key = m_modifier.ToString();
                 key = key.Replace("Control", "Ctrl");
-                key = key.Replace(",", "+");
+                key = key.Replace(", ", "+");
                 return key + "+" + m_key.ToString();
             }
             else if ((m_modifier == ModifierKeys.None) && (m_key != Key.None))

@@ -363,9 +363,9 @@ namespace RemoteOnAir.Controls
 
         public void paste()
         {
-            // The document keeps its root element after a copy whose result was false, so this
-            // child count can be nonzero while CopyPasteBufferEmpty is still true.
-            if (SelectedOnAirCtrl != null && CopyPasteDoc.ChildNodes.Count > 0)
+            // The document keeps its root element after a copy whose result was false, so the
+            // flag, not the child count, tells whether there is anything to paste.
+            if (SelectedOnAirCtrl != null && !CopyPasteBufferEmpty)
             {
                 SelectedOnAirCtrl.paste(CopyPasteDoc.DocumentElement);
             }
@@ -382,10 +382,7 @@ namespace RemoteOnAir.Controls
                 var currElement = CopyPasteDoc.CreateElement("RemoteOnAir_CopyPaste");
                 CopyPasteDoc.AppendChild(currElement);
 
-                if (SelectedOnAirCtrl.copy(currElement, CopyPasteDoc))
-                {
-                    CopyPasteBufferEmpty = false;
-                }
+                CopyPasteBufferEmpty = !SelectedOnAirCtrl.copy(currElement, CopyPasteDoc);
             }
         }
 

@@ -1,5 +1,6 @@
 using RemoteOnAir.Controls;
 using System;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -185,7 +186,7 @@ namespace RemoteOnAir.Designer {
 
         /// <summary>
         /// Returns false for a null element. A missing or unparsable attribute makes double.Parse
-        /// throw. Values are parsed with the current culture, matching how save writes them. The
+        /// throw. Values are parsed with the invariant culture, matching how save writes them. The
         /// block reads its own settings from the child element that save writes; the item joins
         /// the canvas's AttachMgr in Loaded, once it is laid out.
         /// </summary>
@@ -196,10 +197,10 @@ namespace RemoteOnAir.Designer {
             Interfaces.IOnAirItem onAirItem = OnAirItemStorage.createItem(currElement.GetAttribute("Name"));
             Content = onAirItem;
             (onAirItem as Interfaces.IStorable)?.load(currElement[s_contentElementName]);
-            this.Width = double.Parse(currElement.GetAttribute("Width"));
-            this.Height = double.Parse(currElement.GetAttribute("Height"));
-            Canvas.SetTop(this, double.Parse(currElement.GetAttribute("Canvas.Top")));
-            Canvas.SetLeft(this, double.Parse(currElement.GetAttribute("Canvas.Left")));
+            this.Width = double.Parse(currElement.GetAttribute("Width"), CultureInfo.InvariantCulture);
+            this.Height = double.Parse(currElement.GetAttribute("Height"), CultureInfo.InvariantCulture);
+            Canvas.SetTop(this, double.Parse(currElement.GetAttribute("Canvas.Top"), CultureInfo.InvariantCulture));
+            Canvas.SetLeft(this, double.Parse(currElement.GetAttribute("Canvas.Left"), CultureInfo.InvariantCulture));
             AlreadyLoaded = true;
             return true;
         }
@@ -217,10 +218,10 @@ namespace RemoteOnAir.Designer {
             if (Content != null) {
                 Type designerItemContentType = Content.GetType();
                 currElement.SetAttribute("Name", designerItemContentType.Name);
-                currElement.SetAttribute("Width", this.Width.ToString());
-                currElement.SetAttribute("Height", this.Height.ToString());
-                currElement.SetAttribute("Canvas.Top", this.GetValue(Canvas.TopProperty).ToString());
-                currElement.SetAttribute("Canvas.Left", this.GetValue(Canvas.LeftProperty).ToString());
+                currElement.SetAttribute("Width", this.Width.ToString(CultureInfo.InvariantCulture));
+                currElement.SetAttribute("Height", this.Height.ToString(CultureInfo.InvariantCulture));
+                currElement.SetAttribute("Canvas.Top", ((double)this.GetValue(Canvas.TopProperty)).ToString(CultureInfo.InvariantCulture));
+                currElement.SetAttribute("Canvas.Left", ((double)this.GetValue(Canvas.LeftProperty)).ToString(CultureInfo.InvariantCulture));
                 if (Content is Interfaces.IStorable storable) {
                     XmlElement contentElement = doc.CreateElement(s_contentElementName);
                     storable.save(contentElement, doc);

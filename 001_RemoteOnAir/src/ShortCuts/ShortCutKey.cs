@@ -86,7 +86,7 @@ namespace RemoteOnAir.ShortCuts
 		public override string ToString()
 		{
 			if (m_modifier != ModifierKeys.None && m_key != Key.None)
-				return m_modifier.ToString().Replace("Control", "Ctrl").Replace(",", "+") + "+" + m_key.ToString();
+				return m_modifier.ToString().Replace("Control", "Ctrl").Replace(", ", "+") + "+" + m_key.ToString();
 			else
 			if (m_modifier == ModifierKeys.None && m_key != Key.None)
 				return m_key.ToString();
