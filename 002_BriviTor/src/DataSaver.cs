@@ -42,8 +42,10 @@ namespace BriviTor {
 					}
 					xmlTextWriter.WriteEndElement();
 					xmlTextWriter.WriteStartElement("Table");
-					xmlTextWriter.WriteAttributeString("Count", dgv.Rows.Count.ToString());
-					for (int r = 0; r < dgv.Rows.Count; r++) {
+					// The new-row placeholder, always the last row, is left out: restore gets its own.
+					int count = dgv.NewRowIndex < 0 ? dgv.Rows.Count : dgv.NewRowIndex;
+					xmlTextWriter.WriteAttributeString("Count", count.ToString());
+					for (int r = 0; r < count; r++) {
 						xmlTextWriter.WriteStartElement("TR");
 						xmlTextWriter.WriteAttributeString("Index", r.ToString());
 						for (int c = 0; c < dgv.Columns.Count; c++) {

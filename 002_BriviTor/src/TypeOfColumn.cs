@@ -16,7 +16,7 @@ namespace BriviTor {
 			get { return _csvtype == "i" ? typeof(long) : typeof(string); }
 			// A string type keeps "p" if it is already set; any other string becomes "s", and
 			// every non-string type maps to "i".
-			set { if (value.Equals(typeof(string)) && !"sp".Contains(CsvType)) CsvType = "s"; else CsvType = "i"; }
+			set { if (!value.Equals(typeof(string))) CsvType = "i"; else if (!"sp".Contains(CsvType)) CsvType = "s"; }
 		}
 		public string CsvType {
 			get { return _csvtype.Substring(0,1).ToLower(); }
