@@ -750,10 +750,10 @@ namespace BriviTor
                         }
 
                         // корректировка типов
-                        for (int i = 0; (i < csv.FieldCount) && (i < dgv.Columns.Count); i++)
+                        for (int i = 0; (i < csv.FieldCount) && (i + (dgv.Name.EndsWith("TeamPlayers") ? 3 : 1) < dgv.Columns.Count); i++)
                         {
                             // CSV field i lands in column i+3 in player grids and i+1 elsewhere,
-                            // skipping the leading columns.
+                            // skipping the leading columns; fields past the last column are dropped.
                             int col = i + (dgv.Name.EndsWith("TeamPlayers") ? 3 : 1);
 
                             if (dgv.Columns[col].ValueType != null)
@@ -1233,7 +1233,7 @@ namespace BriviTor
                 if (!Directory.Exists(dbDir))
                 {
                     Directory.CreateDirectory(dbDir);
-                    string srcDir = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(dbfile), "CSV");
+                    string srcDir = string.IsNullOrEmpty(dbfile) ? "" : System.IO.Path.Combine(System.IO.Path.GetDirectoryName(dbfile), "CSV");
                     if (!Directory.Exists(srcDir))
                     {
                         srcDir = System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
@@ -1675,7 +1675,7 @@ namespace BriviTor
                         }
                         while (seconds-- > 0);
 
-                        if (seconds == 0) throw new IOException("Can't delete old file.");
+                        if (ready) throw new IOException("Can't delete old file.");
 
                         File.Move(path + ".$$$", path);
 
@@ -2362,10 +2362,10 @@ namespace BriviTor
                             while (reader.Read())
                             {
                                 object[] row = new object[dgvGameEvent.ColumnCount];
+                                reader.GetValues(row);
                                 for (int i = 0; i < row.Length; i++)
                                 {
                                     row[i] = reader[dgvGameEvent.Columns[i].HeaderText];
-                                    reader.GetValues(row);
                                 }
                                 dgvGameEvent.Rows.Add(row);
                             }
@@ -3251,8 +3251,8 @@ namespace BriviTor
         {
             using (ImportJson fj = new ImportJson("", _dbf, BriviTor.Properties.Settings.Default.PathToLog, BriviTor.Properties.Settings.Default.PhotoFolder, "", "", dgvGameInfo, dgvFTeamInfo, dgvSTeamInfo, dgvFTeamPlayers, dgvSTeamPlayers))
             {
-                // Changed follows the dialog result: true on OK, false otherwise.
-                Changed = (fj.ShowDialog(this) == DialogResult.OK);
+                // An accepted import marks the data changed; a cancelled one leaves Changed as it was.
+                if (fj.ShowDialog(this) == DialogResult.OK) Changed = true;
             }
         }
 
@@ -3443,9 +3443,8 @@ namespace BriviTor
             System.Xml.XmlDocument log = new System.Xml.XmlDocument();
             if (File.Exists(FibaLogFile))
             {
-                var fs = new FileStream(FibaLogFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                log.Load(fs);
-                fs.Close();
+                using (var fs = new FileStream(FibaLogFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    log.Load(fs);
 
                 using (SqliteConnection connection = new SqliteConnection($"Version=3, uri=file:{_dbf}"))
                 {

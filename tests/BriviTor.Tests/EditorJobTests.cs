@@ -85,6 +85,21 @@ namespace BriviTor.Tests
         }
 
         [Fact]
+        public void Save_WithNoDatabaseSet_AsksForAFileInAFolderWithoutCsv()
+        {
+            using (var ui = new Ui("nodb"))
+            {
+                ui.Grid("dgvFTeamInfo")["dgvFTeamInfoName", 0].Value = "Lions";
+                Ui.Set(ui.F, "dbfile", "");
+                string db = Path.Combine(ui.Dir, "fresh", "fresh.TitleDB");
+                ui.OnFileDialog(db);
+                ui.Press("saveToolStripMenuItem");
+                Assert.Equal(db, ui.DbFile);
+                Assert.Equal("Lions", ui.Query("SELECT Name FROM Teams ORDER BY ID", db)[0]["Name"]);
+            }
+        }
+
+        [Fact]
         public void SaveAs_ThenOpen_SwitchesBetweenTheFiles()
         {
             using (var ui = new Ui("saveas"))

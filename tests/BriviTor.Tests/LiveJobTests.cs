@@ -192,6 +192,11 @@ namespace BriviTor.Tests
                 Assert.Equal(Path.Combine("photo", "7.png"), Cell(ui, "dgvFTeamPlayers", 7, "Photo"));
                 Assert.Equal("Cid", Cell(ui, "dgvSTeamPlayers", 4, "FirstName"));
                 Assert.True((bool)Ui.Get(ui.F, "Changed"));
+
+                // a cancelled import leaves the edits unsaved
+                ui.OnDialog(f => f is ImportJson, f => f.DialogResult = DialogResult.Cancel);
+                ui.Press("toolStripButton5");
+                Assert.True((bool)Ui.Get(ui.F, "Changed"));
             }
         }
     }

@@ -27,7 +27,8 @@ namespace BriviTor.Tests
 
                 var fp = ui.Grid("dgvFTeamPlayers");
                 string data = Path.Combine(ui.Dir, "data.csv");
-                File.WriteAllText(data, "i:Number,s:FirstName,i:Points<PTS\r\n5,\"two\r\nlines\",x\r\n\r\n6,Bo,7\r\n");
+                // a field past the header's is dropped
+                File.WriteAllText(data, "i:Number,s:FirstName,i:Points<PTS\r\n5,\"two\r\nlines\",x\r\n\r\n6,Bo,7,extra\r\n");
                 Assert.True((bool)ui.Call("ReadCSV", data, fp));
                 Assert.Equal(new[] { "ID", "TeamID", "#", "Number", "FirstName", "Points" }, fp.Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText));
                 Assert.Equal(2, fp.RowCount);
@@ -119,6 +120,15 @@ namespace BriviTor.Tests
                 Assert.Equal(ui.Db, ui.DbFile);
                 Assert.True((bool)Ui.Get(ui.F, "Changed"));
                 Assert.False(File.Exists(ui.Db));
+
+                // an old file that cannot be deleted (a folder here) is reported as such
+                string locked = Path.Combine(ui.Dir, "locked.TitleDB");
+                Directory.CreateDirectory(locked);
+                string text = null;
+                ui.OnDialog(IsMessageBox, f => { text = (string)Ui.Get(f, "msgbox_text"); f.Close(); });
+                Assert.False((bool)ui.Call("SaveDB", locked));
+                ui.WaitFor(() => text != null);
+                Assert.Equal("Can't delete old file.", text);
             }
         }
 
