@@ -1947,13 +1947,16 @@ namespace BriviTor
         /// <param name="e"></param>
         private void Form1_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Clearing DoCircle ends the polling loop. The form then waits up to 500 × 10 ms = 5 s
-            // for the worker to report Stoped.
+            // Clearing DoCircle ends the polling loop, and Abort takes the worker out of its sleep
+            // as the stop button does. The form then waits up to 500 × 10 ms = 5 s for the worker
+            // to report Stoped, running the calls the worker makes into the form meanwhile.
             DoCircle = false;
+            if (thrd != null) thrd.Abort();
             // Ждем завершения потока
             int timer = 500;
             while ((!Stoped) && (timer-- > 0))
             {
+                Application.DoEvents();
                 Thread.Sleep(10);
             }
 
@@ -2837,7 +2840,10 @@ namespace BriviTor
                     // The stream above is opened with FileShare.ReadWrite, so the log can be read
                     // while another program still has it open for writing.
                     var log = new System.Xml.XmlDocument();
-                    log.Load(fs); fs.Close();
+                    // A log caught half-written is read again at its next change.
+                    try { log.Load(fs); }
+                    catch (System.Xml.XmlException) { continue; }
+                    finally { fs.Close(); }
 
                     
 
@@ -2950,8 +2956,9 @@ namespace BriviTor
             // ЦИКЛ ПРОВЕРКИ ОБНОВЛЕНИЙ С ТАЙМАУТОМ
             Stoped = false;
             // Polls the JSON feed once a minute. Only text that differs from the last download is
-            // applied, and the grids are then saved through the normal Save command on the UI
-            // thread. An empty result, which GetKHLFile returns on any error, changes nothing.
+            // applied, each cell written on the UI thread, and the grids are then saved through the
+            // normal Save command there. An empty result, which GetKHLFile returns on any error,
+            // changes nothing.
             try
             {
                 SetLed(1);
@@ -2983,7 +2990,7 @@ namespace BriviTor
                                 string tag = c.Name.Substring(12);
                                 if (dgj[tag] != null)
                                 {
-                                    dgvGameInfo[c.Name, 0].Value = dgj[tag].Value<String>();
+                                    this.Invoke(new Action(() => dgvGameInfo[c.Name, 0].Value = dgj[tag].Value<String>()));
                                 }
                             }
                         }
@@ -2996,7 +3003,7 @@ namespace BriviTor
                                 string tag = c.Name.Substring(13);
                                 if (dgj[tag] != null)
                                 {
-                                    dgvFTeamInfo[c.Name, 0].Value = dgj[tag].Value<String>();    
+                                    this.Invoke(new Action(() => dgvFTeamInfo[c.Name, 0].Value = dgj[tag].Value<String>()));
                                 }
                             }
                         }
@@ -3009,7 +3016,7 @@ namespace BriviTor
                                 string tag = c.Name.Substring(13);
                                 if (dgj[tag] != null)
                                 {
-                                    dgvSTeamInfo[c.Name, 0].Value = dgj[tag].Value<String>();
+                                    this.Invoke(new Action(() => dgvSTeamInfo[c.Name, 0].Value = dgj[tag].Value<String>()));
                                 }
                             }
                         }
@@ -3017,13 +3024,14 @@ namespace BriviTor
                         dgj = dg["players"]["A"];
                         foreach (DataGridViewRow d in dgvFTeamPlayers.Rows)
                         {
-                            // Rows are matched through the dgvFTeamPlayersNumber column; a matched
-                            // row gets its "_json" flag set to "1".
-                            string number = d.Cells["dgvFTeamPlayersNumber"].Value.ToString();
+                            // Rows are matched through the dgvFTeamPlayersNumber column, a row
+                            // without a number matches none; a matched row gets its "_json" flag
+                            // set to "1".
+                            string number = Convert.ToString(d.Cells["dgvFTeamPlayersNumber"].Value);
                             JToken player = dgj[number];
                             if (player != null)
                             {
-                                d.Cells["dgvFTeamPlayers_json"].Value = "1";
+                                this.Invoke(new Action(() => d.Cells["dgvFTeamPlayers_json"].Value = "1"));
                                 foreach (DataGridViewColumn c in dgvFTeamPlayers.Columns)
                                 {
                                     if (c.Name.StartsWith("dgvFTeamPlayers_", StringComparison.CurrentCulture))
@@ -3031,7 +3039,7 @@ namespace BriviTor
                                         string tag = c.Name.Substring(16);
                                         if (player[tag] != null)
                                         {
-                                            d.Cells[c.Name].Value = player[tag].Value<String>();
+                                            this.Invoke(new Action(() => d.Cells[c.Name].Value = player[tag].Value<String>()));
                                         }
                                     }
                                 }
@@ -3041,11 +3049,11 @@ namespace BriviTor
                         dgj = dg["players"]["B"];
                         foreach (DataGridViewRow d in dgvSTeamPlayers.Rows)
                         {
-                            string number = d.Cells["dgvSTeamPlayersNumber"].Value.ToString();
+                            string number = Convert.ToString(d.Cells["dgvSTeamPlayersNumber"].Value);
                             JToken player = dgj[number];
                             if (player != null)
                             {
-                                d.Cells["dgvSTeamPlayers_json"].Value = "1";
+                                this.Invoke(new Action(() => d.Cells["dgvSTeamPlayers_json"].Value = "1"));
                                 foreach (DataGridViewColumn c in dgvSTeamPlayers.Columns)
                                 {
                                     if (c.Name.StartsWith("dgvSTeamPlayers_", StringComparison.CurrentCulture))
@@ -3053,7 +3061,7 @@ namespace BriviTor
                                         string tag = c.Name.Substring(16);
                                         if (player[tag] != null)
                                         {
-                                            d.Cells[c.Name].Value = player[tag].Value<String>();
+                                            this.Invoke(new Action(() => d.Cells[c.Name].Value = player[tag].Value<String>()));
                                         }
                                     }
                                 }

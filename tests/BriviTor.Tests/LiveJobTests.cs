@@ -60,9 +60,12 @@ namespace BriviTor.Tests
             using (var ui = new Ui("fiba", fiba: true))
             {
                 SaveTeams(ui);
-                string log = Write(ui, "log.xml", Log);
+                // the log is caught half-written first, then read again once it is whole
+                string log = Write(ui, "log.xml", Log.Substring(0, Log.Length / 2));
                 ui.OnDialog<SettingFIBA>(d => { d.FileName = log; d.Single = true; });
                 ui.Press("toolStripButton3");
+                Ui.Pump(1000);
+                Write(ui, "log.xml", Log);
                 ui.WaitStopped();
                 Assert.Equal(new object[] { "12", "3", "20" }, ui.Query("SELECT Points FROM Players ORDER BY TeamID, Number").Select(r => r["Points"].ToString()));
                 Assert.Equal("12", Cell(ui, "dgvFTeamPlayers", 7, "Points").ToString());
@@ -95,6 +98,10 @@ namespace BriviTor.Tests
             using (var http = new HttpListener())
             {
                 SaveTeams(ui);
+                ui.Press("addToolStripButton3"); // a player with no number yet
+                bool offThread = false;
+                foreach (var g in new[] { "dgvGameInfo", "dgvFTeamInfo", "dgvSTeamInfo", "dgvFTeamPlayers", "dgvSTeamPlayers" })
+                    ui.Grid(g).CellValueChanged += (s, e) => offThread |= ((Control)s).InvokeRequired;
                 string uri = new Uri(Write(ui, "feed.json", Feed)).AbsoluteUri;
                 if (source == "http")
                 {
@@ -111,8 +118,9 @@ namespace BriviTor.Tests
                 Assert.Equal("1", Cell(ui, "dgvFTeamPlayers", 7, "_assists"));
                 Assert.Equal("1", Cell(ui, "dgvFTeamPlayers", 7, "_json"));
                 Assert.Null(Cell(ui, "dgvFTeamPlayers", 9, "_goals"));
-                Assert.Equal(new object[] { "2", "", "1" }, ui.Query("SELECT _goals FROM Players ORDER BY TeamID, Number").Select(r => r["_goals"]));
+                Assert.Equal(new object[] { "", "2", "", "1" }, ui.Query("SELECT _goals FROM Players ORDER BY TeamID, Number").Select(r => r["_goals"]));
                 Assert.False((bool)Ui.Get(ui.F, "Changed"));
+                Assert.False(offThread, "a cell was written off the UI thread");
             }
         }
 
