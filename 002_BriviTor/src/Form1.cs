@@ -750,11 +750,12 @@ namespace BriviTor
                         }
 
                         // корректировка типов
-                        for (int i = 0; (i < csv.FieldCount) && (i + (dgv.Name.EndsWith("TeamPlayers") ? 3 : 1) < dgv.Columns.Count); i++)
+                        // CSV field i lands in column i+3 in player grids and i+1 elsewhere,
+                        // skipping the leading columns; fields past the last column are dropped.
+                        int first = dgv.Name.EndsWith("TeamPlayers") ? 3 : 1;
+                        for (int i = 0; (i < csv.FieldCount) && (i + first < dgv.Columns.Count); i++)
                         {
-                            // CSV field i lands in column i+3 in player grids and i+1 elsewhere,
-                            // skipping the leading columns; fields past the last column are dropped.
-                            int col = i + (dgv.Name.EndsWith("TeamPlayers") ? 3 : 1);
+                            int col = i + first;
 
                             if (dgv.Columns[col].ValueType != null)
                             {
