@@ -155,7 +155,7 @@ namespace RemoteOnAir.OnAirCommands
                 // Skips the prefix and the space after it. "Shedule.Item" is 12 characters, so
                 // reading starts at index 13. The prefix text is not checked; only its length is
                 // used.
-                int pos = _schCommentPrefix.Length + 1;
+                int pos = _schItemPrefix.Length + 1;
                 int nextpos = cmd.IndexOf(" ", pos);
                 if (nextpos == -1)
                     return null;
@@ -1976,7 +1976,7 @@ namespace RemoteOnAir.OnAirCommands
         /// <summary>
         /// Only the length of this prefix is used, to skip it. The text itself is never compared.
         /// </summary>
-        private const string _schCommentPrefix = "Shedule.Item";
+        private const string _schItemPrefix = "Shedule.Item";
         private const string _playerTitlePrefix = "Player.Title";
         private const string _playerSoundPrefix = "Player.Sound";
         private const string _playerPausePrefix = "Player.Pause";
