@@ -147,7 +147,7 @@ namespace RemoteOnAir.OnAirCommands
                 string operator_str = "wait operator 0";
                 string follow_str = "wait follow 0";
                 string time_str = "wait time";
-                string commnet_str = "comment";
+                string comment_str = "comment";
 
 
                 schCmdState = new ScheduleCmdState();
@@ -418,14 +418,14 @@ namespace RemoteOnAir.OnAirCommands
                         }
                     }
                     // comment
-                    else if ((idx = cmd.IndexOf(commnet_str)) != -1)
+                    else if ((idx = cmd.IndexOf(comment_str)) != -1)
                     {
 
                         // The +2 skips the space after "comment" and one more character before the
                         // comment text starts.
                         schCmdState.m_commentCmdState = new PlayerCommentCmdState();
                         // コメント
-                        schCmdState.m_commentCmdState.m_comment = cmd.Substring(idx + commnet_str.Length + 2);
+                        schCmdState.m_commentCmdState.m_comment = cmd.Substring(idx + comment_str.Length + 2);
                     }
 
                     else
