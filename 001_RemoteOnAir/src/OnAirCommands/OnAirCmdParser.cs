@@ -221,17 +221,11 @@ namespace RemoteOnAir.OnAirCommands
                 nextpos = cmd.IndexOf(" ", pos);
                 if (nextpos == -1)
                 {
-                    string streEmpty = cmd.Substring(pos);
-                    int cmp = string.Compare(streEmpty, "pauseAllFinish", true);
-                    if(cmp != 0)
+                    if(string.Compare(cmd.Substring(pos), "pauseAllFinish", true) != 0)
                     {
                         schCmdState.m_blockType = ScheduleCmdState.BlockType.Empty;
                         return schCmdState;
                     }
-                }
-                else
-                {
-                    string tmp = cmd.Substring(pos, nextpos - pos);
                 }
 
 
@@ -1643,11 +1637,10 @@ namespace RemoteOnAir.OnAirCommands
         {
             // Sent on a fixed cycle. Returns the text after the prefix, or null if the line is the
             // prefix alone.
-            String playerpre = _playerTimePrefix;
-            if (playerpre == cmd) return null;
+            if (_playerTimePrefix == cmd) return null;
 
             // The result keeps the space that follows the prefix, for example " 00010:15.04".
-            return cmd.Substring(playerpre.Length);
+            return cmd.Substring(_playerTimePrefix.Length);
         }
 
         /// <summary>
