@@ -929,7 +929,7 @@ namespace RemoteOnAir.OnAirCommands
         static public PlayerTitleCmdState parsePlayerTitleCmd(string cmd)
         {
             // Expects "Player.Title start played wait type ...". The played time may be stretched
-            // while a button is held, as the existing note says.
+            // while a button is held.
             PlayerTitleCmdState ptCmdState = null;
 
             try
