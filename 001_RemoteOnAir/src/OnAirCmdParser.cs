@@ -1954,16 +1954,16 @@ namespace RemoteOnAir
                 startIndex = currIndex + 1;
 
                 string fileXmlStr = cmd.Substring(startIndex);
-                System.Xml.XmlDocument фileXmlDoc = new System.Xml.XmlDocument();
+                System.Xml.XmlDocument fileXmlDoc = new System.Xml.XmlDocument();
                 // With no resolver set, external entities and DTDs named in the server's XML are
                 // not fetched while loading.
-                фileXmlDoc.XmlResolver = null;
-                фileXmlDoc.LoadXml(fileXmlStr);
+                fileXmlDoc.XmlResolver = null;
+                fileXmlDoc.LoadXml(fileXmlStr);
 
                 // GetAttribute returns an empty string for a missing attribute, so a file without
                 // "fullname" gets an empty name instead of failing.
-                cmdState.m_fileName = фileXmlDoc.DocumentElement.GetAttribute("fullname");
-                string typeName = фileXmlDoc.DocumentElement.GetAttribute("type");
+                cmdState.m_fileName = fileXmlDoc.DocumentElement.GetAttribute("fullname");
+                string typeName = fileXmlDoc.DocumentElement.GetAttribute("type");
                 // File kinds use singular names, mapped onto the plural folder kinds. Here the
                 // schedule type is spelled "Shedule".
                 if (String.Compare("Shedule", typeName, ignoreCase: true) == 0)
