@@ -133,9 +133,9 @@ namespace RemoteOnAir
             try
             {
                 cmdState = new ScheduleExCmdState();
-                string blockInfoToken = "Shedule.ItemEx";
+                string scheduleItemToken = "Shedule.ItemEx";
                 // The token is 14 characters long, so reading starts at index 15.
-                int startIndex = blockInfoToken.Length + 1;
+                int startIndex = scheduleItemToken.Length + 1;
 
                 //m_scheduleNumber
                 int currIndex = cmd.IndexOf(" ", startIndex);
@@ -231,9 +231,9 @@ namespace RemoteOnAir
             try
             {
                 cmdState = new ScheduleCmdState();
-                string blockInfoToken = "Shedule.Item";
+                string scheduleItemToken = "Shedule.Item";
                 // The token is 12 characters long, so reading starts at index 13.
-                int startIndex = blockInfoToken.Length + 1;
+                int startIndex = scheduleItemToken.Length + 1;
 
                 //m_scheduleNumber
                 int currIndex = cmd.IndexOf(" ", startIndex);
