@@ -1723,9 +1723,7 @@ namespace RemoteOnAir
                 return null;
             }
 
-            string playerTime = cmd.Substring(cmdToken.Length);
-
-            return playerTime;
+            return cmd.Substring(cmdToken.Length);
         }
 
         /// <summary>
