@@ -35,7 +35,7 @@ namespace RemoteOnAir.Controls
         protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e)
         {
             /////////////////SetEditPosition
-            if (e.OriginalSource is ScheduleBorderSpecial1)
+            if (e.OriginalSource is ScheduleEditPosBorder)
             {
                 TreeListViewItem tlvi = VisualTreeOperationHelper.FindVisualParent<TreeListViewItem, TreeListViewItem>(e.OriginalSource as DependencyObject);
                 if (tlvi != null && OnAirCtrl != null)
@@ -45,7 +45,7 @@ namespace RemoteOnAir.Controls
                         tlvi.ParentBlockDesc.BlockInfo.BlockPosition + tlvi.LineInBlock + 1));
                 }
             }
-            else if(e.OriginalSource is ScheduleBorderSpecial2)
+            else if(e.OriginalSource is ScheduleRunPosBorder)
             {
                 TreeListViewItem tlvi = VisualTreeOperationHelper.FindVisualParent<TreeListViewItem, TreeListViewItem>(e.OriginalSource as DependencyObject);
                 if (tlvi != null && OnAirCtrl != null)

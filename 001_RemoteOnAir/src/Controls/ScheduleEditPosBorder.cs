@@ -5,9 +5,9 @@ namespace RemoteOnAir.Controls
     /// <summary>
     /// An empty Border subclass. Its distinct type lets implicit styles target it.
     /// </summary>
-    public class ScheduleBorderSpecial2 : Border
+    public class ScheduleEditPosBorder : Border
     {
-        public ScheduleBorderSpecial2()
+        public ScheduleEditPosBorder()
         {
         }
     }

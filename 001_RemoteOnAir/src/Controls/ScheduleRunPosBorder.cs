@@ -5,9 +5,9 @@ namespace RemoteOnAir.Controls
     /// <summary>
     /// An empty Border subclass. Its distinct type lets implicit styles target it.
     /// </summary>
-    public class ScheduleBorderSpecial1 : Border
+    public class ScheduleRunPosBorder : Border
     {
-        public ScheduleBorderSpecial1()
+        public ScheduleRunPosBorder()
         {
         }
     }
