@@ -38,8 +38,7 @@ namespace RemoteOnAir.Controls
         /// <summary>
         /// Column positions inside both gvcc0 and gvcc1, so both schedule views must keep this
         /// column order. If columns are reordered in XAML, these values must change with them. The
-        /// row code also uses bare indices: 0 run marker, 1 mode icons and error text, 9 name, 10
-        /// insert marker.
+        /// row code also uses bare indices: 0 run marker, 9 name, 10 insert marker.
         /// </summary>
         private static readonly int s_blockInd = 1;
         private static readonly int s_startInd = 2;
@@ -516,8 +515,8 @@ namespace RemoteOnAir.Controls
                     imgRunPos.Visibility = Visibility.Hidden;
 
                 // StartTime
-                cp = VisualTreeHelper.GetChild(rowPresenter, 2) as ContentPresenter;
-                TextBox tbStartTime = rowPresenter.Columns[2].CellTemplate.FindName("StartTimeBox", cp) as TextBox;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_startInd) as ContentPresenter;
+                TextBox tbStartTime = rowPresenter.Columns[s_startInd].CellTemplate.FindName("StartTimeBox", cp) as TextBox;
                 if (tbStartTime != null)
                 {
                     tbStartTime.Text = cmdState.m_startTime;
@@ -525,8 +524,8 @@ namespace RemoteOnAir.Controls
                 }
 
                 // Error
-                cp = VisualTreeHelper.GetChild(rowPresenter, 1) as ContentPresenter;
-                TextBlock tbError = rowPresenter.Columns[1].CellTemplate.FindName("ErrorBlock", cp) as TextBlock;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_blockInd) as ContentPresenter;
+                TextBlock tbError = rowPresenter.Columns[s_blockInd].CellTemplate.FindName("ErrorBlock", cp) as TextBlock;
                 if (tbError != null)
                     tbError.Visibility = Visibility.Hidden;
 
@@ -597,8 +596,8 @@ namespace RemoteOnAir.Controls
                     imgRunPos.Visibility = Visibility.Hidden;
 
                 // StartTime
-                cp = VisualTreeHelper.GetChild(rowPresenter, 2) as ContentPresenter;
-                TextBox tbStartTime = rowPresenter.Columns[2].CellTemplate.FindName("StartTimeBox", cp) as TextBox;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_startInd) as ContentPresenter;
+                TextBox tbStartTime = rowPresenter.Columns[s_startInd].CellTemplate.FindName("StartTimeBox", cp) as TextBox;
                 if (tbStartTime != null)
                 {
                     tbStartTime.Text = cmdState.m_startTime;
@@ -608,28 +607,28 @@ namespace RemoteOnAir.Controls
                 }
 
                 // LogoState
-                cp = VisualTreeHelper.GetChild(rowPresenter, 6) as ContentPresenter;
-                Image logoOn = rowPresenter.Columns[6].CellTemplate.FindName("OnLogoImg", cp) as Image;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_logoInd) as ContentPresenter;
+                Image logoOn = rowPresenter.Columns[s_logoInd].CellTemplate.FindName("OnLogoImg", cp) as Image;
                 // m_logo 2 shows the "on" image and 1 the "off" image; any other value shows
                 // neither.
                 if (logoOn != null)
                     logoOn.Visibility = cmdState.m_logo == 2 ? Visibility.Visible : Visibility.Hidden;
-                Image logoOff = rowPresenter.Columns[6].CellTemplate.FindName("OffLogoImg", cp) as Image;
+                Image logoOff = rowPresenter.Columns[s_logoInd].CellTemplate.FindName("OffLogoImg", cp) as Image;
                 if (logoOff != null)
                     logoOff.Visibility = cmdState.m_logo == 1 ? Visibility.Visible : Visibility.Hidden;
 
                 // TitleState
-                cp = VisualTreeHelper.GetChild(rowPresenter, 7) as ContentPresenter;
-                Image titleOn = rowPresenter.Columns[7].CellTemplate.FindName("OnTitleImg", cp) as Image;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_titlesInd) as ContentPresenter;
+                Image titleOn = rowPresenter.Columns[s_titlesInd].CellTemplate.FindName("OnTitleImg", cp) as Image;
                 if (titleOn != null)
                     titleOn.Visibility = cmdState.m_title == 2 ? Visibility.Visible : Visibility.Hidden;
-                Image titleOff = rowPresenter.Columns[7].CellTemplate.FindName("OffTitleImg", cp) as Image;
+                Image titleOff = rowPresenter.Columns[s_titlesInd].CellTemplate.FindName("OffTitleImg", cp) as Image;
                 if (titleOff != null)
                     titleOff.Visibility = cmdState.m_title == 1 ? Visibility.Visible : Visibility.Hidden;
 
                 // Error
-                cp = VisualTreeHelper.GetChild(rowPresenter, 1) as ContentPresenter;
-                TextBlock tbError = rowPresenter.Columns[1].CellTemplate.FindName("ErrorBlock", cp) as TextBlock;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_blockInd) as ContentPresenter;
+                TextBlock tbError = rowPresenter.Columns[s_blockInd].CellTemplate.FindName("ErrorBlock", cp) as TextBlock;
                 if (tbError != null)
                     tbError.Visibility = Visibility.Hidden;
 
@@ -670,17 +669,17 @@ namespace RemoteOnAir.Controls
                     processMiscCmd(cmdState);
                 }
 
-                ContentPresenter cp = VisualTreeHelper.GetChild(rowPresenter, 1) as ContentPresenter;
-                Image imgFollow = rowPresenter.Columns[1].CellTemplate.FindName("FollowImg", cp) as Image;
+                ContentPresenter cp = VisualTreeHelper.GetChild(rowPresenter, s_blockInd) as ContentPresenter;
+                Image imgFollow = rowPresenter.Columns[s_blockInd].CellTemplate.FindName("FollowImg", cp) as Image;
                 if (imgFollow != null)
                     imgFollow.Visibility = Visibility.Hidden;
-                Image imgOperator = rowPresenter.Columns[1].CellTemplate.FindName("OperatorImg", cp) as Image;
+                Image imgOperator = rowPresenter.Columns[s_blockInd].CellTemplate.FindName("OperatorImg", cp) as Image;
                 if (imgOperator != null)
                     imgOperator.Visibility = Visibility.Hidden;
-                Image imgTime = rowPresenter.Columns[1].CellTemplate.FindName("TimeImg", cp) as Image;
+                Image imgTime = rowPresenter.Columns[s_blockInd].CellTemplate.FindName("TimeImg", cp) as Image;
                 if (imgTime != null)
                     imgTime.Visibility = Visibility.Hidden;
-                Image imgTimeActive = rowPresenter.Columns[1].CellTemplate.FindName("TimeActiveImg", cp) as Image;
+                Image imgTimeActive = rowPresenter.Columns[s_blockInd].CellTemplate.FindName("TimeActiveImg", cp) as Image;
                 if (imgTimeActive != null)
                     imgTimeActive.Visibility = Visibility.Hidden;
             }
@@ -692,25 +691,25 @@ namespace RemoteOnAir.Controls
                 }
 
                 // Режим
-                ContentPresenter cp = VisualTreeHelper.GetChild(rowPresenter, 1) as ContentPresenter;
+                ContentPresenter cp = VisualTreeHelper.GetChild(rowPresenter, s_blockInd) as ContentPresenter;
                 // Exactly one mode icon is shown, the one matching the block type: Follow,
                 // Operator, Time or TimeActive.
-                Image imgFollow = rowPresenter.Columns[1].CellTemplate.FindName("FollowImg", cp) as Image;
+                Image imgFollow = rowPresenter.Columns[s_blockInd].CellTemplate.FindName("FollowImg", cp) as Image;
                 if (imgFollow != null)
                     imgFollow.Visibility = cmdState.m_blockType == ScheduleCmdState.BlockType.Follow ? Visibility.Visible : Visibility.Hidden;
-                Image imgOperator = rowPresenter.Columns[1].CellTemplate.FindName("OperatorImg", cp) as Image;
+                Image imgOperator = rowPresenter.Columns[s_blockInd].CellTemplate.FindName("OperatorImg", cp) as Image;
                 if (imgOperator != null)
                     imgOperator.Visibility = cmdState.m_blockType == ScheduleCmdState.BlockType.Operator ? Visibility.Visible : Visibility.Hidden;
-                Image imgTime = rowPresenter.Columns[1].CellTemplate.FindName("TimeImg", cp) as Image;
+                Image imgTime = rowPresenter.Columns[s_blockInd].CellTemplate.FindName("TimeImg", cp) as Image;
                 if (imgTime != null)
                     imgTime.Visibility = cmdState.m_blockType == ScheduleCmdState.BlockType.Time ? Visibility.Visible : Visibility.Hidden;
-                Image imgTimeActive = rowPresenter.Columns[1].CellTemplate.FindName("TimeActiveImg", cp) as Image;
+                Image imgTimeActive = rowPresenter.Columns[s_blockInd].CellTemplate.FindName("TimeActiveImg", cp) as Image;
                 if (imgTimeActive != null)
                     imgTimeActive.Visibility = cmdState.m_blockType == ScheduleCmdState.BlockType.TimeActive ? Visibility.Visible : Visibility.Hidden;
 
                 // StartTime
-                cp = VisualTreeHelper.GetChild(rowPresenter, 2) as ContentPresenter;
-                TextBox tbStartTime = rowPresenter.Columns[2].CellTemplate.FindName("StartTimeBox", cp) as TextBox;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_startInd) as ContentPresenter;
+                TextBox tbStartTime = rowPresenter.Columns[s_startInd].CellTemplate.FindName("StartTimeBox", cp) as TextBox;
                 if (tbStartTime != null)
                 {
                     tbStartTime.Text = cmdState.m_startTime;
@@ -718,26 +717,26 @@ namespace RemoteOnAir.Controls
                 }
 
                 // Wait
-                cp = VisualTreeHelper.GetChild(rowPresenter, 3) as ContentPresenter;
-                Image imgWait = rowPresenter.Columns[3].CellTemplate.FindName("WaitImg", cp) as Image;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_simultaneouslyInd) as ContentPresenter;
+                Image imgWait = rowPresenter.Columns[s_simultaneouslyInd].CellTemplate.FindName("WaitImg", cp) as Image;
                 if (imgWait != null)
                     imgWait.Visibility = (cmdState.m_blockType == ScheduleCmdState.BlockType.Time || cmdState.m_blockType == ScheduleCmdState.BlockType.TimeActive) ? Visibility.Visible : Visibility.Hidden;
 
                 // Length
-                cp = VisualTreeHelper.GetChild(rowPresenter, 4) as ContentPresenter;
-                FixedSizeTextBlock tbLength = rowPresenter.Columns[4].CellTemplate.FindName("LengthBlock", cp) as FixedSizeTextBlock;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_lengthInd) as ContentPresenter;
+                FixedSizeTextBlock tbLength = rowPresenter.Columns[s_lengthInd].CellTemplate.FindName("LengthBlock", cp) as FixedSizeTextBlock;
                 // A block row starts with no length text and an empty progress bar.
                 // updateBlockItem fills the bar from Player.Block replies.
                 if (tbLength != null)
                     tbLength.TB.Text = string.Empty;
-                cp = VisualTreeHelper.GetChild(rowPresenter, 4) as ContentPresenter;
-                ProgressBar progressBar = rowPresenter.Columns[4].CellTemplate.FindName("CmdProgressBar", cp) as ProgressBar;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_lengthInd) as ContentPresenter;
+                ProgressBar progressBar = rowPresenter.Columns[s_lengthInd].CellTemplate.FindName("CmdProgressBar", cp) as ProgressBar;
                 if (progressBar != null)
                     progressBar.Value = 0;
 
                 // Transition
-                cp = VisualTreeHelper.GetChild(rowPresenter, 5) as ContentPresenter;
-                tbLength = rowPresenter.Columns[5].CellTemplate.FindName("TransitionBlock", cp) as FixedSizeTextBlock;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_transitionInd) as ContentPresenter;
+                tbLength = rowPresenter.Columns[s_transitionInd].CellTemplate.FindName("TransitionBlock", cp) as FixedSizeTextBlock;
                 if (tbLength != null)
                 {
                     // Only Time and TimeActive blocks show their fade-out in the Transition
@@ -746,8 +745,8 @@ namespace RemoteOnAir.Controls
                 }
 
                 // ItemType
-                cp = VisualTreeHelper.GetChild(rowPresenter, 8) as ContentPresenter;
-                Image imgItemType = rowPresenter.Columns[8].CellTemplate.FindName("TypeImg", cp) as Image;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_itemTypeInd) as ContentPresenter;
+                Image imgItemType = rowPresenter.Columns[s_itemTypeInd].CellTemplate.FindName("TypeImg", cp) as Image;
                 if (imgItemType != null)
                     imgItemType.Visibility = Visibility.Hidden;
 
@@ -913,7 +912,7 @@ namespace RemoteOnAir.Controls
         private void ShowErrorAtStateColumn(int scheduleNum)
         {
             GridViewColumnCollection stateColumns = FindResource(scheduleNum == 0 ? "gvcc0" : "gvcc1") as GridViewColumnCollection;
-            var stateHeader = stateColumns[1].Header as Grid;
+            var stateHeader = stateColumns[s_blockInd].Header as Grid;
 
             bool bError = Schedules[scheduleNum].HasErrors();
             foreach (var child in stateHeader.Children)
@@ -940,8 +939,8 @@ namespace RemoteOnAir.Controls
                             continue;
 
                         // StartTime
-                        ContentPresenter cp = VisualTreeHelper.GetChild(rowPresenter, 2) as ContentPresenter;
-                        TextBox tbStartTime = rowPresenter.Columns[2].CellTemplate.FindName("StartTimeBox", cp) as TextBox;
+                        ContentPresenter cp = VisualTreeHelper.GetChild(rowPresenter, s_startInd) as ContentPresenter;
+                        TextBox tbStartTime = rowPresenter.Columns[s_startInd].CellTemplate.FindName("StartTimeBox", cp) as TextBox;
                         if (tbStartTime != null)
                         {
                             tbStartTime.Text = string.Empty;
@@ -995,22 +994,22 @@ namespace RemoteOnAir.Controls
                     return;
 
                 // Wait
-                ContentPresenter cp = VisualTreeHelper.GetChild(rowPresenter, 3) as ContentPresenter;
-                Image imgWait = rowPresenter.Columns[3].CellTemplate.FindName("WaitImg", cp) as Image;
+                ContentPresenter cp = VisualTreeHelper.GetChild(rowPresenter, s_simultaneouslyInd) as ContentPresenter;
+                Image imgWait = rowPresenter.Columns[s_simultaneouslyInd].CellTemplate.FindName("WaitImg", cp) as Image;
                 if (imgWait != null)
                     imgWait.Visibility = cmdState.m_titleCmdState.m_bCurrWaitState ? Visibility.Visible : Visibility.Hidden;
 
                 // Length
-                cp = VisualTreeHelper.GetChild(rowPresenter, 4) as ContentPresenter;
-                FixedSizeTextBlock sizeTextBlock = rowPresenter.Columns[4].CellTemplate.FindName("LengthBlock", cp) as FixedSizeTextBlock;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_lengthInd) as ContentPresenter;
+                FixedSizeTextBlock sizeTextBlock = rowPresenter.Columns[s_lengthInd].CellTemplate.FindName("LengthBlock", cp) as FixedSizeTextBlock;
                 if (sizeTextBlock != null)
                 {
                     sizeTextBlock.TB.Text = cmdState.m_titleCmdState.m_durationTimeStr;
                 }
 
                 // Transition
-                cp = VisualTreeHelper.GetChild(rowPresenter, 5) as ContentPresenter;
-                sizeTextBlock = rowPresenter.Columns[5].CellTemplate.FindName("TransitionBlock", cp) as FixedSizeTextBlock;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_transitionInd) as ContentPresenter;
+                sizeTextBlock = rowPresenter.Columns[s_transitionInd].CellTemplate.FindName("TransitionBlock", cp) as FixedSizeTextBlock;
                 if (sizeTextBlock != null)
                     sizeTextBlock.TB.Text = getTimecodeString(cmdState.m_titleCmdState.m_delay);
 
@@ -1025,8 +1024,8 @@ namespace RemoteOnAir.Controls
                 else if (cmdState.m_titleCmdState.m_titleType == PlayerTitleCmdState.TitleType.Script)
                     imgBitmap = BitmapResources.Bitmap_TScript;
 
-                cp = VisualTreeHelper.GetChild(rowPresenter, 8) as ContentPresenter;
-                Image imgItemType = rowPresenter.Columns[8].CellTemplate.FindName("TypeImg", cp) as Image;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_itemTypeInd) as ContentPresenter;
+                Image imgItemType = rowPresenter.Columns[s_itemTypeInd].CellTemplate.FindName("TypeImg", cp) as Image;
                 if (imgItemType != null)
                 {
                     if (imgBitmap != null)
@@ -1070,14 +1069,14 @@ namespace RemoteOnAir.Controls
                     return;
 
                 // Wait
-                ContentPresenter cp = VisualTreeHelper.GetChild(rowPresenter, 3) as ContentPresenter;
-                Image imgWait = rowPresenter.Columns[3].CellTemplate.FindName("WaitImg", cp) as Image;
+                ContentPresenter cp = VisualTreeHelper.GetChild(rowPresenter, s_simultaneouslyInd) as ContentPresenter;
+                Image imgWait = rowPresenter.Columns[s_simultaneouslyInd].CellTemplate.FindName("WaitImg", cp) as Image;
                 if (imgWait != null)
                     imgWait.Visibility = cmdState.m_soundCmdState.m_bCurrWaitState ? Visibility.Visible : Visibility.Hidden;
 
                 // Length
-                cp = VisualTreeHelper.GetChild(rowPresenter, 4) as ContentPresenter;
-                FixedSizeTextBlock sizeTextBlock = rowPresenter.Columns[4].CellTemplate.FindName("LengthBlock", cp) as FixedSizeTextBlock;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_lengthInd) as ContentPresenter;
+                FixedSizeTextBlock sizeTextBlock = rowPresenter.Columns[s_lengthInd].CellTemplate.FindName("LengthBlock", cp) as FixedSizeTextBlock;
                 if (sizeTextBlock != null)
                 {
                     // A duration of "0" is shown as a blank cell.
@@ -1085,8 +1084,8 @@ namespace RemoteOnAir.Controls
                 }
 
                 // Transition
-                cp = VisualTreeHelper.GetChild(rowPresenter, 5) as ContentPresenter;
-                sizeTextBlock = rowPresenter.Columns[5].CellTemplate.FindName("TransitionBlock", cp) as FixedSizeTextBlock;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_transitionInd) as ContentPresenter;
+                sizeTextBlock = rowPresenter.Columns[s_transitionInd].CellTemplate.FindName("TransitionBlock", cp) as FixedSizeTextBlock;
                 if (sizeTextBlock != null)
                     sizeTextBlock.TB.Text = getTimecodeString(cmdState.m_soundCmdState.m_delay);
 
@@ -1101,8 +1100,8 @@ namespace RemoteOnAir.Controls
                 else if (cmdState.m_soundCmdState.m_soundType == PlayerSoundCmdState.SoundType.Off)
                     imgBitmap = BitmapResources.Bitmap_NoWav;
 
-                cp = VisualTreeHelper.GetChild(rowPresenter, 8) as ContentPresenter;
-                Image imgItemType = rowPresenter.Columns[8].CellTemplate.FindName("TypeImg", cp) as Image;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_itemTypeInd) as ContentPresenter;
+                Image imgItemType = rowPresenter.Columns[s_itemTypeInd].CellTemplate.FindName("TypeImg", cp) as Image;
                 if (imgItemType != null)
                 {
                     if (imgBitmap != null)
@@ -1145,22 +1144,22 @@ namespace RemoteOnAir.Controls
                     return;
 
                 // Wait
-                ContentPresenter cp = VisualTreeHelper.GetChild(rowPresenter, 3) as ContentPresenter;
-                Image imgWait = rowPresenter.Columns[3].CellTemplate.FindName("WaitImg", cp) as Image;
+                ContentPresenter cp = VisualTreeHelper.GetChild(rowPresenter, s_simultaneouslyInd) as ContentPresenter;
+                Image imgWait = rowPresenter.Columns[s_simultaneouslyInd].CellTemplate.FindName("WaitImg", cp) as Image;
                 if (imgWait != null)
                     imgWait.Visibility = cmdState.m_pauseCmdState.m_bCurrWaitState ? Visibility.Visible : Visibility.Hidden;
 
                 // Length
-                cp = VisualTreeHelper.GetChild(rowPresenter, 4) as ContentPresenter;
-                FixedSizeTextBlock sizeTextBlock = rowPresenter.Columns[4].CellTemplate.FindName("LengthBlock", cp) as FixedSizeTextBlock;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_lengthInd) as ContentPresenter;
+                FixedSizeTextBlock sizeTextBlock = rowPresenter.Columns[s_lengthInd].CellTemplate.FindName("LengthBlock", cp) as FixedSizeTextBlock;
                 if (sizeTextBlock != null)
                 {
                     sizeTextBlock.TB.Text = cmdState.m_pauseCmdState.m_durationTimeStr;
                 }
 
                 // Transition
-                cp = VisualTreeHelper.GetChild(rowPresenter, 5) as ContentPresenter;
-                sizeTextBlock = rowPresenter.Columns[5].CellTemplate.FindName("TransitionBlock", cp) as FixedSizeTextBlock;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_transitionInd) as ContentPresenter;
+                sizeTextBlock = rowPresenter.Columns[s_transitionInd].CellTemplate.FindName("TransitionBlock", cp) as FixedSizeTextBlock;
                 if (sizeTextBlock != null)
                     sizeTextBlock.TB.Text = getTimecodeString(cmdState.m_pauseCmdState.m_delay);
 
@@ -1209,8 +1208,8 @@ namespace RemoteOnAir.Controls
                 else if (cmdState.m_pauseCmdState.m_pauseType == PlayerPauseCmdState.PauseType.Markstop)
                     imgBitmap = BitmapResources.Bitmap_MarkStop;
 
-                cp = VisualTreeHelper.GetChild(rowPresenter, 8) as ContentPresenter;
-                Image imgItemType = rowPresenter.Columns[8].CellTemplate.FindName("TypeImg", cp) as Image;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_itemTypeInd) as ContentPresenter;
+                Image imgItemType = rowPresenter.Columns[s_itemTypeInd].CellTemplate.FindName("TypeImg", cp) as Image;
                 if (imgItemType != null)
                 {
                     if (imgBitmap != null)
@@ -1264,8 +1263,8 @@ namespace RemoteOnAir.Controls
 
                 // ItemType
                 BitmapImage imgBitmap = BitmapResources.Bitmap_Comment;
-                ContentPresenter cp = VisualTreeHelper.GetChild(rowPresenter, 8) as ContentPresenter;
-                Image imgItemType = rowPresenter.Columns[8].CellTemplate.FindName("TypeImg", cp) as Image;
+                ContentPresenter cp = VisualTreeHelper.GetChild(rowPresenter, s_itemTypeInd) as ContentPresenter;
+                Image imgItemType = rowPresenter.Columns[s_itemTypeInd].CellTemplate.FindName("TypeImg", cp) as Image;
                 if (imgItemType != null)
                 {
                     if (imgBitmap != null)
@@ -1307,22 +1306,22 @@ namespace RemoteOnAir.Controls
                     return;
 
                 // Wait
-                ContentPresenter cp = VisualTreeHelper.GetChild(rowPresenter, 3) as ContentPresenter;
-                Image imgWait = rowPresenter.Columns[3].CellTemplate.FindName("WaitImg", cp) as Image;
+                ContentPresenter cp = VisualTreeHelper.GetChild(rowPresenter, s_simultaneouslyInd) as ContentPresenter;
+                Image imgWait = rowPresenter.Columns[s_simultaneouslyInd].CellTemplate.FindName("WaitImg", cp) as Image;
                 if (imgWait != null)
                     imgWait.Visibility = cmdState.m_videoCmdState.m_bCurrWaitState ? Visibility.Visible : Visibility.Hidden;
 
                 // Length
-                cp = VisualTreeHelper.GetChild(rowPresenter, 4) as ContentPresenter;
-                FixedSizeTextBlock sizeTextBlock = rowPresenter.Columns[4].CellTemplate.FindName("LengthBlock", cp) as FixedSizeTextBlock;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_lengthInd) as ContentPresenter;
+                FixedSizeTextBlock sizeTextBlock = rowPresenter.Columns[s_lengthInd].CellTemplate.FindName("LengthBlock", cp) as FixedSizeTextBlock;
                 if (sizeTextBlock != null)
                 {
                     sizeTextBlock.TB.Text = cmdState.m_videoCmdState.m_durationTimeStr;
                 }
 
                 // Transition
-                cp = VisualTreeHelper.GetChild(rowPresenter, 5) as ContentPresenter;
-                sizeTextBlock = rowPresenter.Columns[5].CellTemplate.FindName("TransitionBlock", cp) as FixedSizeTextBlock;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_transitionInd) as ContentPresenter;
+                sizeTextBlock = rowPresenter.Columns[s_transitionInd].CellTemplate.FindName("TransitionBlock", cp) as FixedSizeTextBlock;
                 if (sizeTextBlock != null)
                     sizeTextBlock.TB.Text = getTimecodeString(cmdState.m_videoCmdState.m_delay);
 
@@ -1351,8 +1350,8 @@ namespace RemoteOnAir.Controls
                 else if (cmdState.m_videoCmdState.m_videoType == PlayerVideoCmdState.VideoType.RPMFragment)
                     imgBitmap = BitmapResources.Bitmap_G_R_Blue;
 
-                cp = VisualTreeHelper.GetChild(rowPresenter, 8) as ContentPresenter;
-                Image imgItemType = rowPresenter.Columns[8].CellTemplate.FindName("TypeImg", cp) as Image;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_itemTypeInd) as ContentPresenter;
+                Image imgItemType = rowPresenter.Columns[s_itemTypeInd].CellTemplate.FindName("TypeImg", cp) as Image;
                 if (imgItemType != null)
                 {
                     if (imgBitmap != null)
@@ -1429,20 +1428,20 @@ namespace RemoteOnAir.Controls
                     return;
 
                 // Wait
-                ContentPresenter cp = VisualTreeHelper.GetChild(rowPresenter, 3) as ContentPresenter;
-                Image imgWait = rowPresenter.Columns[3].CellTemplate.FindName("WaitImg", cp) as Image;
+                ContentPresenter cp = VisualTreeHelper.GetChild(rowPresenter, s_simultaneouslyInd) as ContentPresenter;
+                Image imgWait = rowPresenter.Columns[s_simultaneouslyInd].CellTemplate.FindName("WaitImg", cp) as Image;
                 if (imgWait != null)
                     imgWait.Visibility = Visibility.Hidden;
 
                 // Length
-                cp = VisualTreeHelper.GetChild(rowPresenter, 4) as ContentPresenter;
-                FixedSizeTextBlock sizeTextBlock = rowPresenter.Columns[4].CellTemplate.FindName("LengthBlock", cp) as FixedSizeTextBlock;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_lengthInd) as ContentPresenter;
+                FixedSizeTextBlock sizeTextBlock = rowPresenter.Columns[s_lengthInd].CellTemplate.FindName("LengthBlock", cp) as FixedSizeTextBlock;
                 if (sizeTextBlock != null)
                     sizeTextBlock.TB.Text = string.Empty;
 
                 // Transition
-                cp = VisualTreeHelper.GetChild(rowPresenter, 5) as ContentPresenter;
-                sizeTextBlock = rowPresenter.Columns[5].CellTemplate.FindName("TransitionBlock", cp) as FixedSizeTextBlock;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_transitionInd) as ContentPresenter;
+                sizeTextBlock = rowPresenter.Columns[s_transitionInd].CellTemplate.FindName("TransitionBlock", cp) as FixedSizeTextBlock;
                 if (sizeTextBlock != null)
                     sizeTextBlock.TB.Text = string.Empty;
 
@@ -1455,8 +1454,8 @@ namespace RemoteOnAir.Controls
                 else if (cmdState.m_miscCmdType == ScheduleCmdState.MiscCmdType.RepeatScript)
                     imgBitmap = BitmapResources.Bitmap_Rescript;
 
-                cp = VisualTreeHelper.GetChild(rowPresenter, 8) as ContentPresenter;
-                Image imgItemType = rowPresenter.Columns[8].CellTemplate.FindName("TypeImg", cp) as Image;
+                cp = VisualTreeHelper.GetChild(rowPresenter, s_itemTypeInd) as ContentPresenter;
+                Image imgItemType = rowPresenter.Columns[s_itemTypeInd].CellTemplate.FindName("TypeImg", cp) as Image;
                 if (imgItemType != null)
                 {
                     if (imgBitmap != null)
@@ -1500,8 +1499,8 @@ namespace RemoteOnAir.Controls
                         return;
 
                     // Processing
-                    ContentPresenter cp = VisualTreeHelper.GetChild(rowPresenter, 4) as ContentPresenter;
-                    ProgressBar progressBar = rowPresenter.Columns[4].CellTemplate.FindName("CmdProgressBar", cp) as ProgressBar;
+                    ContentPresenter cp = VisualTreeHelper.GetChild(rowPresenter, s_lengthInd) as ContentPresenter;
+                    ProgressBar progressBar = rowPresenter.Columns[s_lengthInd].CellTemplate.FindName("CmdProgressBar", cp) as ProgressBar;
                     if (progressBar != null)
                     {
                         TimeSpan durationTS = OnAirStringTimeUtil.convert(blockDesc.BlockInfo.Duration);
