@@ -1509,9 +1509,7 @@ namespace RemoteOnAir.Controls
 
                         if (durationTS.TotalMilliseconds != 0)
                         {
-                            double rat = (double)punishTS.TotalMilliseconds / (double)durationTS.TotalMilliseconds;
-
-                            progressBar.Value = rat * 100;
+                            progressBar.Value = punishTS.TotalMilliseconds / durationTS.TotalMilliseconds * 100;
                         }
                         else
                         {
