@@ -724,11 +724,11 @@ namespace RemoteOnAir.Controls
 
                 // Length
                 cp = VisualTreeHelper.GetChild(rowPresenter, s_lengthInd) as ContentPresenter;
-                FixedSizeTextBlock tbLength = rowPresenter.Columns[s_lengthInd].CellTemplate.FindName("LengthBlock", cp) as FixedSizeTextBlock;
+                FixedSizeTextBlock sizeTextBlock = rowPresenter.Columns[s_lengthInd].CellTemplate.FindName("LengthBlock", cp) as FixedSizeTextBlock;
                 // A block row starts with no length text and an empty progress bar.
                 // updateBlockItem fills the bar from Player.Block replies.
-                if (tbLength != null)
-                    tbLength.TB.Text = string.Empty;
+                if (sizeTextBlock != null)
+                    sizeTextBlock.TB.Text = string.Empty;
                 cp = VisualTreeHelper.GetChild(rowPresenter, s_lengthInd) as ContentPresenter;
                 ProgressBar progressBar = rowPresenter.Columns[s_lengthInd].CellTemplate.FindName("CmdProgressBar", cp) as ProgressBar;
                 if (progressBar != null)
@@ -736,12 +736,12 @@ namespace RemoteOnAir.Controls
 
                 // Transition
                 cp = VisualTreeHelper.GetChild(rowPresenter, s_transitionInd) as ContentPresenter;
-                tbLength = rowPresenter.Columns[s_transitionInd].CellTemplate.FindName("TransitionBlock", cp) as FixedSizeTextBlock;
-                if (tbLength != null)
+                sizeTextBlock = rowPresenter.Columns[s_transitionInd].CellTemplate.FindName("TransitionBlock", cp) as FixedSizeTextBlock;
+                if (sizeTextBlock != null)
                 {
                     // Only Time and TimeActive blocks show their fade-out in the Transition
                     // column; all others leave it blank.
-                    tbLength.TB.Text = (cmdState.m_blockType == ScheduleCmdState.BlockType.Time || cmdState.m_blockType == ScheduleCmdState.BlockType.TimeActive) ? getTimecodeString(cmdState.m_fadeOut) : string.Empty;
+                    sizeTextBlock.TB.Text = (cmdState.m_blockType == ScheduleCmdState.BlockType.Time || cmdState.m_blockType == ScheduleCmdState.BlockType.TimeActive) ? getTimecodeString(cmdState.m_fadeOut) : string.Empty;
                 }
 
                 // ItemType
@@ -851,7 +851,7 @@ namespace RemoteOnAir.Controls
 
                 TimeSpan durationTS = OnAirStringTimeUtil.convert(strDuration);
                 TimeSpan playedTS = OnAirStringTimeUtil.convert(strPlayedTime);
-                TimeSpan punishTS = durationTS - playedTS;
+                TimeSpan remainingTS = durationTS - playedTS;
 
                 // When no block is found at the run position, the reply is accepted and ignored.
                 BlockDesc blockDesc = Schedules[ActiveSchedule].getBlockDescByLine(Schedules[ActiveSchedule].RunPosition);
@@ -1505,11 +1505,11 @@ namespace RemoteOnAir.Controls
                     {
                         TimeSpan durationTS = OnAirStringTimeUtil.convert(blockDesc.BlockInfo.Duration);
                         TimeSpan playedTS = OnAirStringTimeUtil.convert(blockDesc.BlockInfo.PlayedTime);
-                        TimeSpan punishTS = durationTS - playedTS;
+                        TimeSpan remainingTS = durationTS - playedTS;
 
                         if (durationTS.TotalMilliseconds != 0)
                         {
-                            progressBar.Value = punishTS.TotalMilliseconds / durationTS.TotalMilliseconds * 100;
+                            progressBar.Value = remainingTS.TotalMilliseconds / durationTS.TotalMilliseconds * 100;
                         }
                         else
                         {
@@ -1653,12 +1653,12 @@ namespace RemoteOnAir.Controls
                         }
 
                         GridViewColumnCollection scheduleColumns = FindResource("gvcc0") as GridViewColumnCollection;
-                        var logoHeader = scheduleColumns[0].Header as Image;
-                        logoHeader.Visibility = ActiveSchedule == 0 ? Visibility.Visible : Visibility.Hidden;
+                        var runPosHeader0 = scheduleColumns[0].Header as Image;
+                        runPosHeader0.Visibility = ActiveSchedule == 0 ? Visibility.Visible : Visibility.Hidden;
 
                         scheduleColumns = FindResource("gvcc1") as GridViewColumnCollection;
-                        var logoHeader2 = scheduleColumns[0].Header as Image;
-                        logoHeader2.Visibility = ActiveSchedule == 1 ? Visibility.Visible : Visibility.Hidden;
+                        var runPosHeader1 = scheduleColumns[0].Header as Image;
+                        runPosHeader1.Visibility = ActiveSchedule == 1 ? Visibility.Visible : Visibility.Hidden;
                     }
                 }
             }
@@ -1679,8 +1679,8 @@ namespace RemoteOnAir.Controls
                     {
                         foreach (string req in EditItemsRequests)
                             OnAirCtrl.onRequestToOnAir(req);
-                        foreach (string req1 in RunItemsRequests)
-                            OnAirCtrl.onRequestToOnAir(req1);
+                        foreach (string req in RunItemsRequests)
+                            OnAirCtrl.onRequestToOnAir(req);
                     }
 
                     _lastRunEditItemUpdate = DateTime.Now;
@@ -1721,10 +1721,10 @@ namespace RemoteOnAir.Controls
                 // The reply is "Shedule.BlockPositions <schedule> <pos> ...", and the block count
                 // is the number of tokens after the first two. Empty tokens from repeated spaces
                 // are removed first. Example: "Shedule.BlockPositions 0 3 17 42" gives 3 blocks.
-                var x = cmd.Split(' ').Where(s => !string.IsNullOrEmpty(s)).ToArray();
+                var cmdParts = cmd.Split(' ').Where(s => !string.IsNullOrEmpty(s)).ToArray();
                 int scheduleNum;
-                int.TryParse(x[1], out scheduleNum);
-                int blockCount = x.Length - 2;
+                int.TryParse(cmdParts[1], out scheduleNum);
+                int blockCount = cmdParts.Length - 2;
                 if (Schedules[scheduleNum].BlockCount != blockCount)
                     Schedules[scheduleNum].BlockCount = blockCount;
             }
