@@ -60,13 +60,13 @@ namespace RemoteOnAir.Controls
             set { _scheduleView = value; }
         }
 
-        public ScheduleDesc(int schedulenNum, ScheduleBlock scheduleBlock)
+        public ScheduleDesc(int scheduleNum, ScheduleBlock scheduleBlock)
         {
             if (scheduleBlock == null)
                 throw new ArgumentNullException("scheduleBlock must not be null");
 
             this.ScheduleBlock = scheduleBlock;
-            ScheduleNum = schedulenNum;
+            ScheduleNum = scheduleNum;
         }
 
         public int ScheduleNum
@@ -471,7 +471,7 @@ namespace RemoteOnAir.Controls
         /// </summary>
         private bool allocateItemToBlock(BlockDesc blockDesc, int n)
         {
-            int x = 0;
+            int taken = 0;
             foreach(TreeListViewItem tlvi in _itemViews)
             {
                 if(tlvi.ParentBlockDesc == null)
@@ -483,14 +483,14 @@ namespace RemoteOnAir.Controls
                         blockDesc.BlockItems.Add(tlvi);
                     // Returns as soon as n rows are taken; only unused pool rows are left
                     // untouched.
-                    if (++x == n)
+                    if (++taken == n)
                     {
                         blockDesc.buildBlockTree();
                         return true;
                     }
                 }
             }
-            for(; x<n; x++)
+            for(; taken<n; taken++)
             {
                 TreeListViewItem itemView = new TreeListViewItem();
                 itemView.Style = TreeViewItemStyle;
@@ -504,7 +504,7 @@ namespace RemoteOnAir.Controls
                 else
                     blockDesc.BlockItems.Add(itemView);
             }
-            if (x != n)
+            if (taken != n)
                 return false;
             blockDesc.buildBlockTree();
             return true;
