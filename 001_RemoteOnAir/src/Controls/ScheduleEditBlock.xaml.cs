@@ -130,29 +130,29 @@ namespace RemoteOnAir.Controls
 
         private bool parseFolderInfoCmd(string cmd)
         {
-            FolderInfoCmdState cmdSate = OnAirCmdParser.parseFolderInfoCmd(cmd);
-            if (cmdSate == null || cmdSate.m_folderType == FolderInfoCmdState.FolderType.Unknown)
+            FolderInfoCmdState cmdState = OnAirCmdParser.parseFolderInfoCmd(cmd);
+            if (cmdState == null || cmdState.m_folderType == FolderInfoCmdState.FolderType.Unknown)
             {
                 return false;
             }
 
             // A change of folder type closes the previous type's tab update, which removes any of
             // its tabs that were not refreshed.
-            if (LastFolderType != cmdSate.m_folderType && TabCtrls.ContainsKey(LastFolderType))
+            if (LastFolderType != cmdState.m_folderType && TabCtrls.ContainsKey(LastFolderType))
             {
                 TabCtrls[LastFolderType].endTabUpdate();
             }
 
-            if (TabCtrls.ContainsKey(cmdSate.m_folderType))
+            if (TabCtrls.ContainsKey(cmdState.m_folderType))
             {
-                if (LastFolderType != cmdSate.m_folderType)
+                if (LastFolderType != cmdState.m_folderType)
                 {
                     // A new update run starts at the first folder of a new type, and that folder's
                     // number becomes the base for tab indexes.
-                    TabCtrls[cmdSate.m_folderType].beginTabUpdate(cmdSate.m_number);
+                    TabCtrls[cmdState.m_folderType].beginTabUpdate(cmdState.m_number);
                 }
 
-                if (TabCtrls[cmdSate.m_folderType].updateTab(cmdSate))
+                if (TabCtrls[cmdState.m_folderType].updateTab(cmdState))
                 {
                     //Новый FolderInfo установил новую вкладку, 
                     //если нужно - запрашиваем данные FileInfo по файлам в Folder
@@ -171,9 +171,9 @@ namespace RemoteOnAir.Controls
                         }
                     }
                     
-                    for (int CurrFileNum = 0; CurrFileNum < cmdSate.m_fileCount; ++CurrFileNum)
+                    for (int CurrFileNum = 0; CurrFileNum < cmdState.m_fileCount; ++CurrFileNum)
                     {
-                        newFolderReq.AppendFormat("Folder.FileInfo {0} {1}\n", cmdSate.m_number, CurrFileNum);
+                        newFolderReq.AppendFormat("Folder.FileInfo {0} {1}\n", cmdState.m_number, CurrFileNum);
                         // Flushes at 4046 characters; one more "Folder.FileInfo n m" line stays
                         // well under 4096 only while folder and file numbers are small.
                         if (newFolderReq.Length >= 4046)
@@ -191,7 +191,7 @@ namespace RemoteOnAir.Controls
             }
 
             //Если распарсили последню группу папок - отправляем ожидащиеся запросы
-            if (cmdSate.m_number == _foldersCount - 1)
+            if (cmdState.m_number == _foldersCount - 1)
             {
                 if (OnAirCtrl != null)
                 {
@@ -203,15 +203,15 @@ namespace RemoteOnAir.Controls
                 FileInfoRequests.Clear();
                 // The last folder also closes its type's tab update, which removes the tabs not
                 // refreshed in this round.
-                if (TabCtrls.ContainsKey(cmdSate.m_folderType))
+                if (TabCtrls.ContainsKey(cmdState.m_folderType))
                 {
-                    TabCtrls[cmdSate.m_folderType].endTabUpdate();
+                    TabCtrls[cmdState.m_folderType].endTabUpdate();
                 }
             }
 
             // Tracked even when the type has no tab, so the next change of type is still detected.
             // It is cleared after the last folder, so the next round begins a new tab update.
-            LastFolderType = cmdSate.m_number == _foldersCount - 1 ? FolderInfoCmdState.FolderType.Unknown : cmdSate.m_folderType;
+            LastFolderType = cmdState.m_number == _foldersCount - 1 ? FolderInfoCmdState.FolderType.Unknown : cmdState.m_folderType;
             return true;
         }
 
