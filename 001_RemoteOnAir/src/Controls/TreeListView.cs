@@ -50,10 +50,10 @@ namespace RemoteOnAir.Controls
                 TreeListViewItem tlvi = VisualTreeOperationHelper.FindVisualParent<TreeListViewItem, TreeListViewItem>(e.OriginalSource as DependencyObject);
                 if (tlvi != null && OnAirCtrl != null)
                 {
-                    int x = tlvi.ParentBlockDesc.BlockInfo.BlockPosition + tlvi.LineInBlock + 1;
+                    int line = tlvi.ParentBlockDesc.BlockInfo.BlockPosition + tlvi.LineInBlock + 1;
                     // A double click is two presses on the same line within the system
                     // double-click time; MouseButtonEventArgs.Timestamp is in milliseconds.
-                    if ( _lastClickLine >= 0 && _lastClickLine == x
+                    if ( _lastClickLine >= 0 && _lastClickLine == line
                             && e.Timestamp - _lastClickTime < System.Windows.Forms.SystemInformation.DoubleClickTime )
                     {
                         OnAirCtrl.onOnAirItemStatusChanged(string.Format("Shedule.SetRunPosition {0} {1}", ScheduleNumber,
@@ -65,7 +65,7 @@ namespace RemoteOnAir.Controls
                     }
                     else
                     {
-                        _lastClickLine = x;
+                        _lastClickLine = line;
                     }
                     // Updated on every press on this border, including the one that completed a
                     // double click.
