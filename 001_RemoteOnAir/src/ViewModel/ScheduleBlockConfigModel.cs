@@ -177,8 +177,7 @@ namespace RemoteOnAir.ViewModel
 
         protected void OnPropertyChanged(PropertyChangedEventArgs pcea)
         {
-            var ev = PropertyChanged;
-            ev?.Invoke(this, pcea);
+            PropertyChanged?.Invoke(this, pcea);
         }
         #endregion
 
