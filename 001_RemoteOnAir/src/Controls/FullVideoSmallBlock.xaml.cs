@@ -125,13 +125,13 @@ namespace RemoteOnAir.Controls
         //Player.LineEnabled n bool - true, -false Example: Player.LineEnabled 3 -1
         bool parsePlayerLineEnabledCmd(string cmd)
         {
-            int soundNumber = -1;
+            int lineNumber = -1;
             int enable = 0;
-            if (OnAirCmdParser.parseThreeStateCmd(cmd, out soundNumber, out enable))
+            if (OnAirCmdParser.parseThreeStateCmd(cmd, out lineNumber, out enable))
             {
                 // Line numbers outside 1 to 6 are accepted as valid but change nothing.
-                if (soundNumber > 0 && soundNumber <= 6)
-                    Btns[soundNumber - 1].IsEnabled = enable == 1;
+                if (lineNumber > 0 && lineNumber <= 6)
+                    Btns[lineNumber - 1].IsEnabled = enable == 1;
                 return true;
             }
             return false;
@@ -140,14 +140,14 @@ namespace RemoteOnAir.Controls
         //Player.DefaultEnabled n bool - true, -false Example: Player.DefaultEnabled 1 -1
         bool parsePlayerDefaultEnabledCmd(string cmd)
         {
-            int soundNumber = -1;
+            int defaultNumber = -1;
             int enable = 0;
-            if (OnAirCmdParser.parseThreeStateCmd(cmd, out soundNumber, out enable))
+            if (OnAirCmdParser.parseThreeStateCmd(cmd, out defaultNumber, out enable))
             {
                 // Only defaults 1 and 2 exist; any other number is accepted and ignored.
-                if (soundNumber == 1)
+                if (defaultNumber == 1)
                     m_btnF1.IsEnabled = enable == 1;
-                else if (soundNumber == 2)
+                else if (defaultNumber == 2)
                     m_btnF2.IsEnabled = enable == 1;
                 return true;
             }
