@@ -320,20 +320,20 @@ namespace RemoteOnAir.Controls
             {
                 m_fadeSlider.Ticks.Clear();
                 double curStep = 0.0;
-                double cutStepMs = 0.1;
+                double tickStep = 0.1;
                 if (GeneralOptions.DisplayCrossfadeAs == GeneralOptions.enumTimeOption.MilliSecond)
                 {
                     m_fadeSlider.Maximum = 0.5;
                     m_fadeSlider.Minimum = 0;
                     curStep = 0.0;
-                    cutStepMs = 0.1;
+                    tickStep = 0.1;
 
                     // Six ticks split the range into five steps: 0 to 0.5 by 0.1, 0 to 13 by 2.6
                     // for PAL and 0 to 15 by 3 for NTSC. Each range is the same 500 ms.
                     for (int i = 0; i < 6; i++)
                     {
                         m_fadeSlider.Ticks.Add(curStep);
-                        curStep += cutStepMs;
+                        curStep += tickStep;
                     }
                 }
                 else if (GeneralOptions.DisplayCrossfadeAs == GeneralOptions.enumTimeOption.PAL_Frames)
@@ -341,12 +341,12 @@ namespace RemoteOnAir.Controls
                     m_fadeSlider.Maximum = 13;
                     m_fadeSlider.Minimum = 0;
                     curStep = 0.0;
-                    cutStepMs = 2.6;
+                    tickStep = 2.6;
 
                     for (int i = 0; i < 6; i++)
                     {
                         m_fadeSlider.Ticks.Add(curStep);
-                        curStep += cutStepMs;
+                        curStep += tickStep;
                     }
                 }
                 else if (GeneralOptions.DisplayCrossfadeAs == GeneralOptions.enumTimeOption.NTSC_Frames)
@@ -354,12 +354,12 @@ namespace RemoteOnAir.Controls
                     m_fadeSlider.Maximum = 15;
                     m_fadeSlider.Minimum = 0;
                     curStep = 0.0;
-                    cutStepMs = 3.0;
+                    tickStep = 3.0;
 
                     for (int i = 0; i < 6; i++)
                     {
                         m_fadeSlider.Ticks.Add(curStep);
-                        curStep += cutStepMs;
+                        curStep += tickStep;
                     }
                 }
             }
