@@ -236,7 +236,7 @@ namespace RemoteOnAir.Controls
 
 
 
-        ///IOnAirAdapter implementation
+        ///IOnAirItem implementation
 
         protected override void resetStateInternal()
         {
