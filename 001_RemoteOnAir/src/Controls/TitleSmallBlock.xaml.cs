@@ -305,31 +305,31 @@ namespace RemoteOnAir.Controls
 
         private bool parsePlayerTitleButtonCmd(string cmd)
         {
-            PlayerTitleButtonCmdState r;
-            r = OnAirCmdParser.parsePlayerTitleButtonCmd(cmd);
-            if (r == null)
+            PlayerTitleButtonCmdState state;
+            state = OnAirCmdParser.parsePlayerTitleButtonCmd(cmd);
+            if (state == null)
                 return false;
 
             // Numbers outside 1 to 8 are rejected, which reports the command as invalid.
-            if (r.m_buttonNum > RequestsToOnAir.Count || r.m_buttonNum < 1)
+            if (state.m_buttonNum > RequestsToOnAir.Count || state.m_buttonNum < 1)
                 return false;
 
-            TitleButton btn = Buttons[r.m_buttonNum - 1];
+            TitleButton btn = Buttons[state.m_buttonNum - 1];
 
             // The assignment inside the test copies the reported button state into IsEnabled. A
             // disabled button keeps its old texts, times and progress, and the command still
             // counts as valid.
-            if ((btn.IsEnabled = r.m_bButtonState) == false)
+            if ((btn.IsEnabled = state.m_bButtonState) == false)
                 return true;
 
-            btn.FileNameText = System.IO.Path.GetFileName(r.m_taskName);
-            btn.TitleNameText = r.m_objectName;
-            btn.BtnPropertyState = r.m_bOnState;
-            btn.RunState = (r.m_runState == PlayerTitleButtonCmdState.TitleButtonRunState.Run);
-            btn.LoopCount = r.m_loopCount;
-            TimeSpan dur = OnAirStringTimeUtil.convert(r.m_durationTimeStr);
-            TimeSpan res = OnAirStringTimeUtil.convert(r.m_resTimeStr);
-            if (r.m_bButtonState)
+            btn.FileNameText = System.IO.Path.GetFileName(state.m_taskName);
+            btn.TitleNameText = state.m_objectName;
+            btn.BtnPropertyState = state.m_bOnState;
+            btn.RunState = (state.m_runState == PlayerTitleButtonCmdState.TitleButtonRunState.Run);
+            btn.LoopCount = state.m_loopCount;
+            TimeSpan dur = OnAirStringTimeUtil.convert(state.m_durationTimeStr);
+            TimeSpan res = OnAirStringTimeUtil.convert(state.m_resTimeStr);
+            if (state.m_bButtonState)
             {
                 // Shows the remaining time with milliseconds cut off.
                 btn.TimeText = OnAirStringTimeUtil.cutMilliSeconds(res.ToString());
@@ -337,11 +337,11 @@ namespace RemoteOnAir.Controls
 
             // Each status message received while stopping flips BtnMainState, so the button
             // alternates between its two displays at the rate those messages arrive.
-            if (r.m_runState == PlayerTitleButtonCmdState.TitleButtonRunState.Stopping)
+            if (state.m_runState == PlayerTitleButtonCmdState.TitleButtonRunState.Stopping)
             {// "首肯まち"と"表示中"を交互に切り替える処理
                 btn.BtnMainState = !btn.BtnMainState;
             }
-            else if (res.TotalMilliseconds == dur.TotalMilliseconds && r.m_runState == PlayerTitleButtonCmdState.TitleButtonRunState.Stop)
+            else if (res.TotalMilliseconds == dur.TotalMilliseconds && state.m_runState == PlayerTitleButtonCmdState.TitleButtonRunState.Stop)
             {// "首肯まち"にする処理
                 // A stopped title with its full duration still remaining puts the button back into
                 // its waiting state.
@@ -349,7 +349,7 @@ namespace RemoteOnAir.Controls
             }
             else
             {// "表示中"の場合は、View側で画像、ボタン文字列を表示中用にしRunStateを判定する
-                btn.BtnMainState = (r.m_runState == PlayerTitleButtonCmdState.TitleButtonRunState.Run);
+                btn.BtnMainState = (state.m_runState == PlayerTitleButtonCmdState.TitleButtonRunState.Run);
             }
 
             // A zero duration would divide by zero, so the bar is set to 0 instead.
