@@ -356,7 +356,7 @@ namespace RemoteOnAir.Controls
             if (dur.TotalMilliseconds != 0)
             {
                 // Remaining over total time, so the bar counts down: 15 s left of 60 s gives 25.
-                btn.ProgressBar.Value = (double)res.TotalMilliseconds / dur.TotalMilliseconds * 100.0;
+                btn.ProgressBar.Value = res.TotalMilliseconds / dur.TotalMilliseconds * 100.0;
             }
             else
                 btn.ProgressBar.Value = 0;
