@@ -306,11 +306,11 @@ namespace RemoteOnAir.Controls
                 // minus duration) and the wait button is hidden.
                 if (TimeSpan.Compare(duration, currentTime) == -1 || TimeSpan.Compare(duration, currentTime) == 0)
                 {
-                    TimeSpan tempTime = currentTime - duration;
+                    TimeSpan overrunTime = currentTime - duration;
                     m_btnTitleWait.Visibility = Visibility.Hidden;
                     m_btnNoTitle.ButtonState = false;
                     m_titleProgressBar.Value = 0;    
-                    m_timeText.Text = OnAirStringTimeUtil.cutMilliSeconds(tempTime.ToString());
+                    m_timeText.Text = OnAirStringTimeUtil.cutMilliSeconds(overrunTime.ToString());
                 }
                 else
                 {
@@ -323,10 +323,10 @@ namespace RemoteOnAir.Controls
                     {
                         m_titleProgressBar.Value = 0.0; 
                     }
-                    TimeSpan tmpTime = duration - currentTime;
+                    TimeSpan remainingTime = duration - currentTime;
                     m_btnTitleWait.Visibility = Visibility.Visible;
                     m_btnNoTitle.ButtonState = true;
-                    m_timeText.Text = OnAirStringTimeUtil.cutMilliSeconds(tmpTime.ToString());
+                    m_timeText.Text = OnAirStringTimeUtil.cutMilliSeconds(remainingTime.ToString());
                 }            
                 return true;
             }
