@@ -125,13 +125,13 @@ namespace RemoteOnAir.Controls
         //Player.LineEnabled n bool - true, -false Example: Player.LineEnabled 3 -1
         bool parsePlayerLineEnabledCmd(string cmd)
         {
-            int soundNumber = -1;
+            int lineNumber = -1;
             int enable = 0;
-            if (OnAirCmdParser.parseThreeStateCmd(cmd, out soundNumber, out enable))
+            if (OnAirCmdParser.parseThreeStateCmd(cmd, out lineNumber, out enable))
             {
                 // Line numbers outside 1 to 6 are accepted as valid but change nothing.
-                if (soundNumber > 0 && soundNumber <= 6)
-                    Btns[soundNumber - 1].IsEnabled = enable == 1;
+                if (lineNumber > 0 && lineNumber <= 6)
+                    Btns[lineNumber - 1].IsEnabled = enable == 1;
                 return true;
             }
             return false;
@@ -140,14 +140,14 @@ namespace RemoteOnAir.Controls
         //Player.DefaultEnabled n bool - true, -false Example: Player.DefaultEnabled 1 -1
         bool parsePlayerDefaultEnabledCmd(string cmd)
         {
-            int soundNumber = -1;
+            int defaultNumber = -1;
             int enable = 0;
-            if (OnAirCmdParser.parseThreeStateCmd(cmd, out soundNumber, out enable))
+            if (OnAirCmdParser.parseThreeStateCmd(cmd, out defaultNumber, out enable))
             {
                 // Only defaults 1 and 2 exist; any other number is accepted and ignored.
-                if (soundNumber == 1)
+                if (defaultNumber == 1)
                     m_btnF1.IsEnabled = enable == 1;
-                else if (soundNumber == 2)
+                else if (defaultNumber == 2)
                     m_btnF2.IsEnabled = enable == 1;
                 return true;
             }
@@ -236,7 +236,7 @@ namespace RemoteOnAir.Controls
 
 
 
-        ///IOnAirAdapter implementation
+        ///IOnAirItem implementation
 
         protected override void resetStateInternal()
         {
@@ -320,20 +320,20 @@ namespace RemoteOnAir.Controls
             {
                 m_fadeSlider.Ticks.Clear();
                 double curStep = 0.0;
-                double cutStepMs = 0.1;
+                double tickStep = 0.1;
                 if (GeneralOptions.DisplayCrossfadeAs == GeneralOptions.enumTimeOption.MilliSecond)
                 {
                     m_fadeSlider.Maximum = 0.5;
                     m_fadeSlider.Minimum = 0;
                     curStep = 0.0;
-                    cutStepMs = 0.1;
+                    tickStep = 0.1;
 
                     // Six ticks split the range into five steps: 0 to 0.5 by 0.1, 0 to 13 by 2.6
                     // for PAL and 0 to 15 by 3 for NTSC. Each range is the same 500 ms.
                     for (int i = 0; i < 6; i++)
                     {
                         m_fadeSlider.Ticks.Add(curStep);
-                        curStep += cutStepMs;
+                        curStep += tickStep;
                     }
                 }
                 else if (GeneralOptions.DisplayCrossfadeAs == GeneralOptions.enumTimeOption.PAL_Frames)
@@ -341,12 +341,12 @@ namespace RemoteOnAir.Controls
                     m_fadeSlider.Maximum = 13;
                     m_fadeSlider.Minimum = 0;
                     curStep = 0.0;
-                    cutStepMs = 2.6;
+                    tickStep = 2.6;
 
                     for (int i = 0; i < 6; i++)
                     {
                         m_fadeSlider.Ticks.Add(curStep);
-                        curStep += cutStepMs;
+                        curStep += tickStep;
                     }
                 }
                 else if (GeneralOptions.DisplayCrossfadeAs == GeneralOptions.enumTimeOption.NTSC_Frames)
@@ -354,12 +354,12 @@ namespace RemoteOnAir.Controls
                     m_fadeSlider.Maximum = 15;
                     m_fadeSlider.Minimum = 0;
                     curStep = 0.0;
-                    cutStepMs = 3.0;
+                    tickStep = 3.0;
 
                     for (int i = 0; i < 6; i++)
                     {
                         m_fadeSlider.Ticks.Add(curStep);
-                        curStep += cutStepMs;
+                        curStep += tickStep;
                     }
                 }
             }
