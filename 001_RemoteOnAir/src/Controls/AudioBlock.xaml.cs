@@ -339,7 +339,7 @@ namespace RemoteOnAir.Controls
             {
                 // The integer volume from the server is assigned as-is; AudioStateControl ignores
                 // it while the user is dragging that slider.
-                Lines[lineNum].Volume = (int)lineValue;
+                Lines[lineNum].Volume = lineValue;
                 return true;
             }
             return false;
