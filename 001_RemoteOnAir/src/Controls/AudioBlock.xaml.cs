@@ -641,12 +641,12 @@ namespace RemoteOnAir.Controls
         public List<ActionDesc> getActionsList()
         {
             List<ActionDesc> list = new List<ActionDesc>();
-            ActionDesc action1 = new ActionDesc();
-            action1.Comment = String.Format("Micro On/Off");                                                                                               
+            ActionDesc action = new ActionDesc();
+            action.Comment = String.Format("Micro On/Off");                                                                                               
             // The action is published under the provider name, but executeAction matches the bare
             // "F6".
-            action1.Name = m_providerName + ".F6";
-            list.Add(action1);
+            action.Name = m_providerName + ".F6";
+            list.Add(action);
 
             return list;
         }
