@@ -167,7 +167,7 @@ namespace RemoteOnAir.Controls
                 // shows 0.
                 if (duration.TotalMilliseconds != 0)
                 {
-                    m_progressBar.Value = ((double)totalTimeLeft.TotalMilliseconds / (double)duration.TotalMilliseconds) * 100;
+                    m_progressBar.Value = (totalTimeLeft.TotalMilliseconds / duration.TotalMilliseconds) * 100;
                 }
                 else
                 {
