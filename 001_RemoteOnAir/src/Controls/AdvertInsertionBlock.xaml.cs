@@ -200,10 +200,9 @@ namespace RemoteOnAir.Controls
                 m_blockStateImg.Source = iconImg;
 
                 m_blockTimeTxtBlock.Text = String.Empty;
-                string waitOperatorStr = "wait operator";
                 // Skips the marker plus three more characters of separator before the comment
                 // text.
-                beg = beg + waitOperatorStr.Length + 3;
+                beg = beg + "wait operator".Length + 3;
                 m_commentTxtBlock.Text = cmd.Substring(beg);
                 return true;
             }
@@ -221,8 +220,7 @@ namespace RemoteOnAir.Controls
                 m_blockStateImg.Source = iconImg;
 
                 m_blockTimeTxtBlock.Text = String.Empty;
-                string waitFollowStr = "wait follow";
-                beg = beg + waitFollowStr.Length + 3;
+                beg = beg + "wait follow".Length + 3;
                 m_commentTxtBlock.Text = cmd.Substring(beg);
                 return true;
             }
@@ -234,8 +232,7 @@ namespace RemoteOnAir.Controls
             BitmapImage iconImg = new BitmapImage();
             if ((found = cmd.IndexOf("wait time")) != -1)
             {
-                string str = "wait time";
-                beg = found + str.Length + 1;
+                beg = found + "wait time".Length + 1;
                 end = cmd.IndexOf(" ", beg);
                 // Throws if no space follows the time value. That exception is caught in
                 // parsePlayerBlockCmd, but a call from the BlockCmdLegal branch propagates out of
@@ -275,8 +272,7 @@ namespace RemoteOnAir.Controls
         {
             // Only the item at the current schedule and run position is kept. Replies for other
             // items still count as processed.
-            String cmdPatternToCheck =  String.Format("Shedule.Item {0} {1}", ActiveScheduleNumber, RunPosition);
-            if (cmd.Contains(cmdPatternToCheck))
+            if (cmd.Contains(String.Format("Shedule.Item {0} {1}", ActiveScheduleNumber, RunPosition)))
             {
                 int found = 0;
                 // "movie" also matches "movieex", so the movieex branch below is never reached.
