@@ -80,7 +80,7 @@ namespace RemoteOnAir.Controls
                 {
                     // Gives the played percentage, for example a duration of 200 s with 50 s left
                     // gives 75.
-                    m_lastCmdProgressBar.Value = 100.0f - (double)(timeLeft.TotalMilliseconds / durationTime.TotalMilliseconds)*100.0f;
+                    m_lastCmdProgressBar.Value = 100.0f - (timeLeft.TotalMilliseconds / durationTime.TotalMilliseconds)*100.0f;
                 }
             }
 
@@ -135,7 +135,7 @@ namespace RemoteOnAir.Controls
                 {
                     // Unlike the clip bar, this shows the remaining percentage, for example 300 s
                     // with 60 s played gives 80.
-                    m_blockProgressBar.Value = (double)(blockTimeLeftSpan.TotalMilliseconds / blockDurationTime.TotalMilliseconds)*100.0f;
+                    m_blockProgressBar.Value = (blockTimeLeftSpan.TotalMilliseconds / blockDurationTime.TotalMilliseconds)*100.0f;
                 }
             }
             catch (Exception e)
