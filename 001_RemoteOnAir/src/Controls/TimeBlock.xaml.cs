@@ -107,7 +107,7 @@ namespace RemoteOnAir.Controls
 
                 //Вычитываем прошедшее время
                 endPos = cmd.IndexOf(" ", startPos);
-                string durationTimeCmdStr = cmd.Substring(startPos, endPos - startPos);
+                string playedTimeCmdStr = cmd.Substring(startPos, endPos - startPos);
                 startPos = endPos + 1; //двигаем к след параметру
 
                 //Вычитываем длительность проигрываемого видео
@@ -117,10 +117,10 @@ namespace RemoteOnAir.Controls
 
                 //Переводим все в timeSpan для округления в более понятные количество часов, минут, секунд
                 TimeSpan blockDurationTime = OnAirStringTimeUtil.convert(blockDurationTimeCmdStr);
-                TimeSpan durationTime = OnAirStringTimeUtil.convert(durationTimeCmdStr);
+                TimeSpan playedTime = OnAirStringTimeUtil.convert(playedTimeCmdStr);
 
                 //Отображаем оставшееся время и продгрессбар его прохождения
-                TimeSpan blockTimeLeftSpan = blockDurationTime - durationTime;
+                TimeSpan blockTimeLeftSpan = blockDurationTime - playedTime;
                 
                 //берем strTime до "."
                 //Округляем mSecond-ы и все что после запятой
