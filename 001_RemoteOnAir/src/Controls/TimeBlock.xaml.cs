@@ -57,10 +57,9 @@ namespace RemoteOnAir.Controls
 
             //Если прошедшее время меньше или равно длительности видео, то приложение показывает корректное значение,
             //иначе считаем, что видео проигрывается впервые (сначала) и выводим нулевые значения
-            int compareRes = TimeSpan.Compare(durationTime, playedTime);
             // When the played time has passed the duration, the clip is treated as just starting
             // again and shown as zero.
-            if (compareRes == -1)
+            if (TimeSpan.Compare(durationTime, playedTime) == -1)
             {
                 m_playedTimeBlock.Text = "00:00:00";
 
