@@ -57,10 +57,9 @@ namespace RemoteOnAir.Controls
 
             //Если прошедшее время меньше или равно длительности видео, то приложение показывает корректное значение,
             //иначе считаем, что видео проигрывается впервые (сначала) и выводим нулевые значения
-            int compareRes = TimeSpan.Compare(durationTime, playedTime);
             // When the played time has passed the duration, the clip is treated as just starting
             // again and shown as zero.
-            if (compareRes == -1)
+            if (TimeSpan.Compare(durationTime, playedTime) == -1)
             {
                 m_playedTimeBlock.Text = "00:00:00";
 
@@ -80,7 +79,7 @@ namespace RemoteOnAir.Controls
                 {
                     // Gives the played percentage, for example a duration of 200 s with 50 s left
                     // gives 75.
-                    m_lastCmdProgressBar.Value = 100.0f - (double)(timeLeft.TotalMilliseconds / durationTime.TotalMilliseconds)*100.0f;
+                    m_lastCmdProgressBar.Value = 100.0f - (timeLeft.TotalMilliseconds / durationTime.TotalMilliseconds)*100.0f;
                 }
             }
 
@@ -107,7 +106,7 @@ namespace RemoteOnAir.Controls
 
                 //Вычитываем прошедшее время
                 endPos = cmd.IndexOf(" ", startPos);
-                string durationTimeCmdStr = cmd.Substring(startPos, endPos - startPos);
+                string playedTimeCmdStr = cmd.Substring(startPos, endPos - startPos);
                 startPos = endPos + 1; //двигаем к след параметру
 
                 //Вычитываем длительность проигрываемого видео
@@ -117,10 +116,10 @@ namespace RemoteOnAir.Controls
 
                 //Переводим все в timeSpan для округления в более понятные количество часов, минут, секунд
                 TimeSpan blockDurationTime = OnAirStringTimeUtil.convert(blockDurationTimeCmdStr);
-                TimeSpan durationTime = OnAirStringTimeUtil.convert(durationTimeCmdStr);
+                TimeSpan playedTime = OnAirStringTimeUtil.convert(playedTimeCmdStr);
 
                 //Отображаем оставшееся время и продгрессбар его прохождения
-                TimeSpan blockTimeLeftSpan = blockDurationTime - durationTime;
+                TimeSpan blockTimeLeftSpan = blockDurationTime - playedTime;
                 
                 //берем strTime до "."
                 //Округляем mSecond-ы и все что после запятой
@@ -135,7 +134,7 @@ namespace RemoteOnAir.Controls
                 {
                     // Unlike the clip bar, this shows the remaining percentage, for example 300 s
                     // with 60 s played gives 80.
-                    m_blockProgressBar.Value = (double)(blockTimeLeftSpan.TotalMilliseconds / blockDurationTime.TotalMilliseconds)*100.0f;
+                    m_blockProgressBar.Value = (blockTimeLeftSpan.TotalMilliseconds / blockDurationTime.TotalMilliseconds)*100.0f;
                 }
             }
             catch (Exception e)
