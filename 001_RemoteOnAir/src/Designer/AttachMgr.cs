@@ -277,7 +277,7 @@ namespace RemoteOnAir.Designer
 			horDelta = 0;
 			dir = AttachDir.None;
 
-			int delta = left - (int)ViewPortLeft;
+			int delta = left - ViewPortLeft;
 			// Pushes the element to sit exactly Padding in from the viewport edge. With Padding 5,
 			// ViewPortLeft 0 and left 3: delta 3, horDelta 2, so left ends at 5. An element at
 			// delta 0, or at Padding or more, is left alone.
@@ -360,7 +360,7 @@ namespace RemoteOnAir.Designer
             dir = AttachDir.None;
 
             // check top boundaries of the canvas 
-            int delta = top - (int)ViewPortTop;
+            int delta = top - ViewPortTop;
             // Vertical checks mirror setHorAlignment: viewport top and bottom, then same edges,
             // then gluing below or above a neighbour.
             if (delta < Padding && delta > 0)
