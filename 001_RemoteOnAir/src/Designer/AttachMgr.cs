@@ -430,16 +430,16 @@ namespace RemoteOnAir.Designer
 				return 0;
 			}
 
-			int len = sortedValues.Count - 1;
+			int max = sortedValues.Count - 1;
 			int min = 0;
 			int middle = 0;
 
-			// Binary search that narrows [min, len] until the two indexes are adjacent. "len" is
-			// the upper index, not a count. A hit at a middle index returns 0 at once. A hit at
-			// either end is caught by the delta comparison below.
-			while (len - min > 1)
+			// Binary search that narrows [min, max] until the two indexes are adjacent. A hit at a
+			// middle index returns 0 at once. A hit at either end is caught by the delta
+			// comparison below.
+			while (max - min > 1)
 			{
-				middle = (len + min) / 2;
+				middle = (max + min) / 2;
 				int middleVal = sortedValues[middle];
 				if (middleVal == value)
 				{
@@ -447,7 +447,7 @@ namespace RemoteOnAir.Designer
 				}
 				else if (middleVal > value)
 				{
-					len = middle;
+					max = middle;
 				}
 				else
 				{
@@ -457,7 +457,7 @@ namespace RemoteOnAir.Designer
 
 			// The result is the signed offset (closest key - value). Ties go to the larger key.
 			// For keys {10, 40}: value 37 gives 3, value 12 gives -2, and value 5 gives 5.
-			int deltaMax = sortedValues[len] - value;
+			int deltaMax = sortedValues[max] - value;
 			int deltaMin = sortedValues[min] - value;
 
 			if (Math.Abs(deltaMax) <= Math.Abs(deltaMin))
