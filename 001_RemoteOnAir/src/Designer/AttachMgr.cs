@@ -271,9 +271,6 @@ namespace RemoteOnAir.Designer
 			int left = (int)DesignerCanvas.GetLeft(element);
 			int right = left + (int)element.ActualWidth;
 
-			int topBorder = (int)DesignerCanvas.GetTop(element);
-			int bottomBorder = topBorder + (int)element.ActualHeight;
-
 			horDelta = 0;
 			dir = AttachDir.None;
 
@@ -350,9 +347,6 @@ namespace RemoteOnAir.Designer
 		/// <param name="dir"> dir from which the element wants to be attached</param>
 		private void setVertAlignment(FrameworkElement element, out int vertDelta, out AttachDir dir)
 		{
-            int leftBorder =    (int)DesignerCanvas.GetLeft(element);
-            int rightBorder =   leftBorder + (int)element.ActualWidth;
-
             int top = (int)DesignerCanvas.GetTop(element);
             int bottom = top + (int)element.ActualHeight;
 
