@@ -224,9 +224,6 @@ namespace RemoteOnAir.Designer
 						}
 					}
 
-					int childLeft = (int)DesignerCanvas.GetLeft(childItem);
-					int childRight = childLeft + (int)childItem.ActualWidth;
-
 					if (isRightAligned == false)
 					{
 						if (right == (int)DesignerCanvas.GetLeft(childItem) + (int)childItem.ActualWidth)
