@@ -302,11 +302,11 @@ namespace RemoteOnAir.Designer {
                     break;
 
                 case DesignerLine.HorAttach:
-                    showDesignerLineInternal(VertAttachLine, x1, x2, y1, y2, bVisible);
+                    showDesignerLineInternal(HorAttachLine, x1, x2, y1, y2, bVisible);
                     break;
 
                 case DesignerLine.VertAttach:
-                    showDesignerLineInternal(HorAttachLine, x1, x2, y1, y2, bVisible);
+                    showDesignerLineInternal(VertAttachLine, x1, x2, y1, y2, bVisible);
                     break;
 
                 default:
