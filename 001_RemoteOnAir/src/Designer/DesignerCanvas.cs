@@ -472,7 +472,7 @@ namespace RemoteOnAir.Designer {
         /// </summary>
         private void SetModified(bool bModified = true) {
             if(Application.Current.MainWindow is RemoteOnAirWindow main) {
-                main.Modified = true;
+                main.Modified = bModified;
             }
        }
     }
