@@ -37,7 +37,7 @@ namespace RemoteOnAir.Controls
 
         // Define DependencyProperty for EditMode
         public static readonly DependencyProperty EditModeProperty =
-            DependencyProperty.Register("EditMode", typeof(bool), typeof(OnAirControlMgr), new PropertyMetadata(true, new PropertyChangedCallback(OnditModeChanged)));
+            DependencyProperty.Register("EditMode", typeof(bool), typeof(OnAirControlMgr), new PropertyMetadata(true, new PropertyChangedCallback(OnEditModeChanged)));
         #endregion
 
         #region public properties
@@ -114,19 +114,19 @@ namespace RemoteOnAir.Controls
         /// </summary>
         private static void OnSelectedOnAirCtrlChanged(DependencyObject target, DependencyPropertyChangedEventArgs e)
         {
-            OnAirControlMgr target1 = target as OnAirControlMgr;
-            if (target1 != null)
+            OnAirControlMgr mgr = target as OnAirControlMgr;
+            if (mgr != null)
             {
-                OnAirControl newDesc = e.NewValue as OnAirControl;
-                OnAirControl oldDesc = e.OldValue as OnAirControl;
-                if (oldDesc != null)
+                OnAirControl newCtrl = e.NewValue as OnAirControl;
+                OnAirControl oldCtrl = e.OldValue as OnAirControl;
+                if (oldCtrl != null)
                 {
-                    oldDesc.setSelection(false);
+                    oldCtrl.setSelection(false);
                 }
 
-                if (newDesc != null)
+                if (newCtrl != null)
                 {
-                    newDesc.setSelection(true);
+                    newCtrl.setSelection(true);
                 }
             }
         }
@@ -135,23 +135,23 @@ namespace RemoteOnAir.Controls
         /// Pushes the new mode to every control and clears the copy buffer, so content copied in
         /// one mode can never be pasted after a switch.
         /// </summary>
-        private static void OnditModeChanged(DependencyObject target, DependencyPropertyChangedEventArgs e)
+        private static void OnEditModeChanged(DependencyObject target, DependencyPropertyChangedEventArgs e)
         {
-            OnAirControlMgr desc = target as OnAirControlMgr;
+            OnAirControlMgr mgr = target as OnAirControlMgr;
 
-            if (desc != null)
+            if (mgr != null)
             {
                 if (e.NewValue is bool)
                 {
                     bool editMode = (bool)e.NewValue;
-                    foreach (OnAirControl ctrl in desc.OnAirCtrls)
+                    foreach (OnAirControl ctrl in mgr.OnAirCtrls)
                     {
                         ctrl.EditMode = editMode;
                     }
 
                     // copy & paste was only valid for EditMode
-                    desc.CopyPasteDoc.RemoveAll();
-                    desc.CopyPasteBufferEmpty = true;
+                    mgr.CopyPasteDoc.RemoveAll();
+                    mgr.CopyPasteBufferEmpty = true;
                 }
             }
         }
