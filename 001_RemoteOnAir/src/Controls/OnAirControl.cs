@@ -371,10 +371,10 @@ namespace RemoteOnAir.Controls
                 int nIndex = actionName.IndexOf(provider.ProviderName);
                 if (nIndex != -1)
                 {
-                    int nIndex1 = actionName.IndexOf('.', nIndex);
-                    if (nIndex1 != -1)
+                    int nDotIndex = actionName.IndexOf('.', nIndex);
+                    if (nDotIndex != -1)
                     {
-                        return provider.executeAction(actionName.Substring(nIndex1 + 1));
+                        return provider.executeAction(actionName.Substring(nDotIndex + 1));
                     }
                 }
             }

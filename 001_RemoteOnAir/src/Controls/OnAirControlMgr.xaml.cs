@@ -467,10 +467,10 @@ namespace RemoteOnAir.Controls
                     int nIndex = 0;
                     if ((nIndex = actionName.IndexOf(onAirCtrl.ProviderName)) != -1)
                     {
-                        int nIndex1 = actionName.IndexOf('.', nIndex);
-                        if (nIndex1 != -1)
+                        int nDotIndex = actionName.IndexOf('.', nIndex);
+                        if (nDotIndex != -1)
                         {
-                            return onAirCtrl.executeAction(actionName.Substring(nIndex1 + 1));
+                            return onAirCtrl.executeAction(actionName.Substring(nDotIndex + 1));
                         }
                     }
                 }
