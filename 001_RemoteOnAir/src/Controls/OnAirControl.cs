@@ -111,8 +111,8 @@ namespace RemoteOnAir.Controls
 
         /// <summary>
         /// Registers the blocks' requests and runs the communicator. A refused run (the server's
-        /// registration check, which the stand-in queue never passes) sets the communicator's
-        /// error text, which the row shows (OnCommunicatorPropertyChanged).
+        /// registration check) sets the communicator's error text, which the row shows
+        /// (OnCommunicatorPropertyChanged).
         /// </summary>
         public void connect()
         {
