@@ -80,7 +80,7 @@ namespace RemoteOnAir
                     if (IsSelected)
                     {
                         IsSelected = false;
-                        designer.remoteItemFromSelected(this);
+                        designer.removeItemFromSelected(this);
                     }
                     else
                     {
