@@ -39,25 +39,25 @@ namespace RemoteOnAir
 
             if (dragStartPoint.HasValue)
             {
-                DockPanel dp = Content as DockPanel;
-                if (dp != null)
+                DockPanel dockPanel = Content as DockPanel;
+                if (dockPanel != null)
                 {
-                    UIElement dc = null;
-                    foreach (UIElement c in dp.Children)
+                    UIElement decoratorElement = null;
+                    foreach (UIElement child in dockPanel.Children)
                     {
-                        if (c is Decorator)
+                        if (child is Decorator)
                         {
-                            dc = c;
+                            decoratorElement = child;
                             break;
                         }
                     }
                     // The payload type is the first Decorator's child in the DockPanel, or the
                     // Content itself when no decorated child is found. Only DockPanel content
                     // starts a drag.
-                    Decorator d = dc as Decorator;
-                    object o = d != null && d.Child != null ? d.Child : Content;
+                    Decorator decorator = decoratorElement as Decorator;
+                    object dragObjectContent = decorator != null && decorator.Child != null ? decorator.Child : Content;
                     DragObject dragObj = new DragObject();
-                    dragObj.Type = o.GetType();
+                    dragObj.Type = dragObjectContent.GetType();
                     DragDrop.DoDragDrop(this, dragObj, DragDropEffects.Copy);
                 }
                 e.Handled = true;
