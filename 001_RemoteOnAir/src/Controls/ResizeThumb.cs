@@ -310,13 +310,13 @@ namespace RemoteOnAir.Controls
                 DesignerItem designerItem = item as DesignerItem;
                 if (designerItem != null)
                 {
-                    double top = Canvas.GetLeft(designerItem);
-                    double left = Canvas.GetTop(designerItem);
+                    double left = Canvas.GetLeft(designerItem);
+                    double top = Canvas.GetTop(designerItem);
 
                     // An item with no explicit position (NaN) forces the limit to 0, which blocks
                     // any move past the origin.
-                    minLeft = double.IsNaN(top) ? 0 : Math.Min(top, minLeft);
-                    minTop = double.IsNaN(left) ? 0 : Math.Min(left, minTop);
+                    minLeft = double.IsNaN(left) ? 0 : Math.Min(left, minLeft);
+                    minTop = double.IsNaN(top) ? 0 : Math.Min(top, minTop);
 
                     minDeltaVertical = Math.Min(minDeltaVertical, designerItem.ActualHeight - designerItem.MinHeight);
                     minDeltaHorizontal = Math.Min(minDeltaHorizontal, designerItem.ActualWidth - designerItem.MinWidth);
