@@ -265,26 +265,26 @@ namespace RemoteOnAir.Controls
             }
 
             // Alignment guides span the whole viewport given by the attach manager.
-            int left1, right1, top1, bot1;
-            designer.AttachMgr.getViewPort(out left1, out right1, out top1, out bot1);
+            int viewPortLeft, viewPortRight, viewPortTop, viewPortBottom;
+            designer.AttachMgr.getViewPort(out viewPortLeft, out viewPortRight, out viewPortTop, out viewPortBottom);
 
             if (leftConnection)
-                designer.showDesignerLine(DesignerLine.Vert1, left, left, top1, bot1, true);
+                designer.showDesignerLine(DesignerLine.Vert1, left, left, viewPortTop, viewPortBottom, true);
             else
                 designer.showDesignerLine(DesignerLine.Vert1, 0, 0, 0, 0, false);
 
             if (rightConnection)
-                designer.showDesignerLine(DesignerLine.Vert2, right, right, top1, bot1, true);
+                designer.showDesignerLine(DesignerLine.Vert2, right, right, viewPortTop, viewPortBottom, true);
             else
                 designer.showDesignerLine(DesignerLine.Vert2, 0, 0, 0, 0, false);
 
             if (topConnection)
-                designer.showDesignerLine(DesignerLine.Hor1, left1, right1, top, top, true);
+                designer.showDesignerLine(DesignerLine.Hor1, viewPortLeft, viewPortRight, top, top, true);
             else
                 designer.showDesignerLine(DesignerLine.Hor1, 0, 0, 0, 0, false);
 
             if (bottomConnection)
-                designer.showDesignerLine(DesignerLine.Hor2, left1, right1, bottom, bottom, true);
+                designer.showDesignerLine(DesignerLine.Hor2, viewPortLeft, viewPortRight, bottom, bottom, true);
             else
                 designer.showDesignerLine(DesignerLine.Hor2, 0, 0, 0, 0, false);
    
