@@ -321,9 +321,9 @@ namespace RemoteOnAir
 
         /// <summary>
         /// Returns the signed distance (key minus bound) to the nearest key, found by binary
-        /// search. Here left is the upper index and right the lower. The loop stops once they are
-        /// adjacent, and the closer of the two wins, the lower one on a tie. Example with keys 10,
-        /// 20, 30 and bound 24: left ends at 2 and right at 1, d1 is 6, d2 is -4, so it returns -4.
+        /// search. The loop stops once the upper index max and the lower index min are adjacent,
+        /// and the closer of the two wins, the lower one on a tie. Example with keys 10, 20, 30
+        /// and bound 24: max ends at 2, min at 1, deltaMax is 6, deltaMin is -4, so it returns -4.
         /// </summary>
         private int findCloser(SortedList<int, List<FrameworkElement>> lst, int bound)
         {
@@ -331,13 +331,13 @@ namespace RemoteOnAir
             {
                 return 0;
             }
-            int left = lst.Count - 1;
-            int right = 0;
+            int max = lst.Count - 1;
+            int min = 0;
             int m = 0;
 
-            while (left - right > 1)
+            while (max - min > 1)
             {
-                m = (left + right) / 2;
+                m = (max + min) / 2;
                 int x = lst.Keys[m];
                 if (x == bound)
                 {
@@ -345,17 +345,17 @@ namespace RemoteOnAir
                 }
                 if (x > bound)
                 {
-                    left = m;
+                    max = m;
                 }
                 else
                 {
-                    right = m;
+                    min = m;
                 }
             }
 
-            int d1 = lst.Keys[left] - bound;
-            int d2 = lst.Keys[right] - bound;
-            return Math.Abs(d1) < Math.Abs(d2) ? d1 : d2;
+            int deltaMax = lst.Keys[max] - bound;
+            int deltaMin = lst.Keys[min] - bound;
+            return Math.Abs(deltaMax) < Math.Abs(deltaMin) ? deltaMax : deltaMin;
         }
     }
 
