@@ -211,8 +211,6 @@ namespace RemoteOnAir
         {
             int left = (int)Canvas.GetLeft(element);
             int right = left + (int)element.ActualWidth;
-            int top = (int)Canvas.GetTop(element);
-            int bottom = top + (int)element.ActualHeight;
             horDelta = 0;
             dir = AttachDir.None; 
         
@@ -270,8 +268,6 @@ namespace RemoteOnAir
 
         private void setVertAlignment(FrameworkElement element, out int vertDelta, out AttachDir dir)
         {
-            int left = (int)Canvas.GetLeft(element);
-            int right = left + (int)element.ActualWidth;
             int top = (int)Canvas.GetTop(element);
             int bottom = top + (int)element.ActualHeight;
             vertDelta = 0;
