@@ -111,8 +111,8 @@ namespace RemoteOnAir.Controls
 
         /// <summary>
         /// Registers the blocks' requests and runs the communicator. A refused run (the server's
-        /// registration check, which the stand-in queue never passes) sets the communicator's
-        /// error text, which the row shows (OnCommunicatorPropertyChanged).
+        /// registration check) sets the communicator's error text, which the row shows
+        /// (OnCommunicatorPropertyChanged).
         /// </summary>
         public void connect()
         {
@@ -371,10 +371,10 @@ namespace RemoteOnAir.Controls
                 int nIndex = actionName.IndexOf(provider.ProviderName);
                 if (nIndex != -1)
                 {
-                    int nIndex1 = actionName.IndexOf('.', nIndex);
-                    if (nIndex1 != -1)
+                    int nDotIndex = actionName.IndexOf('.', nIndex);
+                    if (nDotIndex != -1)
                     {
-                        return provider.executeAction(actionName.Substring(nIndex1 + 1));
+                        return provider.executeAction(actionName.Substring(nDotIndex + 1));
                     }
                 }
             }

@@ -271,13 +271,10 @@ namespace RemoteOnAir.Designer
 			int left = (int)DesignerCanvas.GetLeft(element);
 			int right = left + (int)element.ActualWidth;
 
-			int topBorder = (int)DesignerCanvas.GetTop(element);
-			int bottomBorder = topBorder + (int)element.ActualHeight;
-
 			horDelta = 0;
 			dir = AttachDir.None;
 
-			int delta = left - (int)ViewPortLeft;
+			int delta = left - ViewPortLeft;
 			// Pushes the element to sit exactly Padding in from the viewport edge. With Padding 5,
 			// ViewPortLeft 0 and left 3: delta 3, horDelta 2, so left ends at 5. An element at
 			// delta 0, or at Padding or more, is left alone.
@@ -350,9 +347,6 @@ namespace RemoteOnAir.Designer
 		/// <param name="dir"> dir from which the element wants to be attached</param>
 		private void setVertAlignment(FrameworkElement element, out int vertDelta, out AttachDir dir)
 		{
-            int leftBorder =    (int)DesignerCanvas.GetLeft(element);
-            int rightBorder =   leftBorder + (int)element.ActualWidth;
-
             int top = (int)DesignerCanvas.GetTop(element);
             int bottom = top + (int)element.ActualHeight;
 
@@ -360,7 +354,7 @@ namespace RemoteOnAir.Designer
             dir = AttachDir.None;
 
             // check top boundaries of the canvas 
-            int delta = top - (int)ViewPortTop;
+            int delta = top - ViewPortTop;
             // Vertical checks mirror setHorAlignment: viewport top and bottom, then same edges,
             // then gluing below or above a neighbour.
             if (delta < Padding && delta > 0)
@@ -430,16 +424,16 @@ namespace RemoteOnAir.Designer
 				return 0;
 			}
 
-			int len = sortedValues.Count - 1;
+			int max = sortedValues.Count - 1;
 			int min = 0;
 			int middle = 0;
 
-			// Binary search that narrows [min, len] until the two indexes are adjacent. "len" is
-			// the upper index, not a count. A hit at a middle index returns 0 at once. A hit at
-			// either end is caught by the delta comparison below.
-			while (len - min > 1)
+			// Binary search that narrows [min, max] until the two indexes are adjacent. A hit at a
+			// middle index returns 0 at once. A hit at either end is caught by the delta
+			// comparison below.
+			while (max - min > 1)
 			{
-				middle = (len + min) / 2;
+				middle = (max + min) / 2;
 				int middleVal = sortedValues[middle];
 				if (middleVal == value)
 				{
@@ -447,7 +441,7 @@ namespace RemoteOnAir.Designer
 				}
 				else if (middleVal > value)
 				{
-					len = middle;
+					max = middle;
 				}
 				else
 				{
@@ -457,7 +451,7 @@ namespace RemoteOnAir.Designer
 
 			// The result is the signed offset (closest key - value). Ties go to the larger key.
 			// For keys {10, 40}: value 37 gives 3, value 12 gives -2, and value 5 gives 5.
-			int deltaMax = sortedValues[len] - value;
+			int deltaMax = sortedValues[max] - value;
 			int deltaMin = sortedValues[min] - value;
 
 			if (Math.Abs(deltaMax) <= Math.Abs(deltaMin))

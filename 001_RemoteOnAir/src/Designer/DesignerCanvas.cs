@@ -302,11 +302,11 @@ namespace RemoteOnAir.Designer {
                     break;
 
                 case DesignerLine.HorAttach:
-                    showDesignerLineInternal(VertAttachLine, x1, x2, y1, y2, bVisible);
+                    showDesignerLineInternal(HorAttachLine, x1, x2, y1, y2, bVisible);
                     break;
 
                 case DesignerLine.VertAttach:
-                    showDesignerLineInternal(HorAttachLine, x1, x2, y1, y2, bVisible);
+                    showDesignerLineInternal(VertAttachLine, x1, x2, y1, y2, bVisible);
                     break;
 
                 default:
@@ -472,7 +472,7 @@ namespace RemoteOnAir.Designer {
         /// </summary>
         private void SetModified(bool bModified = true) {
             if(Application.Current.MainWindow is RemoteOnAirWindow main) {
-                main.Modified = true;
+                main.Modified = bModified;
             }
        }
     }
