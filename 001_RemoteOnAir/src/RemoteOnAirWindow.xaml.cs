@@ -77,7 +77,7 @@ namespace RemoteOnAir
         private static readonly string s_simpleImageStyleName = "SimpleImageStyle";
 
         //ボタンのテキストスタイル名
-        private static readonly string s_buttonTextStyleleName = "ButtonTextStyle";
+        private static readonly string s_buttonTextStyleName = "ButtonTextStyle";
         //ボタンのイメージスタイル名
         private static readonly string s_buttonImageStyleName = "ButtonImageStyle";
         //ボタンのワイドイメージスタイル名
@@ -536,9 +536,9 @@ namespace RemoteOnAir
                 Owner = this
             };
 
-            var r = view.ShowDialog();
+            var result = view.ShowDialog();
 
-            if (r.HasValue && r.Value)
+            if (result.HasValue && result.Value)
             {
                 view.ViewModel.ToMainViewModel(this.MainViewModel);
                 this.UpdateStyles();
@@ -552,7 +552,7 @@ namespace RemoteOnAir
             // are never half updated.
             return this.TryFindResource(s_simpleTextStyleName) != null
                 && this.TryFindResource(s_simpleImageStyleName) != null
-                && this.TryFindResource(s_buttonTextStyleleName) != null
+                && this.TryFindResource(s_buttonTextStyleName) != null
                 && this.TryFindResource(s_buttonImageStyleName) != null
                 && this.TryFindResource(s_buttonImageWiderStyleName) != null;
         }
@@ -576,7 +576,7 @@ namespace RemoteOnAir
             style.Setters.Add(new Setter(TextBlock.FontSizeProperty, s_defaultButtonTextSize * btnFactor));
             // Each style is replaced with a new object instead of being edited, because a Style
             // that is in use is sealed; DynamicResource users see the new one.
-            this.Resources[s_buttonTextStyleleName] = style;
+            this.Resources[s_buttonTextStyleName] = style;
 
             style = new Style();
             style.Setters.Add(new Setter(WidthProperty, s_defaultButtonImageSize * btnFactor));
@@ -951,8 +951,8 @@ namespace RemoteOnAir
             try
             {
                 //コモンのハイパーリンクありダイアログの使用
-                var ShowAbautDlg = Marshal.GetTypeFromCLSID(new Guid("92B01CAD-E832-4516-AE94-EB0BD965EDB6"));
-                var dlg = Activator.CreateInstance(ShowAbautDlg) as SLAboutDialogLib.IShowAboutDlgDispatch;
+                var aboutDlgType = Marshal.GetTypeFromCLSID(new Guid("92B01CAD-E832-4516-AE94-EB0BD965EDB6"));
+                var dlg = Activator.CreateInstance(aboutDlgType) as SLAboutDialogLib.IShowAboutDlgDispatch;
                 var strDlg = dlg as SLAboutDialogLib.ISLAboutSetString;
                 if (strDlg != null)
                 {
