@@ -965,10 +965,9 @@ namespace RemoteOnAir
                     addDlg.SetAddInfo(StringResources.AboutDialog_AddInfo_AddInfo.Replace("\\n", Environment.NewLine), StringResources.AboutDialog_AddInfo_Button, StringResources.AboutDialog_AddInfo_Caption);
                 }
                 var iconIndex = 1;
-                var winHelper = new WindowInteropHelper(this);
                 // Uses the window handle and this module's instance handle. If the COM object
                 // cannot be created or called, the catch shows the built-in AboutWindow instead.
-                dlg.ShowAboutDlg2(winHelper.Handle.ToInt64(),
+                dlg.ShowAboutDlg2(new WindowInteropHelper(this).Handle.ToInt64(),
                     Marshal.GetHINSTANCE(this.GetType().Module).ToInt64(),
                     32512, iconIndex, Thread.CurrentThread.CurrentUICulture.TextInfo.LCID);
             }
