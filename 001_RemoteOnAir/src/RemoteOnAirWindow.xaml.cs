@@ -96,8 +96,7 @@ namespace RemoteOnAir
             this.SourceInitialized += RemoteOnAirWindow_SourceInitialized;
 
             // The SourceInitialized handler is attached before InitializeComponent so the
-            // hook is in place when the window handle is created. The manager shows its own
-            // MainGrid (OnAirControlMgr.xaml), so the window does not add it a second time.
+            // hook is in place when the window handle is created.
             InitializeComponent();
 
             //イベントハンドラ登録
