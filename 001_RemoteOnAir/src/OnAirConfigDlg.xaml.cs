@@ -177,7 +177,7 @@ namespace RemoteOnAir
 	/// <returns></returns>
 	public static bool ValidateBindings(DependencyObject parent)
 	{
-	    bool flag = true;
+	    bool isValid = true;
 	    // Only locally set properties are checked, which covers the bindings made in code by
 	    // SetBinding. Each failing rule marks its binding invalid so the error is shown on the
 	    // control.
@@ -186,16 +186,16 @@ namespace RemoteOnAir
 		var localValueEntry = localValueEnumerator.Current;
 		if (BindingOperations.IsDataBound(parent, localValueEntry.Property))
 		{
-		    var list = BindingOperations.GetBinding(parent, localValueEntry.Property);
-		    foreach (var validationRule in list.ValidationRules)
+		    var binding = BindingOperations.GetBinding(parent, localValueEntry.Property);
+		    foreach (var validationRule in binding.ValidationRules)
 		    {
-			var results = validationRule.Validate(parent.GetValue(localValueEntry.Property), null);
-			if (!results.IsValid)
+			var result = validationRule.Validate(parent.GetValue(localValueEntry.Property), null);
+			if (!result.IsValid)
 			{
 			    var bindingExpression = BindingOperations.GetBindingExpression(parent, localValueEntry.Property);
 			    Validation.MarkInvalid(bindingExpression,
-				new ValidationError(validationRule, bindingExpression, results.ErrorContent, null));
-			    flag = false;
+				new ValidationError(validationRule, bindingExpression, result.ErrorContent, null));
+			    isValid = false;
 			}
 		    }
 		}
@@ -209,11 +209,11 @@ namespace RemoteOnAir
 	    {
 		if (!ValidateBindings(VisualTreeHelper.GetChild(parent, i)))
 		{
-		    flag = false;
+		    isValid = false;
 		}
 	    }
 
-	    return flag;
+	    return isValid;
 	}
     }
 
