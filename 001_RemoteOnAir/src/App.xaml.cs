@@ -88,7 +88,7 @@ namespace RemoteOnAir
             // Mutex name and window title both include the instance number, so different instances
             // can run side by side. For example, instance 2 uses header + "2" and the title header
             // + " #2".
-            string mutextId = string.Format("{0}{1}", headerString, InstanceNumber);
+            string mutexId = string.Format("{0}{1}", headerString, InstanceNumber);
             string windowTitle = string.Format("{0} #{1}", headerString, InstanceNumber);
             // Broadcast with the instance number in wParam, so an already running copy of this
             // instance can bring itself forward; it is sent before the mutex check.
@@ -99,7 +99,7 @@ namespace RemoteOnAir
                       IntPtr.Zero);
 
             // create mutex. Real value of the mutex variable will be defined from checking by OS.
-            _mutex = new Mutex(true, mutextId, out bCreatedNew);
+            _mutex = new Mutex(true, mutexId, out bCreatedNew);
 
             // Another copy owns this instance: focus its main window if the title matches, then
             // shut down.
