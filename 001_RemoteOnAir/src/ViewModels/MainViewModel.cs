@@ -408,7 +408,7 @@ namespace RemoteOnAir.ViewModels
         public void Load()
         {
             double val;
-            Object obj = Registry.GetValue(ConfigurationRegistryPath, _pcea_width.PropertyName, s_defaultHeight);
+            Object obj = Registry.GetValue(ConfigurationRegistryPath, _pcea_width.PropertyName, s_defaultWidth);
             if (obj != null)
             {
                 // TryParse leaves val at 0 when the text does not parse, and that 0 is applied.
