@@ -444,8 +444,7 @@ namespace RemoteOnAir.ViewModels
             {
                 try
                 {
-                    WindowState ws = (WindowState)Enum.Parse(typeof(WindowState), obj.ToString());
-                    WindowState = ws;
+                    WindowState = (WindowState)Enum.Parse(typeof(WindowState), obj.ToString());
                 }
                 catch { }
             }
@@ -472,21 +471,21 @@ namespace RemoteOnAir.ViewModels
                 IconFileName = obj.ToString();
             }
 
-            int val2;
+            int magnification;
             // The default is passed as text, so it goes through the same int parsing as a stored
             // DWord value. A value that does not parse gives 0.
             obj = Registry.GetValue(ConfigurationRegistryPath, _pcea_simpleMagnification.PropertyName, s_defaultMagnification.ToString());
             if (obj != null)
             {
-                int.TryParse(obj.ToString(), out val2);
-                SimpleMagnification = val2;
+                int.TryParse(obj.ToString(), out magnification);
+                SimpleMagnification = magnification;
             }
 
             obj = Registry.GetValue(ConfigurationRegistryPath, _pcea_buttonMagnification.PropertyName, s_defaultMagnification.ToString());
             if (obj != null)
             {
-                int.TryParse(obj.ToString(), out val2);
-                ButtonMagnification = val2;
+                int.TryParse(obj.ToString(), out magnification);
+                ButtonMagnification = magnification;
             }
 
         }
