@@ -41,8 +41,7 @@ namespace RemoteOnAir
             try
             {
                 // Enum.Parse also accepts numeric text, so "2" reads as MilliSecond.
-                enumTimeOption displayCrossfadeAs = (enumTimeOption)Enum.Parse(typeof(enumTimeOption), val.ToString());
-                this.DisplayCrossfadeAs = displayCrossfadeAs;
+                this.DisplayCrossfadeAs = (enumTimeOption)Enum.Parse(typeof(enumTimeOption), val.ToString());
             }
             catch
             {
