@@ -53,8 +53,7 @@ namespace RemoteOnAir.Views
             };
             // ShowDialog returns a nullable bool. Null is treated like Cancel and leaves the icon
             // path unchanged.
-            var res = dlg.ShowDialog();
-            if (res ?? false)
+            if (dlg.ShowDialog() ?? false)
                 ViewModel.IconFileName = dlg.FileName;
         }
 
