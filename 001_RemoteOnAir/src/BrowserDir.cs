@@ -7,7 +7,7 @@ namespace RemoteOnAir
     /// Callback and layout for the shell folder-browse dialog; field order must match the native
     /// structure because layout is sequential.
     /// </summary>
-    internal delegate int BrowseCallBackProc(IntPtr hwnd, int msg, IntPtr lp, IntPtr wp);
+    internal delegate int BrowseCallBackProc(IntPtr hwnd, int msg, IntPtr lParam, IntPtr lpData);
 
     [StructLayout(LayoutKind.Sequential)]
     internal struct BrowseInfo
