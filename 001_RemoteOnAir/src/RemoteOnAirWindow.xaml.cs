@@ -77,7 +77,7 @@ namespace RemoteOnAir
         private static readonly string s_simpleImageStyleName = "SimpleImageStyle";
 
         //ボタンのテキストスタイル名
-        private static readonly string s_buttonTextStyleleName = "ButtonTextStyle";
+        private static readonly string s_buttonTextStyleName = "ButtonTextStyle";
         //ボタンのイメージスタイル名
         private static readonly string s_buttonImageStyleName = "ButtonImageStyle";
         //ボタンのワイドイメージスタイル名
@@ -96,8 +96,7 @@ namespace RemoteOnAir
             this.SourceInitialized += RemoteOnAirWindow_SourceInitialized;
 
             // The SourceInitialized handler is attached before InitializeComponent so the
-            // hook is in place when the window handle is created. The manager shows its own
-            // MainGrid (OnAirControlMgr.xaml), so the window does not add it a second time.
+            // hook is in place when the window handle is created.
             InitializeComponent();
 
             //イベントハンドラ登録
@@ -536,9 +535,9 @@ namespace RemoteOnAir
                 Owner = this
             };
 
-            var r = view.ShowDialog();
+            var result = view.ShowDialog();
 
-            if (r.HasValue && r.Value)
+            if (result.HasValue && result.Value)
             {
                 view.ViewModel.ToMainViewModel(this.MainViewModel);
                 this.UpdateStyles();
@@ -552,7 +551,7 @@ namespace RemoteOnAir
             // are never half updated.
             return this.TryFindResource(s_simpleTextStyleName) != null
                 && this.TryFindResource(s_simpleImageStyleName) != null
-                && this.TryFindResource(s_buttonTextStyleleName) != null
+                && this.TryFindResource(s_buttonTextStyleName) != null
                 && this.TryFindResource(s_buttonImageStyleName) != null
                 && this.TryFindResource(s_buttonImageWiderStyleName) != null;
         }
@@ -576,7 +575,7 @@ namespace RemoteOnAir
             style.Setters.Add(new Setter(TextBlock.FontSizeProperty, s_defaultButtonTextSize * btnFactor));
             // Each style is replaced with a new object instead of being edited, because a Style
             // that is in use is sealed; DynamicResource users see the new one.
-            this.Resources[s_buttonTextStyleleName] = style;
+            this.Resources[s_buttonTextStyleName] = style;
 
             style = new Style();
             style.Setters.Add(new Setter(WidthProperty, s_defaultButtonImageSize * btnFactor));
@@ -951,8 +950,8 @@ namespace RemoteOnAir
             try
             {
                 //コモンのハイパーリンクありダイアログの使用
-                var ShowAbautDlg = Marshal.GetTypeFromCLSID(new Guid("92B01CAD-E832-4516-AE94-EB0BD965EDB6"));
-                var dlg = Activator.CreateInstance(ShowAbautDlg) as SLAboutDialogLib.IShowAboutDlgDispatch;
+                var aboutDlgType = Marshal.GetTypeFromCLSID(new Guid("92B01CAD-E832-4516-AE94-EB0BD965EDB6"));
+                var dlg = Activator.CreateInstance(aboutDlgType) as SLAboutDialogLib.IShowAboutDlgDispatch;
                 var strDlg = dlg as SLAboutDialogLib.ISLAboutSetString;
                 if (strDlg != null)
                 {
@@ -965,10 +964,9 @@ namespace RemoteOnAir
                     addDlg.SetAddInfo(StringResources.AboutDialog_AddInfo_AddInfo.Replace("\\n", Environment.NewLine), StringResources.AboutDialog_AddInfo_Button, StringResources.AboutDialog_AddInfo_Caption);
                 }
                 var iconIndex = 1;
-                var winHelper = new WindowInteropHelper(this);
                 // Uses the window handle and this module's instance handle. If the COM object
                 // cannot be created or called, the catch shows the built-in AboutWindow instead.
-                dlg.ShowAboutDlg2(winHelper.Handle.ToInt64(),
+                dlg.ShowAboutDlg2(new WindowInteropHelper(this).Handle.ToInt64(),
                     Marshal.GetHINSTANCE(this.GetType().Module).ToInt64(),
                     32512, iconIndex, Thread.CurrentThread.CurrentUICulture.TextInfo.LCID);
             }
