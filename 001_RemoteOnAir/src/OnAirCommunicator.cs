@@ -761,8 +761,7 @@ namespace RemoteOnAir
                 }
                 _msConnecton = null;
 
-                string s = String.Format(StringResources.Err_Queue_CreationFail, _onAirInfo.QueueName);
-                ErrorStateStr = s;
+                ErrorStateStr = String.Format(StringResources.Err_Queue_CreationFail, _onAirInfo.QueueName);
                 return false;
             }
             _onAirInfo.copy(_onAirInfo);
