@@ -677,7 +677,6 @@ namespace RemoteOnAir
         /// </summary>
         private void fromOnAirThread()
         {
-            string hostName = _onAirInfo.HostName;
             do
             {
                 if (_msQueue != null)
