@@ -677,7 +677,6 @@ namespace RemoteOnAir
         /// </summary>
         private void fromOnAirThread()
         {
-            string hostName = _onAirInfo.HostName;
             do
             {
                 if (_msQueue != null)
@@ -761,8 +760,7 @@ namespace RemoteOnAir
                 }
                 _msConnecton = null;
 
-                string s = String.Format(StringResources.Err_Queue_CreationFail, _onAirInfo.QueueName);
-                ErrorStateStr = s;
+                ErrorStateStr = String.Format(StringResources.Err_Queue_CreationFail, _onAirInfo.QueueName);
                 return false;
             }
             _onAirInfo.copy(_onAirInfo);
