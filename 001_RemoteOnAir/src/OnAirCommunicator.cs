@@ -294,7 +294,7 @@ namespace RemoteOnAir
 
         /// <summary>
         /// Does nothing while running, so the worker threads never lose the COM objects they use.
-        /// Otherwise it releases them (only COM objects take a release; the stand-in queue's plain
+        /// Otherwise it releases them (only COM objects take a release; plain .NET
         /// objects need none) and resets the info to defaults.
         /// </summary>
         public void deinitialize()
