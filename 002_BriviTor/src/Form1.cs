@@ -30,12 +30,12 @@ namespace BriviTor
         /// <summary>
         /// Grid and column of the last header click, used by the column chooser.
         /// </summary>
-        private DataGridView sdgv;
-        private int ColumnIndex;
+        private DataGridView clickedGrid;
+        private int clickedColumn;
         /// <summary>
         /// Step of the middle-click case cycle, 0 to 2.
         /// </summary>
-        private int sort;
+        private int caseStep;
         /// <summary>
         /// When set, each live source stops after one pass.
         /// </summary>
@@ -52,7 +52,7 @@ namespace BriviTor
         /// <summary>
         /// true whenever no worker loop is running; FormClosing waits on it.
         /// </summary>
-        private bool Stoped = true;
+        private bool Stopped = true;
 
         /// <summary>
         /// Set by a language switch so that closing skips the save prompt.
@@ -91,8 +91,8 @@ namespace BriviTor
         // Ключ в реестре
         string Key = "";
 
-        // Dictionary for changed columns
-        Dictionary<string, string> change = new Dictionary<string, string>();
+        // Column name by the source name in the CSV header
+        Dictionary<string, string> columnBySource = new Dictionary<string, string>();
 
         // Event DataGridView
         DataGridView dgvGameEvent = new DataGridView() { AllowUserToAddRows = false };
@@ -372,20 +372,20 @@ namespace BriviTor
             else
                 return;
 
-            string binPath;
+            string templatePath;
 
-            binPath = System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
+            templatePath = System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
 
             if (!string.IsNullOrEmpty(_dbf))
             {
                 string csvp = Path.Combine(Path.GetDirectoryName(_dbf), "CSV");
                 if (Directory.Exists(csvp))
                 {
-                    binPath = csvp;
+                    templatePath = csvp;
                 }
             }
 
-            string csvFileA = "";
+            string appendSql = "";
 
             switch (obj)
             {
@@ -393,7 +393,7 @@ namespace BriviTor
 
                     dgv = dgvGameInfo;
                     giFile = "";
-                    binPath = Path.Combine(binPath, "GameInfo.csv");
+                    templatePath = Path.Combine(templatePath, "GameInfo.csv");
 
                     break;
 
@@ -401,9 +401,9 @@ namespace BriviTor
                     dgv = dgvFTeamInfo;
                     ftiFile = "";
 
-                    csvFileA = Path.Combine(binPath, "TeamAppend.sql");
+                    appendSql = Path.Combine(templatePath, "TeamAppend.sql");
 
-                    binPath = Path.Combine(binPath, "TeamInfo.csv");
+                    templatePath = Path.Combine(templatePath, "TeamInfo.csv");
 
                     break;
 
@@ -411,9 +411,9 @@ namespace BriviTor
                     dgv = dgvSTeamInfo;
                     stiFile = "";
 
-                    csvFileA = Path.Combine(binPath, "TeamAppend.sql");
+                    appendSql = Path.Combine(templatePath, "TeamAppend.sql");
 
-                    binPath = Path.Combine(binPath, "TeamInfo.csv");
+                    templatePath = Path.Combine(templatePath, "TeamInfo.csv");
 
                     break;
 
@@ -421,9 +421,9 @@ namespace BriviTor
                     dgv = dgvFTeamPlayers;
                     ftpFile = "";
 
-                    csvFileA = Path.Combine(binPath, "PlayersAppend.sql");
+                    appendSql = Path.Combine(templatePath, "PlayersAppend.sql");
 
-                    binPath = Path.Combine(binPath, "TeamPlayers.csv");
+                    templatePath = Path.Combine(templatePath, "TeamPlayers.csv");
 
                     break;
 
@@ -431,9 +431,9 @@ namespace BriviTor
                     dgv = dgvSTeamPlayers;
                     stpFile = "";
 
-                    csvFileA = Path.Combine(binPath, "PlayersAppend.sql");
+                    appendSql = Path.Combine(templatePath, "PlayersAppend.sql");
 
-                    binPath = Path.Combine(binPath, "TeamPlayers.csv");
+                    templatePath = Path.Combine(templatePath, "TeamPlayers.csv");
 
                     break;
 
@@ -443,14 +443,14 @@ namespace BriviTor
                     // any other.
                     trFile = "Translate" + (System.Threading.Thread.CurrentThread.CurrentUICulture.LCID == 1049 ? "Rus.csv" : "Eng.csv");
 
-                    binPath = Path.Combine(binPath, trFile);
+                    templatePath = Path.Combine(templatePath, trFile);
 
                     break;
             }
 
             // Without a template the grid is left with no columns at all. Player grids keep only
             // the template's columns, and its sample rows are cleared.
-            if (!ReadCSV(binPath, dgv))
+            if (!ReadCSV(templatePath, dgv))
             {
                 dgv.Rows.Clear();
                 dgv.Columns.Clear();
@@ -465,9 +465,9 @@ namespace BriviTor
 
             // The team and player scripts are kept in the grid's Tag for SaveDB to run after
             // creating the table. When the script file is absent, the previous Tag stays.
-            if (!string.IsNullOrEmpty(csvFileA) && File.Exists(csvFileA))
+            if (!string.IsNullOrEmpty(appendSql) && File.Exists(appendSql))
             {
-                var sr = File.OpenText(csvFileA);
+                var sr = File.OpenText(appendSql);
                 dgv.Tag = sr.ReadToEnd();
                 sr.Close();
             }
@@ -501,9 +501,6 @@ namespace BriviTor
                         && (csv.Fields[1].Equals("Type", StringComparison.InvariantCultureIgnoreCase)))
                 {
                     // Это файл списка колонок для динамической настройки
-                    // Создадим список типов данных
-                    string[] ColListType = new string[0];
-                    //                  
                     while (csv.ReadNextRecord())
                     {
                         string name = "";
@@ -512,7 +509,6 @@ namespace BriviTor
                         if (index == -1) name = csv.Fields[0];
                         else
                         {
-                            string type = csv.Fields[0].Substring(0, index);
                             name = csv.Fields[0].Substring(index + 1);
                         }
                         //
@@ -525,84 +521,79 @@ namespace BriviTor
                         dgvc.HeaderText = name; // и тут тоже
                         dgvc.Tag = csv.Fields[1];
                         dgv.Columns.Add(dgvc);
-                        //
-                        Array.Resize<string>(ref ColListType, ColListType.Length + 1);
-                        ColListType[ColListType.Length - 1] = (csv.FieldCount < 2) ? "" : csv.Fields[1];
                     }
                 }
                 else if ((csv.FieldCount == 2) && (csv.Fields[0].Equals("Key", StringComparison.InvariantCultureIgnoreCase))
                     && (csv.Fields[1].Equals("Value", StringComparison.InvariantCultureIgnoreCase)))
                 {
                     // Это файл параметров игры
-                    // Создадим список типов данных
-                    string[] ColListType = new string[0];
-                    //                  
+                    // Значения единственной строки
+                    string[] values = new string[0];
                     while (csv.ReadNextRecord())
                     {
                         // The key is parsed as a column spec. An "i" type gives a right-aligned
                         // column with that type's value type; any other type is stored as string.
-                        TypeOfColumn name = new TypeOfColumn(csv.Fields[0], true);
+                        TypeOfColumn colType = new TypeOfColumn(csv.Fields[0], true);
 
                         // итого
                         DataGridViewTextBoxColumn dgvc = new DataGridViewTextBoxColumn();
-                        dgvc.Name = dgv.Name + name.Name; // имя с префиксом
+                        dgvc.Name = dgv.Name + colType.Name; // имя с префиксом
                         dgvc.AutoSizeMode = DataGridViewAutoSizeColumnMode.DisplayedCells;
-                        dgvc.Tag = name;
-                        dgvc.HeaderText = name.Name;
+                        dgvc.Tag = colType;
+                        dgvc.HeaderText = colType.Name;
 
                         // типы
-                        if (name.CsvType.Equals("i"))
+                        if (colType.CsvType.Equals("i"))
                         {
                             dgvc.CellTemplate.Style.Alignment = DataGridViewContentAlignment.MiddleRight;
-                            dgvc.ValueType = name.ColumnType;
+                            dgvc.ValueType = colType.ColumnType;
                         }
                         else dgvc.ValueType = typeof(string);
 
                         dgv.Columns.Add(dgvc);
                         //
-                        Array.Resize<string>(ref ColListType, ColListType.Length + 1);
-                        ColListType[ColListType.Length - 1] = (csv.FieldCount < 2) ? "" : csv.Fields[1];
+                        Array.Resize<string>(ref values, values.Length + 1);
+                        values[values.Length - 1] = (csv.FieldCount < 2) ? "" : csv.Fields[1];
                     }
 
                     // The values from the second field form the grid's only row. A record with a
                     // single field contributes "".
-                    dgv.Rows.Add(ColListType);
+                    dgv.Rows.Add(values);
                 }
                 else if ((csv.FieldCount == 2) && (csv.Fields[0].Equals("Term", StringComparison.InvariantCultureIgnoreCase))
                     && (csv.Fields[1].Equals("Translate", StringComparison.InvariantCultureIgnoreCase)))
                 {
                     // Это файл перевода
-                    // Создадим список типов данных
-                    string[] ColListType = new string[0];
-                    //                  
+                    // Значения единственной строки
+                    string[] values = new string[0];
                     while (csv.ReadNextRecord())
                     {
-                        TypeOfColumn name = new TypeOfColumn(csv.Fields[0], true);
+                        TypeOfColumn colType = new TypeOfColumn(csv.Fields[0], true);
 
                         // итого
                         DataGridViewTextBoxColumn dgvc = new DataGridViewTextBoxColumn()
                         {
-                            Name = dgv.Name + name.Name, // имя с префиксом
+                            Name = dgv.Name + colType.Name, // имя с префиксом
                             AutoSizeMode = DataGridViewAutoSizeColumnMode.DisplayedCells,
-                            Tag = name,
-                            HeaderText = name.Name
+                            Tag = colType,
+                            HeaderText = colType.Name
                         };
 
                         // типы
-                        if (name.CsvType.Equals("i"))
+                        if (colType.CsvType.Equals("i"))
                         {
                             dgvc.CellTemplate.Style.Alignment = DataGridViewContentAlignment.MiddleRight;
-                            dgvc.ValueType = name.ColumnType;
+                            dgvc.ValueType = colType.ColumnType;
                         }
                         else dgvc.ValueType = typeof(string);
 
                         dgv.Columns.Add(dgvc);
                         //
-                        Array.Resize<string>(ref ColListType, ColListType.Length + 1);
-                        ColListType[ColListType.Length - 1] = (csv.FieldCount < 2) ? "" : csv.Fields[1];
+                        Array.Resize<string>(ref values, values.Length + 1);
+                        values[values.Length - 1] = (csv.FieldCount < 2) ? "" : csv.Fields[1];
                     }
 
-                    dgv.Rows.Add(ColListType);
+                    dgv.Rows.Add(values);
                 }
                 else
                 {
@@ -638,37 +629,37 @@ namespace BriviTor
                         dgvc.ValueType = typeof(long);
                         dgvc.HeaderText = "#";
                         dgvc.Visible = true;
-                        dgvc.Tag = new TypeOfColumn("i:ROrd", false); ;
+                        dgvc.Tag = new TypeOfColumn("i:ROrd", false);
                         dgv.Columns.Add(dgvc);
                     }
 
                     // Остальные колонки
                     for (int i = 0; i < csv.FieldCount; i++)
                     {
-                        TypeOfColumn name = new TypeOfColumn(csv.Fields[i], true);
+                        TypeOfColumn colType = new TypeOfColumn(csv.Fields[i], true);
 
                         // итого
                         dgvc = new DataGridViewTextBoxColumn()
                         {
-                            Name = dgv.Name + name.Name, // имя с префиксом
+                            Name = dgv.Name + colType.Name, // имя с префиксом
                             AutoSizeMode = DataGridViewAutoSizeColumnMode.DisplayedCells,
-                            Tag = name,
-                            HeaderText = name.Name
+                            Tag = colType,
+                            HeaderText = colType.Name
                         };
 
                         // Maps the raw header text to the column name. FIBAScope uses this map to
                         // turn XML attribute names into Players column names; the first header
                         // seen for a source wins.
-                        if (!change.ContainsKey(name.Source))
+                        if (!columnBySource.ContainsKey(colType.Source))
                         {
-                            change.Add(name.Source, name.Name);
+                            columnBySource.Add(colType.Source, colType.Name);
                         }
 
                         // типы
-                        if (name.CsvType.Equals("i"))
+                        if (colType.CsvType.Equals("i"))
                         {
                             dgvc.CellTemplate.Style.Alignment = DataGridViewContentAlignment.MiddleRight;
-                            dgvc.ValueType = name.ColumnType;
+                            dgvc.ValueType = colType.ColumnType;
                         }
                         else dgvc.ValueType = typeof(string);
 
@@ -1254,12 +1245,12 @@ namespace BriviTor
                     }
                 }
 
-                var insertIntoQuery = "";
+                var createGameEvent = "";
                 Dictionary<int, object[]> data = new Dictionary<int, object[]>();
                 string insertInto = "";
                 string[,] columns = null;
                 bool ok = true;
-                int aLen = 0;
+                int columnCount = 0;
 
 
                 var oldpath = string.IsNullOrEmpty(dbfile) ? "" : System.IO.Path.GetDirectoryName(dbfile);
@@ -1296,12 +1287,12 @@ namespace BriviTor
                             // This is the CREATE TABLE text of GameEvent taken from sqlite_master.
                             // It is replayed on the new file so the copied table keeps its exact
                             // schema.
-                            insertIntoQuery = cmd.ExecuteScalar().ToString();
+                            createGameEvent = cmd.ExecuteScalar().ToString();
                             // прочитать все данные из таблицы GameEvent в очередь
                             cmd.CommandText = "SELECT * FROM GameEvent ORDER BY ID";
                             reader = cmd.ExecuteReader();
                             columns = new string[reader.FieldCount, 2];
-                            aLen = reader.FieldCount;
+                            columnCount = reader.FieldCount;
                             // One "@column" parameter per GameEvent column, in reader order. For
                             // example, columns ID and Time give "@ID, @Time" for the VALUES list.
                             for (int i = 0, c = -1; i < reader.FieldCount; i++)
@@ -1362,8 +1353,8 @@ namespace BriviTor
                         // Statement prefixes: @id (and @teamid for players) come first. Then one
                         // parameter per visible column is appended in the same loop that builds
                         // the CREATE column list, so the VALUES order matches the schema.
-                        string ir = "INSERT INTO Teams VALUES (@id, ";
-                        string ip = "INSERT INTO Players VALUES (@id, @teamid, ";
+                        string insertTeam = "INSERT INTO Teams VALUES (@id, ";
+                        string insertPlayer = "INSERT INTO Players VALUES (@id, @teamid, ";
 
                         using (SqliteCommand cmd = (SqliteCommand)connection.CreateCommand())
                         {
@@ -1386,18 +1377,18 @@ namespace BriviTor
                             // If no schema came from the previous file, the table is declared from
                             // dgvGameEvent. Each column's header is the column name, and its Tag
                             // (the Type field of GameEvent.csv) is the SQL type.
-                            if (String.IsNullOrEmpty(insertIntoQuery))
+                            if (String.IsNullOrEmpty(createGameEvent))
                             {
-                                string ii = "";
+                                string columnList = "";
                                 foreach (DataGridViewColumn c in dgvGameEvent.Columns)
                                 {
-                                    ii += String.Format("{0} {1}, ", c.HeaderText, c.Tag);
+                                    columnList += String.Format("{0} {1}, ", c.HeaderText, c.Tag);
                                 }
-                                cmd.CommandText = "CREATE TABLE GameEvent (" + ii.TrimEnd(", ".ToCharArray()) + ")";
+                                cmd.CommandText = "CREATE TABLE GameEvent (" + columnList.TrimEnd(", ".ToCharArray()) + ")";
                             }
                             else
                             {
-                                cmd.CommandText = insertIntoQuery;
+                                cmd.CommandText = createGameEvent;
                             }
                             try
                             {
@@ -1417,13 +1408,13 @@ namespace BriviTor
                             if (!String.IsNullOrEmpty(insertInto) && data.Count > 0)
                             {
                                 cmd.CommandText = sql = insertInto;
-                                for (int i = 0; i < aLen; i++)
+                                for (int i = 0; i < columnCount; i++)
                                 {
                                     cmd.Parameters.Add(new SqliteParameter(columns[i, 0], (columns[i, 1] == "INTEGER" ? System.Data.DbType.Int64 : System.Data.DbType.String)));
                                 }
                                 foreach (int key in data.Keys)
                                 {
-                                    for (int i = 0; i < aLen; i++)
+                                    for (int i = 0; i < columnCount; i++)
                                     {
                                         cmd.Parameters[columns[i, 0]].Value = data[key][i];
                                     }
@@ -1464,10 +1455,10 @@ namespace BriviTor
                                 if ((c.Tag != null) && (c.Tag.GetType().Equals(typeof(TypeOfColumn))) && ((TypeOfColumn)c.Tag).Visible)
                                 {
                                     sql += ((TypeOfColumn)c.Tag).Name + " " + (((TypeOfColumn)c.Tag).CsvType == "i" ? "INTEGER" : "VARCHAR(100)") + ", ";
-                                    ir += "@" + ((TypeOfColumn)c.Tag).Name + ", ";
+                                    insertTeam += "@" + ((TypeOfColumn)c.Tag).Name + ", ";
                                 }
                             }
-                            ir = ir.TrimEnd(", ".ToCharArray()) + ")";
+                            insertTeam = insertTeam.TrimEnd(", ".ToCharArray()) + ")";
                             cmd.CommandText = sql.TrimEnd(", ".ToCharArray()) + ")";
                             cmd.ExecuteNonQuery();
                         }
@@ -1505,11 +1496,11 @@ namespace BriviTor
                                 if ((c.Tag != null) && (c.Tag.GetType().Equals(typeof(TypeOfColumn))) && ((TypeOfColumn)c.Tag).Visible)
                                 {
                                     sql += ((TypeOfColumn)c.Tag).Name + " " + (((TypeOfColumn)c.Tag).CsvType == "i" ? "INTETGER" : "VARCHAR(100)") + ", ";
-                                    ip += "@" + ((TypeOfColumn)c.Tag).Name + ", ";
+                                    insertPlayer += "@" + ((TypeOfColumn)c.Tag).Name + ", ";
                                 }
                             }
                             // Drops the trailing ", " left by the loop above.
-                            ip = ip.Substring(0, ip.Length - 2) + ")"; // обрезали запятую и пробел
+                            insertPlayer = insertPlayer.Substring(0, insertPlayer.Length - 2) + ")"; // обрезали запятую и пробел
                             cmd.CommandText = sql + " PRIMARY KEY (ID, TeamID))"; // не обрезали, т.к. последним идёт PRIMARY KEY
                             cmd.ExecuteNonQuery();
                         }
@@ -1562,7 +1553,7 @@ namespace BriviTor
                         }
                         using (SqliteCommand cmd = (SqliteCommand)connection.CreateCommand())
                         {
-                            cmd.CommandText = ir;
+                            cmd.CommandText = insertTeam;
                             cmd.Parameters.Add(new SqliteParameter("@id", System.Data.DbType.Int64));
                             cmd.Parameters["@id"].Value = GetLong(dgvFTeamInfo[0, 0].Value);
                             // Column 0 is the ID, bound as @id. The other columns are bound by
@@ -1589,7 +1580,7 @@ namespace BriviTor
                         }
                         using (SqliteCommand cmd = (SqliteCommand)connection.CreateCommand())
                         {
-                            cmd.CommandText = ip;
+                            cmd.CommandText = insertPlayer;
                             cmd.Parameters.Add(new SqliteParameter("@id", System.Data.DbType.Int64));
                             cmd.Parameters.Add(new SqliteParameter("@teamid", System.Data.DbType.Int64));
                             cmd.Parameters["@teamid"].Value = GetLong(dgvFTeamInfo[0, 0].Value);
@@ -1653,30 +1644,30 @@ namespace BriviTor
                             }
                         }
                         connection.Close();
-                        bool ready = true;
+                        bool locked = true;
 
                         // Deletes the old database before the side file is moved into its place,
                         // retrying about every 10 ms while the file is locked. File.Delete does
                         // not fail when the file is absent, so the first save of a new path passes
                         // at once.
-                        int seconds = 10;
+                        int tries = 10;
                         do
                         {
-                            ready = false;
+                            locked = false;
                             try
                             {
                                 File.Delete(path);
                             }
                             catch
                             {
-                                ready = true;
+                                locked = true;
                                 Thread.Sleep(10);
                             }
-                            if (!ready) break;
+                            if (!locked) break;
                         }
-                        while (seconds-- > 0);
+                        while (tries-- > 0);
 
-                        if (ready) throw new IOException("Can't delete old file.");
+                        if (locked) throw new IOException("Can't delete old file.");
 
                         File.Move(path + ".$$$", path);
 
@@ -1950,12 +1941,12 @@ namespace BriviTor
         {
             // Clearing DoCircle ends the polling loop, and Abort takes the worker out of its sleep
             // as the stop button does. The form then waits up to 500 × 10 ms = 5 s for the worker
-            // to report Stoped, running the calls the worker makes into the form meanwhile.
+            // to report Stopped, running the calls the worker makes into the form meanwhile.
             DoCircle = false;
             if (thrd != null) thrd.Abort();
             // Ждем завершения потока
             int timer = 500;
-            while ((!Stoped) && (timer-- > 0))
+            while ((!Stopped) && (timer-- > 0))
             {
                 Application.DoEvents();
                 Thread.Sleep(10);
@@ -2081,30 +2072,30 @@ namespace BriviTor
         {
             // Shared by all grids; records which grid and column were clicked, for the column
             // chooser.
-            sdgv = (DataGridView)sender;
-            ColumnIndex = e.ColumnIndex;
+            clickedGrid = (DataGridView)sender;
+            clickedColumn = e.ColumnIndex;
 
             if (e.Button == MouseButtons.Middle)
             {
                 // A middle click changes letter case in a text ("s") column, cycling upper, lower,
                 // then first letter capital: "abc" becomes "ABC", then "abc", then "Abc". The step
                 // counter is shared by every column and grid.
-                if ((sdgv.Columns[ColumnIndex].Tag != null) && (((TypeOfColumn)sdgv.Columns[ColumnIndex].Tag).CsvType.Equals("s")))
+                if ((clickedGrid.Columns[clickedColumn].Tag != null) && (((TypeOfColumn)clickedGrid.Columns[clickedColumn].Tag).CsvType.Equals("s")))
                 {
-                    for (int row = 0; row < sdgv.RowCount; row++)
+                    for (int row = 0; row < clickedGrid.RowCount; row++)
                     {
-                        if (!String.IsNullOrEmpty((string)sdgv[ColumnIndex, row].Value))
+                        if (!String.IsNullOrEmpty((string)clickedGrid[clickedColumn, row].Value))
                         {
-                            sdgv[ColumnIndex, row].Value = (sort == 0) ? ((string)(sdgv[ColumnIndex, row].Value)).ToUpper() : ((sort == 1) ? ((string)(sdgv[ColumnIndex, row].Value)).ToLower() :
-                                ((string)(sdgv[ColumnIndex, row].Value)).Substring(0, 1).ToUpper() + ((string)(sdgv[ColumnIndex, row].Value)).Substring(1).ToLower());
+                            clickedGrid[clickedColumn, row].Value = (caseStep == 0) ? ((string)(clickedGrid[clickedColumn, row].Value)).ToUpper() : ((caseStep == 1) ? ((string)(clickedGrid[clickedColumn, row].Value)).ToLower() :
+                                ((string)(clickedGrid[clickedColumn, row].Value)).Substring(0, 1).ToUpper() + ((string)(clickedGrid[clickedColumn, row].Value)).Substring(1).ToLower());
                         }
                     }
-                    sort = (++sort) % 3;
+                    caseStep = (++caseStep) % 3;
                 }
             }
             else if (e.Button == MouseButtons.Right)
             {
-                sdgv.ContextMenuStrip = null;
+                clickedGrid.ContextMenuStrip = null;
 
                 CustomCheckedListBox mycbl = new CustomCheckedListBox();
                 mycbl.Visible = false;
@@ -2120,7 +2111,7 @@ namespace BriviTor
                 ptTarget = this.PointToClient(ptTarget);
                 mycbl.BringToFront();
                 mycbl.Items.Clear();
-                foreach (DataGridViewColumn dgvc in sdgv.Columns)
+                foreach (DataGridViewColumn dgvc in clickedGrid.Columns)
                 {
                     // Only columns whose TypeOfColumn is Visible are offered, each checked
                     // according to its current visibility.
@@ -2157,7 +2148,7 @@ namespace BriviTor
             }
             foreach (ComItem item in ccl.Items)
             {
-                sdgv.Columns[item.Ord].Visible = ccl.CheckedItems.Contains(item);
+                clickedGrid.Columns[item.Ord].Visible = ccl.CheckedItems.Contains(item);
             }
             // The list is single-use: it is unhooked, removed from the form and disposed.
             ccl.Leave -= columnSel_Leave;
@@ -2322,21 +2313,21 @@ namespace BriviTor
             // script text, and both player grids share another.
             dgvFTeamInfo.Tag = null; dgvSTeamInfo.Tag = null; dgvFTeamPlayers.Tag = null; dgvSTeamPlayers.Tag = null;
 
-            string csvFile = System.IO.Path.Combine(Path.GetDirectoryName(fileDB), @"CSV\PlayersAppend.sql");
-            if (File.Exists(csvFile))
+            string sqlFile = System.IO.Path.Combine(Path.GetDirectoryName(fileDB), @"CSV\PlayersAppend.sql");
+            if (File.Exists(sqlFile))
             {
-                var sr = File.OpenText(csvFile);
+                var sr = File.OpenText(sqlFile);
                 dgvFTeamPlayers.Tag = sr.ReadToEnd();
-                dgvSTeamPlayers.Tag = (string)(dgvFTeamPlayers.Tag);
+                dgvSTeamPlayers.Tag = dgvFTeamPlayers.Tag;
                 sr.Close();
             }
 
-            csvFile = System.IO.Path.Combine(Path.GetDirectoryName(fileDB), @"CSV\TeamAppend.sql");
-            if (File.Exists(csvFile))
+            sqlFile = System.IO.Path.Combine(Path.GetDirectoryName(fileDB), @"CSV\TeamAppend.sql");
+            if (File.Exists(sqlFile))
             {
-                var sr = File.OpenText(csvFile);
+                var sr = File.OpenText(sqlFile);
                 dgvFTeamInfo.Tag = sr.ReadToEnd();
-                dgvSTeamInfo.Tag = (string)(dgvFTeamInfo.Tag);
+                dgvSTeamInfo.Tag = dgvFTeamInfo.Tag;
                 sr.Close();
             }
 
@@ -2438,10 +2429,10 @@ namespace BriviTor
                             // absent from the table stays empty.
                             for (int i = 1; i < row.Length; i++)
                             {
-                                TypeOfColumn name = (TypeOfColumn)(dgvFTeamInfo.Columns[i].Tag);
+                                TypeOfColumn colType = (TypeOfColumn)(dgvFTeamInfo.Columns[i].Tag);
                                 try
                                 {
-                                    row[i] = reader[name.Name];
+                                    row[i] = reader[colType.Name];
                                 }
                                 catch { }
                             }
@@ -2461,10 +2452,10 @@ namespace BriviTor
                             row[0] = TeamID[1];
                             for (int i = 1; i < row.Length; i++)
                             {
-                                TypeOfColumn name = (TypeOfColumn)(dgvSTeamInfo.Columns[i].Tag);
+                                TypeOfColumn colType = (TypeOfColumn)(dgvSTeamInfo.Columns[i].Tag);
                                 try
                                 {
-                                    row[i] = reader[name.Name];
+                                    row[i] = reader[colType.Name];
                                 }
                                 catch { }
                             }
@@ -2499,10 +2490,10 @@ namespace BriviTor
 
                             for (int i = 3; i < dgvFTeamPlayers.ColumnCount; i++)
                             {
-                                TypeOfColumn name = (TypeOfColumn)(dgvFTeamPlayers.Columns[i].Tag);
+                                TypeOfColumn colType = (TypeOfColumn)(dgvFTeamPlayers.Columns[i].Tag);
                                 try
                                 {
-                                    row[i] = reader[name.Name];
+                                    row[i] = reader[colType.Name];
                                 }
                                 catch { }
                             }
@@ -2796,9 +2787,9 @@ namespace BriviTor
         /// </summary>
         void FIBAScope()
         {
-            // Runs on the worker thread. Stoped stays false until the finally block runs, and
+            // Runs on the worker thread. Stopped stays false until the finally block runs, and
             // FormClosing waits for that.
-            Stoped = false;
+            Stopped = false;
 
             DateTime dt = DateTime.MinValue;
             long length = 0;
@@ -2880,9 +2871,9 @@ namespace BriviTor
                             for (var k = 0; k <= 1; k++)
                             {
                                 // Only players with a non-empty ID attribute are updated, and only
-                                // attributes named in change (the header map filled by ReadCSV)
-                                // are written, each to its mapped column. A row is matched by team
-                                // ID and the Number attribute, not by player ID.
+                                // attributes named in columnBySource (the header map filled by
+                                // ReadCSV) are written, each to its mapped column. A row is matched
+                                // by team ID and the Number attribute, not by player ID.
                                 foreach (System.Xml.XmlNode d in teams[k].SelectNodes("PLAYER"))
                                 {
                                     var query = "UPDATE Players SET ";
@@ -2891,11 +2882,11 @@ namespace BriviTor
                                         var values = new List<string>();
                                         foreach (System.Xml.XmlAttribute a in d.Attributes)
                                         {
-                                            if (change.ContainsKey(a.Name))
+                                            if (columnBySource.ContainsKey(a.Name))
                                             {
                                                 // Column names come from the CSV templates; only the
                                                 // values go in as parameters.
-                                                query += $"{change[a.Name]}=@p{values.Count}, ";
+                                                query += $"{columnBySource[a.Name]}=@p{values.Count}, ";
                                                 values.Add(a.Value);
                                             }
                                         }
@@ -2945,7 +2936,7 @@ namespace BriviTor
                 // Runs even when the loop ends on an exception, so the LED goes off and
                 // FormClosing stops waiting.
                 SetLed(0);
-                Stoped = true;
+                Stopped = true;
             }
         }
 
@@ -2955,7 +2946,7 @@ namespace BriviTor
         void GetKHLStat()
         {
             // ЦИКЛ ПРОВЕРКИ ОБНОВЛЕНИЙ С ТАЙМАУТОМ
-            Stoped = false;
+            Stopped = false;
             // Polls the JSON feed once a minute. Only text that differs from the last download is
             // applied, each cell written on the UI thread, and the grids are then saved through the
             // normal Save command there. An empty result, which GetKHLFile returns on any error,
@@ -3113,7 +3104,7 @@ namespace BriviTor
             finally
             {
                 SetLed(0);
-                Stoped = true;
+                Stopped = true;
             }
         }
 
@@ -3575,7 +3566,7 @@ namespace BriviTor
         private class ComItem
         {
             /// <summary>
-            /// An entry in the column chooser list. Ord is the column index in sdgv, and ToString
+            /// An entry in the column chooser list. Ord is the column index in clickedGrid, and ToString
             /// supplies the text the list shows.
             /// </summary>
             public ComItem(int Ord, string Name)

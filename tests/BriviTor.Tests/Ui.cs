@@ -166,7 +166,7 @@ namespace BriviTor.Tests
         /// <summary>Waits until the live statistics loop has stopped and its start button is up.</summary>
         public void WaitStopped()
         {
-            WaitFor(() => (bool)Get(F, "Stoped") && !((Thread)Get(F, "thrd")).IsAlive);
+            WaitFor(() => (bool)Get(F, "Stopped") && !((Thread)Get(F, "thrd")).IsAlive);
             Assert.False(Field<ToolStripButton>("toolStripButton3").Checked);
         }
 
