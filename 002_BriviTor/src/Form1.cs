@@ -2097,37 +2097,37 @@ namespace BriviTor
             {
                 clickedGrid.ContextMenuStrip = null;
 
-                CustomCheckedListBox mycbl = new CustomCheckedListBox();
-                mycbl.Visible = false;
-                mycbl.Leave += columnSel_Leave;
-                mycbl.CheckOnClick = true;
+                CustomCheckedListBox chooser = new CustomCheckedListBox();
+                chooser.Visible = false;
+                chooser.Leave += columnSel_Leave;
+                chooser.CheckOnClick = true;
 
                 // Places the chooser 2 px right of the cursor, or to its left when it would reach
                 // past the form's width.
-                Point ptTarget = new Point(Cursor.Position.X + ((Cursor.Position.X + 2 + mycbl.Width < this.Width) ? 2 : -2 - mycbl.Width),
+                Point ptTarget = new Point(Cursor.Position.X + ((Cursor.Position.X + 2 + chooser.Width < this.Width) ? 2 : -2 - chooser.Width),
                     Cursor.Position.Y + 2);
-                this.Controls.Add(mycbl);
-                mycbl.Parent = this;
+                this.Controls.Add(chooser);
+                chooser.Parent = this;
                 ptTarget = this.PointToClient(ptTarget);
-                mycbl.BringToFront();
-                mycbl.Items.Clear();
+                chooser.BringToFront();
+                chooser.Items.Clear();
                 foreach (DataGridViewColumn dgvc in clickedGrid.Columns)
                 {
                     // Only columns whose TypeOfColumn is Visible are offered, each checked
                     // according to its current visibility.
                     if ((dgvc.Tag != null) && ((TypeOfColumn)dgvc.Tag).Visible)
                     {
-                        mycbl.Items.Add(new ComItem(dgvc.Index, dgvc.HeaderText), dgvc.Visible);
+                        chooser.Items.Add(new ComItem(dgvc.Index, dgvc.HeaderText), dgvc.Visible);
                     }
                 }
 
-                mycbl.Sorted = false;
-                mycbl.Stretch();
+                chooser.Sorted = false;
+                chooser.Stretch();
 
-                mycbl.Location = ptTarget;
-                mycbl.IntegralHeight = true;
-                mycbl.Enabled = mycbl.Visible = true;
-                mycbl.Focus();
+                chooser.Location = ptTarget;
+                chooser.IntegralHeight = true;
+                chooser.Enabled = chooser.Visible = true;
+                chooser.Focus();
             }
         }
 
@@ -2643,7 +2643,7 @@ namespace BriviTor
             }
             DataGridView dgv = (DataGridView)sender;
             
-            if ((bool)(((DataGridView)sender).Columns[e.ColumnIndex].Equals(dgvFTeamPlayers.Equals(sender) ? dgvFTeamPlayers.Columns[dgvFTeamPlayers.Name + "ROrd"] : dgvSTeamPlayers.Columns[dgvSTeamPlayers.Name + "ROrd"])))
+            if (dgv.Columns[e.ColumnIndex].Equals(dgvFTeamPlayers.Equals(sender) ? dgvFTeamPlayers.Columns[dgvFTeamPlayers.Name + "ROrd"] : dgvSTeamPlayers.Columns[dgvSTeamPlayers.Name + "ROrd"]))
             {
                 if (e.FormattedValue == null || string.IsNullOrEmpty(e.FormattedValue.ToString().Trim()))
                 {
@@ -2677,31 +2677,31 @@ namespace BriviTor
                 // moves to j-1. Starting next to the old value means each position is still held
                 // by one row when it is looked up, because the edited row keeps its old value
                 // until validation ends.
-                long i, i0, il;
+                long first, last, shift;
                 long step = -1;
 
-                i = oldval - 1;
-                i0 = val;
-                il = 1;
+                first = oldval - 1;
+                last = val;
+                shift = 1;
 
                 if (oldval < val)
                 {
                     step = 1;
 
-                    i = oldval + 1;
-                    i0 = val;
-                    il = -1;
+                    first = oldval + 1;
+                    last = val;
+                    shift = -1;
                 }
                 // The handler is unhooked while the other rows are renumbered and hooked again at
                 // the end.
                 dgv.CellValidating -= dgvFTeamPlayers_CellValidating;
-                for (long j = i; (step > 0) ? j <= i0 : j >= i0; j += step)
+                for (long j = first; (step > 0) ? j <= last : j >= last; j += step)
                 {
                     foreach (DataGridViewRow dr in dgv.Rows)
                     {
                         if (GetLong(dr.Cells[dgv.Name + "ROrd"].Value) == j)
                         {
-                            dr.Cells[dgv.Name + "ROrd"].Value = j + il;
+                            dr.Cells[dgv.Name + "ROrd"].Value = j + shift;
                             break;
                         }
                     }
@@ -2803,15 +2803,12 @@ namespace BriviTor
                     FileInfo logFile = new FileInfo(FibaLogFile);
 
                     // При выходе будет или новая дата, или новая длина файла
-                    int i = 0;
                     // Waits until the log's write time or length changes, checking every 500 ms.
                     // For an existing file the first pass never waits, because dt and length start
                     // at MinValue and 0.
                     while ((logFile.LastWriteTime == dt) && (logFile.Length == length))
                     {
                         // новых данных нет
-                        i = (++i) % 4;
-
                         Thread.Sleep(500);
                         // обновить инфо о файле
                         logFile.Refresh();
@@ -2863,24 +2860,24 @@ namespace BriviTor
                             }
                         }
 
-                        var pl = log.GetElementsByTagName("BOXSCORE");
+                        var boxScore = log.GetElementsByTagName("BOXSCORE");
 
-                        if (pl.Count > 0)
+                        if (boxScore.Count > 0)
                         {
-                            var teams = pl[0].SelectNodes("TEAM");
+                            var teams = boxScore[0].SelectNodes("TEAM");
                             for (var k = 0; k <= 1; k++)
                             {
                                 // Only players with a non-empty ID attribute are updated, and only
                                 // attributes named in columnBySource (the header map filled by
                                 // ReadCSV) are written, each to its mapped column. A row is matched
                                 // by team ID and the Number attribute, not by player ID.
-                                foreach (System.Xml.XmlNode d in teams[k].SelectNodes("PLAYER"))
+                                foreach (System.Xml.XmlNode player in teams[k].SelectNodes("PLAYER"))
                                 {
                                     var query = "UPDATE Players SET ";
-                                    if (!String.IsNullOrEmpty(d.Attributes["ID"].Value))
+                                    if (!String.IsNullOrEmpty(player.Attributes["ID"].Value))
                                     {
                                         var values = new List<string>();
-                                        foreach (System.Xml.XmlAttribute a in d.Attributes)
+                                        foreach (System.Xml.XmlAttribute a in player.Attributes)
                                         {
                                             if (columnBySource.ContainsKey(a.Name))
                                             {
@@ -2898,7 +2895,7 @@ namespace BriviTor
                                                 AddParam(com, "@p" + p, System.Data.DbType.String, values[p]);
                                             }
                                             AddParam(com, "@teamid", System.Data.DbType.String, teamIDs[k].ToString());
-                                            AddParam(com, "@number", System.Data.DbType.String, d.Attributes["Number"].Value);
+                                            AddParam(com, "@number", System.Data.DbType.String, player.Attributes["Number"].Value);
                                             com.ExecuteNonQuery();
                                         }
                                     }
@@ -2967,10 +2964,10 @@ namespace BriviTor
 
                         // Expected layout: a "game" object, "teams" with "A" and "B", and
                         // "players" with "A" and "B" keyed by player number.
-                        JToken dg = JToken.Parse(jSource);
-                        JToken dgj;
+                        JToken feed = JToken.Parse(jSource);
+                        JToken section;
 
-                        dgj = dg["game"];
+                        section = feed["game"];
                         foreach (DataGridViewColumn c in dgvGameInfo.Columns)
                         {
                             // A column named grid name + "_" + key takes the JSON value of that
@@ -2980,50 +2977,50 @@ namespace BriviTor
                             if (c.Name.StartsWith("dgvGameInfo_", StringComparison.CurrentCulture))
                             {
                                 string tag = c.Name.Substring(12);
-                                if (dgj[tag] != null)
+                                if (section[tag] != null)
                                 {
-                                    this.Invoke(new Action(() => dgvGameInfo[c.Name, 0].Value = dgj[tag].Value<String>()));
+                                    this.Invoke(new Action(() => dgvGameInfo[c.Name, 0].Value = section[tag].Value<String>()));
                                 }
                             }
                         }
 
-                        dgj = dg["teams"]["A"];
+                        section = feed["teams"]["A"];
                         foreach (DataGridViewColumn c in dgvFTeamInfo.Columns)
                         {
                             if (c.Name.StartsWith("dgvFTeamInfo_", StringComparison.CurrentCulture))
                             {
                                 string tag = c.Name.Substring(13);
-                                if (dgj[tag] != null)
+                                if (section[tag] != null)
                                 {
-                                    this.Invoke(new Action(() => dgvFTeamInfo[c.Name, 0].Value = dgj[tag].Value<String>()));
+                                    this.Invoke(new Action(() => dgvFTeamInfo[c.Name, 0].Value = section[tag].Value<String>()));
                                 }
                             }
                         }
 
-                        dgj = dg["teams"]["B"];
+                        section = feed["teams"]["B"];
                         foreach (DataGridViewColumn c in dgvSTeamInfo.Columns)
                         {
                             if (c.Name.StartsWith("dgvSTeamInfo_", StringComparison.CurrentCulture))
                             {
                                 string tag = c.Name.Substring(13);
-                                if (dgj[tag] != null)
+                                if (section[tag] != null)
                                 {
-                                    this.Invoke(new Action(() => dgvSTeamInfo[c.Name, 0].Value = dgj[tag].Value<String>()));
+                                    this.Invoke(new Action(() => dgvSTeamInfo[c.Name, 0].Value = section[tag].Value<String>()));
                                 }
                             }
                         }
 
-                        dgj = dg["players"]["A"];
-                        foreach (DataGridViewRow d in dgvFTeamPlayers.Rows)
+                        section = feed["players"]["A"];
+                        foreach (DataGridViewRow row in dgvFTeamPlayers.Rows)
                         {
                             // Rows are matched through the dgvFTeamPlayersNumber column, a row
                             // without a number matches none; a matched row gets its "_json" flag
                             // set to "1".
-                            string number = Convert.ToString(d.Cells["dgvFTeamPlayersNumber"].Value);
-                            JToken player = dgj[number];
+                            string number = Convert.ToString(row.Cells["dgvFTeamPlayersNumber"].Value);
+                            JToken player = section[number];
                             if (player != null)
                             {
-                                this.Invoke(new Action(() => d.Cells["dgvFTeamPlayers_json"].Value = "1"));
+                                this.Invoke(new Action(() => row.Cells["dgvFTeamPlayers_json"].Value = "1"));
                                 foreach (DataGridViewColumn c in dgvFTeamPlayers.Columns)
                                 {
                                     if (c.Name.StartsWith("dgvFTeamPlayers_", StringComparison.CurrentCulture))
@@ -3031,21 +3028,21 @@ namespace BriviTor
                                         string tag = c.Name.Substring(16);
                                         if (player[tag] != null)
                                         {
-                                            this.Invoke(new Action(() => d.Cells[c.Name].Value = player[tag].Value<String>()));
+                                            this.Invoke(new Action(() => row.Cells[c.Name].Value = player[tag].Value<String>()));
                                         }
                                     }
                                 }
                             }
                         }
 
-                        dgj = dg["players"]["B"];
-                        foreach (DataGridViewRow d in dgvSTeamPlayers.Rows)
+                        section = feed["players"]["B"];
+                        foreach (DataGridViewRow row in dgvSTeamPlayers.Rows)
                         {
-                            string number = Convert.ToString(d.Cells["dgvSTeamPlayersNumber"].Value);
-                            JToken player = dgj[number];
+                            string number = Convert.ToString(row.Cells["dgvSTeamPlayersNumber"].Value);
+                            JToken player = section[number];
                             if (player != null)
                             {
-                                this.Invoke(new Action(() => d.Cells["dgvSTeamPlayers_json"].Value = "1"));
+                                this.Invoke(new Action(() => row.Cells["dgvSTeamPlayers_json"].Value = "1"));
                                 foreach (DataGridViewColumn c in dgvSTeamPlayers.Columns)
                                 {
                                     if (c.Name.StartsWith("dgvSTeamPlayers_", StringComparison.CurrentCulture))
@@ -3053,7 +3050,7 @@ namespace BriviTor
                                         string tag = c.Name.Substring(16);
                                         if (player[tag] != null)
                                         {
-                                            this.Invoke(new Action(() => d.Cells[c.Name].Value = player[tag].Value<String>()));
+                                            this.Invoke(new Action(() => row.Cells[c.Name].Value = player[tag].Value<String>()));
                                         }
                                     }
                                 }
@@ -3188,27 +3185,27 @@ namespace BriviTor
                     if (ClearStat)
                     {
                         // Очищаем таблицы игроков по json
-                        foreach (DataGridViewRow d in dgvFTeamPlayers.Rows)
+                        foreach (DataGridViewRow row in dgvFTeamPlayers.Rows)
                         {
-                            foreach (DataGridViewColumn c in d.DataGridView.Columns)
+                            foreach (DataGridViewColumn c in row.DataGridView.Columns)
                             {
                                 if (c.Name.StartsWith(c.DataGridView.Name + "_", StringComparison.CurrentCulture))
                                 {
-                                    d.Cells[c.Name].Value = null;
+                                    row.Cells[c.Name].Value = null;
                                 }
                             }
-                            d.Cells[d.DataGridView.Name + "_json"].Value = "0";
+                            row.Cells[row.DataGridView.Name + "_json"].Value = "0";
                         }
-                        foreach (DataGridViewRow d in dgvSTeamPlayers.Rows)
+                        foreach (DataGridViewRow row in dgvSTeamPlayers.Rows)
                         {
-                            foreach (DataGridViewColumn c in d.DataGridView.Columns)
+                            foreach (DataGridViewColumn c in row.DataGridView.Columns)
                             {
                                 if (c.Name.StartsWith(c.DataGridView.Name + "_", StringComparison.CurrentCulture))
                                 {
-                                    d.Cells[c.Name].Value = null;
+                                    row.Cells[c.Name].Value = null;
                                 }
                             }
-                            d.Cells[d.DataGridView.Name + "_json"].Value = "0";
+                            row.Cells[row.DataGridView.Name + "_json"].Value = "0";
                         }
 
                         foreach (DataGridViewColumn c in dgvFTeamInfo.Columns)
@@ -3363,8 +3360,7 @@ namespace BriviTor
                 // Empties GameEvent by dropping and recreating it. The table is defined from
                 // GameEvent.csv when that template can be read; the stored CREATE statement is
                 // reused only when it cannot. Any error is swallowed.
-                bool ret;
-                ret = ReadCSV(System.IO.Path.Combine(Path.GetDirectoryName(dbfile), @"CSV\GameEvent.csv"), dgvGameEvent);
+                bool fromTemplate = ReadCSV(System.IO.Path.Combine(Path.GetDirectoryName(dbfile), @"CSV\GameEvent.csv"), dgvGameEvent);
 
                 if (File.Exists(dbfile))
                 {
@@ -3381,7 +3377,7 @@ namespace BriviTor
                                 break;
                         }
                         //
-                        if (!ret)
+                        if (!fromTemplate)
                         {
                             using (SqliteCommand cmd = (SqliteCommand)connection.CreateCommand())
                             {
@@ -3459,11 +3455,11 @@ namespace BriviTor
                         com.CommandText = "DELETE FROM Teams";
                         com.ExecuteNonQuery();
 
-                        var pl = log.GetElementsByTagName("MATCHINFO");
+                        var matchInfo = log.GetElementsByTagName("MATCHINFO");
 
-                        if (pl.Count > 0)
+                        if (matchInfo.Count > 0)
                         {
-                            var teams = pl[0].SelectNodes("TEAM");
+                            var teams = matchInfo[0].SelectNodes("TEAM");
                             for (var k = 0; k <= 1; k++)
                             {
                                 try
@@ -3484,9 +3480,9 @@ namespace BriviTor
 
                                 var TeamID = k;
 
-                                foreach (System.Xml.XmlNode d in teams[k].SelectNodes("PLAYER"))
+                                foreach (System.Xml.XmlNode player in teams[k].SelectNodes("PLAYER"))
                                 {
-                                    if (!String.IsNullOrEmpty(d.Attributes["ID"].Value))
+                                    if (!String.IsNullOrEmpty(player.Attributes["ID"].Value))
                                     {
                                         // ID игрока формируется из номера команды и игрового номера
                                         try
@@ -3497,11 +3493,11 @@ namespace BriviTor
                                             // number 23 of the second team gives 20023. A Number
                                             // that does not parse fails only that player, with a
                                             // message.
-                                            AddParam(com, "@id", System.Data.DbType.Int64, (long)((TeamID + 1) * 10000 + Convert.ToInt32(d.Attributes["Number"].Value)));
+                                            AddParam(com, "@id", System.Data.DbType.Int64, (long)((TeamID + 1) * 10000 + Convert.ToInt32(player.Attributes["Number"].Value)));
                                             AddParam(com, "@teamid", System.Data.DbType.Int64, (long)TeamID);
-                                            AddParam(com, "@number", System.Data.DbType.String, d.Attributes["Number"].Value);
-                                            AddParam(com, "@firstname", System.Data.DbType.String, d.Attributes["Name"].Value);
-                                            AddParam(com, "@shortname", System.Data.DbType.String, d.Attributes["Surname"].Value);
+                                            AddParam(com, "@number", System.Data.DbType.String, player.Attributes["Number"].Value);
+                                            AddParam(com, "@firstname", System.Data.DbType.String, player.Attributes["Name"].Value);
+                                            AddParam(com, "@shortname", System.Data.DbType.String, player.Attributes["Surname"].Value);
                                             com.ExecuteNonQuery();
                                         }
                                         catch (Exception exc)
