@@ -66,8 +66,8 @@ namespace BriviTor {
 					ms.Read(b, 0, b.Length);
 					// Dictionary.Add throws on a duplicate key, so an earlier snapshot for this
 					// name is dropped first.
-					if (SVR.ContainsKey(dgv.Name)) SVR.Remove(dgv.Name);
-					SVR.Add(dgv.Name, Encoding.UTF8.GetString(b));
+					if (Snapshots.ContainsKey(dgv.Name)) Snapshots.Remove(dgv.Name);
+					Snapshots.Add(dgv.Name, Encoding.UTF8.GetString(b));
 					xmlTextWriter.Close();
 				}
 			}
@@ -77,16 +77,15 @@ namespace BriviTor {
 		/// there is none. Existing rows and columns are discarded.
 		/// </summary>
 		public static void DataGridViewDeserialize(ref DataGridView dgv) {
-			if (dgv == null || !SVR.ContainsKey(dgv.Name)) return;
-			string Name = dgv.Name;
+			if (dgv == null || !Snapshots.ContainsKey(dgv.Name)) return;
 			dgv.Rows.Clear();
 			dgv.Columns.Clear();
 			var xmlDoc = new XmlDocument();
 			// The fragment has no root of its own, so it is wrapped in one to load as a document.
-			xmlDoc.LoadXml("<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n<root>" + SVR[Name] + "</root>");
-			var p = xmlDoc.SelectSingleNode("root/DataGridView");
-			foreach (XmlNode c in p.SelectNodes("Columns/Column")) {
-				var d = new DataGridViewTextBoxColumn() {
+			xmlDoc.LoadXml("<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n<root>" + Snapshots[dgv.Name] + "</root>");
+			var grid = xmlDoc.SelectSingleNode("root/DataGridView");
+			foreach (XmlNode c in grid.SelectNodes("Columns/Column")) {
+				var column = new DataGridViewTextBoxColumn() {
 					Name = c.Attributes["Name"].Value,
 					AutoSizeMode = DataGridViewAutoSizeColumnMode.DisplayedCells,
 					HeaderText = c.Attributes["HeaderText"].Value,
@@ -97,19 +96,19 @@ namespace BriviTor {
 				};
 				// Integer columns ("i") are right-aligned and typed from their column description.
 				// All other columns hold strings.
-				if (d.Tag != null && ((TypeOfColumn)d.Tag).CsvType == "i") {
-					d.CellTemplate.Style.Alignment = DataGridViewContentAlignment.MiddleRight;
-					d.ValueType = ((TypeOfColumn)d.Tag).ColumnType;
-				} else d.ValueType = typeof(string);
-				dgv.Columns.Add(d);
+				if (column.Tag != null && ((TypeOfColumn)column.Tag).CsvType == "i") {
+					column.CellTemplate.Style.Alignment = DataGridViewContentAlignment.MiddleRight;
+					column.ValueType = ((TypeOfColumn)column.Tag).ColumnType;
+				} else column.ValueType = typeof(string);
+				dgv.Columns.Add(column);
 			}
-			var t = p.SelectSingleNode("Table");
+			var table = grid.SelectSingleNode("Table");
 			// Rows.Add(int) rejects a count below one, so an empty table skips row creation.
-			if (t != null && Convert.ToInt32(t.Attributes["Count"].Value) > 0) {
+			if (table != null && Convert.ToInt32(table.Attributes["Count"].Value) > 0) {
 				// All rows are created up front so that the indexed cell assignments below address
 				// existing rows.
-				dgv.Rows.Add(Convert.ToInt32(t.Attributes["Count"].Value));
-				for (var tr = t.FirstChild; tr != null; tr = tr.NextSibling) {
+				dgv.Rows.Add(Convert.ToInt32(table.Attributes["Count"].Value));
+				for (var tr = table.FirstChild; tr != null; tr = tr.NextSibling) {
 					var r = Convert.ToInt32(tr.Attributes["Index"].Value);
 					for (var td = tr.FirstChild; td != null; td = td.NextSibling) {
 						var c = Convert.ToInt32(td.Attributes["Index"].Value);
@@ -125,13 +124,13 @@ namespace BriviTor {
 			}
 			// The scroll position is restored before the current cell, so the restored current
 			// cell is set last.
-			if (p.Attributes["VCellColumn"].Value != "-1" && p.Attributes["VCellRow"].Value != "-1")
-				dgv.FirstDisplayedCell = dgv[Convert.ToInt32(p.Attributes["VCellColumn"].Value), Convert.ToInt32(p.Attributes["VCellRow"].Value)];
-			if (p.Attributes["CurrentColumn"].Value != "-1" && p.Attributes["CurrentRow"].Value != "-1")
-				dgv.CurrentCell = dgv[Convert.ToInt32(p.Attributes["CurrentColumn"].Value), Convert.ToInt32(p.Attributes["CurrentRow"].Value)];
+			if (grid.Attributes["VCellColumn"].Value != "-1" && grid.Attributes["VCellRow"].Value != "-1")
+				dgv.FirstDisplayedCell = dgv[Convert.ToInt32(grid.Attributes["VCellColumn"].Value), Convert.ToInt32(grid.Attributes["VCellRow"].Value)];
+			if (grid.Attributes["CurrentColumn"].Value != "-1" && grid.Attributes["CurrentRow"].Value != "-1")
+				dgv.CurrentCell = dgv[Convert.ToInt32(grid.Attributes["CurrentColumn"].Value), Convert.ToInt32(grid.Attributes["CurrentRow"].Value)];
 		}
 		public static bool CanDeserialize(string Name) {
-			return SVR.ContainsKey(Name);
+			return Snapshots.ContainsKey(Name);
 		}
 		/// <summary>
 		/// Stores the window state in memory and also persists position, size, state and PosH/PosV
@@ -157,8 +156,8 @@ namespace BriviTor {
 					byte[] b = new byte[ms.Position];
 					ms.Seek(0, SeekOrigin.Begin);
 					ms.Read(b, 0, b.Length);
-					if (SVR.ContainsKey(Name)) SVR.Remove(Name);
-					SVR.Add(Name, Encoding.UTF8.GetString(b));
+					if (Snapshots.ContainsKey(Name)) Snapshots.Remove(Name);
+					Snapshots.Add(Name, Encoding.UTF8.GetString(b));
 					xmlTextWriter.Close();
 				}
 			}
@@ -178,17 +177,17 @@ namespace BriviTor {
 		/// the user settings, with no file and Changed false.
 		/// </summary>
 		public static void FormDeserialize(string Name, out FormWindowState WindowState, out Point Location, out Size Size, out int PosH, out int PosV, out string FileName, out bool Changed) {
-			if (SVR.ContainsKey(Name)) {
+			if (Snapshots.ContainsKey(Name)) {
 				var xmlDoc = new XmlDocument();
-				xmlDoc.LoadXml("<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n<root>" + SVR[Name] + "</root>");
-				var p = xmlDoc.SelectSingleNode("root/Form");
-				Size = new Size(Convert.ToInt32(p.Attributes["Width"].Value), Convert.ToInt32(p.Attributes["Height"].Value));
-				Location = new Point(Convert.ToInt32(p.Attributes["X"].Value), Convert.ToInt32(p.Attributes["Y"].Value));
-				WindowState = (FormWindowState)Convert.ToInt32(p.Attributes["WindowState"].Value);
-				PosH = Convert.ToInt32(p.Attributes["PosH"].Value);
-				PosV = Convert.ToInt32(p.Attributes["PosV"].Value);
-				FileName = p.Attributes["FileName"].Value;
-				Changed = Convert.ToBoolean(p.Attributes["Changed"].Value);
+				xmlDoc.LoadXml("<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n<root>" + Snapshots[Name] + "</root>");
+				var form = xmlDoc.SelectSingleNode("root/Form");
+				Size = new Size(Convert.ToInt32(form.Attributes["Width"].Value), Convert.ToInt32(form.Attributes["Height"].Value));
+				Location = new Point(Convert.ToInt32(form.Attributes["X"].Value), Convert.ToInt32(form.Attributes["Y"].Value));
+				WindowState = (FormWindowState)Convert.ToInt32(form.Attributes["WindowState"].Value);
+				PosH = Convert.ToInt32(form.Attributes["PosH"].Value);
+				PosV = Convert.ToInt32(form.Attributes["PosV"].Value);
+				FileName = form.Attributes["FileName"].Value;
+				Changed = Convert.ToBoolean(form.Attributes["Changed"].Value);
 			} else {
 				WindowState = (FormWindowState)Properties.Settings.Default.WS;
 				Location = new Point(Properties.Settings.Default.LocX, Properties.Settings.Default.LocY);
@@ -199,7 +198,7 @@ namespace BriviTor {
 				Changed = false;
 			}
 		}
-		public static void Clear() { SVR.Clear(); }
-		static Dictionary<string, string> SVR = new Dictionary<string, string>();
+		public static void Clear() { Snapshots.Clear(); }
+		static Dictionary<string, string> Snapshots = new Dictionary<string, string>();
 	}
 }

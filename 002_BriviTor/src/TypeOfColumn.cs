@@ -6,7 +6,7 @@ namespace BriviTor {
 	/// or p.
 	/// </summary>
 	public class TypeOfColumn {
-		#region パブリック プロパティ
+		#region Public properties
 		private string _csvtype;
 		public bool Visible { get; set; }
 		public string Name { get; set; }
@@ -48,15 +48,14 @@ namespace BriviTor {
 					Name = str[0];
 					Source = str[1];
 				}
-				return;
 			}
 		}
 		#endregion
 
-		#region コンストラクタ
-		/// <param name="TypeSting">CsvName[/1|0]</param>
-		public TypeOfColumn(string TypeSting) {
-			var v = TypeSting.Split(new char[] { '/' });
+		#region Constructors
+		/// <param name="TypeString">CsvName[/1|0]</param>
+		public TypeOfColumn(string TypeString) {
+			var v = TypeString.Split(new char[] { '/' });
 			CsvName = v[0];
 			// A missing "/" suffix means visible. Otherwise only "1" counts as visible.
 			Visible = v.Length < 2 || v[1] == "1";
@@ -76,7 +75,7 @@ namespace BriviTor {
 		}
 		#endregion
 
-		#region パブリック メソッド
+		#region Public methods
 		public string TypeString {
 			// This is the format parsed by the single-string constructor. Example:
 			// "i:Score<Pts/1".
