@@ -42,7 +42,7 @@ namespace BriviTor
         private bool Import()
         {
             string src = tbSource.Text.Trim();
-            JToken dg;
+            JToken feed;
             try
             {
                 if (src.Contains("://"))
@@ -51,18 +51,18 @@ namespace BriviTor
                     {
                         wc.Credentials = new System.Net.NetworkCredential(login, password);
                         wc.Encoding = System.Text.Encoding.UTF8;
-                        dg = JToken.Parse(wc.DownloadString(src));
+                        feed = JToken.Parse(wc.DownloadString(src));
                     }
                 }
                 else
                 {
-                    dg = JToken.Parse(File.ReadAllText(src));
+                    feed = JToken.Parse(File.ReadAllText(src));
                 }
-                Fill(gameInfo, 0, dg["game"]);
-                Fill(fTeamInfo, 0, dg["teams"]["A"]);
-                Fill(sTeamInfo, 0, dg["teams"]["B"]);
-                FillPlayers(fPlayers, DialogLayout.TeamID(fTeamInfo), dg["players"]["A"]);
-                FillPlayers(sPlayers, DialogLayout.TeamID(sTeamInfo), dg["players"]["B"]);
+                Fill(gameInfo, 0, feed["game"]);
+                Fill(fTeamInfo, 0, feed["teams"]["A"]);
+                Fill(sTeamInfo, 0, feed["teams"]["B"]);
+                FillPlayers(fPlayers, DialogLayout.TeamID(fTeamInfo), feed["players"]["A"]);
+                FillPlayers(sPlayers, DialogLayout.TeamID(sTeamInfo), feed["players"]["B"]);
             }
             catch (Exception exc)
             {
@@ -79,12 +79,12 @@ namespace BriviTor
         private void FillPlayers(DataGridView g, long teamID, JToken list)
         {
             g.Rows.Clear();
-            foreach (JProperty p in list.Children<JProperty>())
+            foreach (JProperty player in list.Children<JProperty>())
             {
-                int row = DialogLayout.AddPlayer(g, teamID, p.Name);
-                DialogLayout.Put(g, DialogLayout.Column(g, "Number"), row, p.Name, null, null);
+                int row = DialogLayout.AddPlayer(g, teamID, player.Name);
+                DialogLayout.Put(g, DialogLayout.Column(g, "Number"), row, player.Name, null, null);
                 DialogLayout.Put(g, DialogLayout.Column(g, "_json"), row, "1", null, null);
-                Fill(g, row, p.Value);
+                Fill(g, row, player.Value);
             }
         }
 
@@ -104,9 +104,9 @@ namespace BriviTor
                 if (!(c.Tag is TypeOfColumn) || c.Index < first)
                     continue;
                 string name = ((TypeOfColumn)c.Tag).Name;
-                var v = obj[name.StartsWith("_") ? name.Substring(1) : name] as JValue;
-                if (v != null)
-                    DialogLayout.Put(g, c.Index, row, v.Value == null ? "" : Convert.ToString(v.Value, System.Globalization.CultureInfo.InvariantCulture), tbPhoto.Text.Trim(), dbDir);
+                var value = obj[name.StartsWith("_") ? name.Substring(1) : name] as JValue;
+                if (value != null)
+                    DialogLayout.Put(g, c.Index, row, value.Value == null ? "" : Convert.ToString(value.Value, System.Globalization.CultureInfo.InvariantCulture), tbPhoto.Text.Trim(), dbDir);
             }
         }
     }

@@ -46,8 +46,8 @@ namespace BriviTor
             tbLog.TextChanged += (s, e) => ReadTeams();
             cbTeam.SelectedIndexChanged += (s, e) =>
             {
-                var a = teams[cbTeam.SelectedIndex].Attributes["Shortname"] ?? teams[cbTeam.SelectedIndex].Attributes["Name"];
-                tbTeamFolder.Text = Path.Combine(dbDir, a == null ? "Team" + cbTeam.SelectedIndex : a.Value);
+                var teamName = teams[cbTeam.SelectedIndex].Attributes["Shortname"] ?? teams[cbTeam.SelectedIndex].Attributes["Name"];
+                tbTeamFolder.Text = Path.Combine(dbDir, teamName == null ? "Team" + cbTeam.SelectedIndex : teamName.Value);
                 tbPhoto.Text = Path.Combine(tbTeamFolder.Text, "Photo");
             };
             DialogLayout.AddRow(this, "Log file:", tbLog, DialogLayout.BrowseFile(tbLog, "XML files (*.xml)|*.xml|All files (*.*)|*.*", false));
@@ -70,10 +70,10 @@ namespace BriviTor
                 {
                     log.Load(fs);
                 }
-                foreach (XmlNode t in log.SelectNodes("//MATCHINFO/TEAM"))
+                foreach (XmlNode team in log.SelectNodes("//MATCHINFO/TEAM"))
                 {
-                    teams.Add(t);
-                    cbTeam.Items.Add(t.Attributes["Name"] == null ? "?" : t.Attributes["Name"].Value);
+                    teams.Add(team);
+                    cbTeam.Items.Add(team.Attributes["Name"] == null ? "?" : team.Attributes["Name"].Value);
                 }
                 if (cbTeam.Items.Count > 0)
                     cbTeam.SelectedIndex = 0;
@@ -103,15 +103,15 @@ namespace BriviTor
             }
             long teamID = DialogLayout.TeamID(info);
             players.Rows.Clear();
-            foreach (XmlNode p in team.SelectNodes("PLAYER"))
+            foreach (XmlNode player in team.SelectNodes("PLAYER"))
             {
-                if (p.Attributes["ID"] == null || String.IsNullOrEmpty(p.Attributes["ID"].Value))
+                if (player.Attributes["ID"] == null || String.IsNullOrEmpty(player.Attributes["ID"].Value))
                     continue;
-                string number = p.Attributes["Number"] == null ? "" : p.Attributes["Number"].Value;
+                string number = player.Attributes["Number"] == null ? "" : player.Attributes["Number"].Value;
                 int row = DialogLayout.AddPlayer(players, teamID, number);
-                Put(players, row, "Number", p, "Number");
-                Put(players, row, "FirstName", p, "Name");
-                Put(players, row, "ShortName", p, "Surname");
+                Put(players, row, "Number", player, "Number");
+                Put(players, row, "FirstName", player, "Name");
+                Put(players, row, "ShortName", player, "Surname");
                 string[] photo = Directory.Exists(PathToPhoto) ? Directory.GetFiles(PathToPhoto, number + ".*") : new string[0];
                 if (photo.Length > 0)
                 {

@@ -20,22 +20,22 @@ namespace BriviTor
 
             char[] seps = new[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar };
             string full = Path.GetFullPath(path);
-            string[] b = Path.GetFullPath(baseDir).TrimEnd(seps).Split(seps);
-            string[] p = full.Split(seps);
+            string[] baseParts = Path.GetFullPath(baseDir).TrimEnd(seps).Split(seps);
+            string[] pathParts = full.Split(seps);
             StringComparison cmp = Path.DirectorySeparatorChar == '\\' ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
 
             int common = 0;
-            while ((common < b.Length) && (common < p.Length) && String.Equals(b[common], p[common], cmp))
+            while ((common < baseParts.Length) && (common < pathParts.Length) && String.Equals(baseParts[common], pathParts[common], cmp))
                 common++;
             // другой диск
             if (common == 0)
                 return full;
 
             string ret = "";
-            for (int i = common; i < b.Length; i++)
+            for (int i = common; i < baseParts.Length; i++)
                 ret = Path.Combine(ret, "..");
-            for (int i = common; i < p.Length; i++)
-                ret = Path.Combine(ret, p[i]);
+            for (int i = common; i < pathParts.Length; i++)
+                ret = Path.Combine(ret, pathParts[i]);
             return ret;
         }
     }
