@@ -8,7 +8,7 @@ using Xunit;
 
 namespace BriviTor.Tests
 {
-    /// <summary>The editor's jobs (issue 2), each through Form1's own menus and handlers.</summary>
+    /// <summary>The editor's jobs, each through Form1's own menus and handlers.</summary>
     public class EditorJobTests
     {
         static string[] Names(Ui ui, string grid)

@@ -8,7 +8,7 @@ using Xunit;
 namespace BriviTor.Tests
 {
     /// <summary>
-    /// Issue 4: the language switch, player IDs and OpenDB's GameEvent fallback, driven through
+    /// The language switch, player IDs and OpenDB's GameEvent fallback, driven through
     /// Form1 as Program starts it (the first save of a new start writing GameEvent is
     /// EditorJobTests' edit-and-save test, Save As then Save its Save As test).
     /// </summary>

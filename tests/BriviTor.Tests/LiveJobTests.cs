@@ -8,7 +8,7 @@ using Xunit;
 
 namespace BriviTor.Tests
 {
-    /// <summary>Live statistics and team/JSON import (issue 3), through Form1's buttons and the
+    /// <summary>Live statistics and team/JSON import, through Form1's buttons and the
     /// dialogs they open.</summary>
     public class LiveJobTests
     {
