@@ -372,9 +372,7 @@ namespace BriviTor
             else
                 return;
 
-            string templatePath;
-
-            templatePath = System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
+            string templatePath = System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
 
             if (!string.IsNullOrEmpty(_dbf))
             {
@@ -1295,12 +1293,12 @@ namespace BriviTor
                             columnCount = reader.FieldCount;
                             // One "@column" parameter per GameEvent column, in reader order. For
                             // example, columns ID and Time give "@ID, @Time" for the VALUES list.
-                            for (int i = 0, c = -1; i < reader.FieldCount; i++)
+                            for (int i = 0; i < reader.FieldCount; i++)
                             {
-                                columns[++c, 0] = "@" + reader.GetName(i);
+                                columns[i, 0] = "@" + reader.GetName(i);
                                 // The declared type decides the binding below: INTEGER columns are
                                 // bound as Int64 and every other type as String.
-                                columns[c, 1] = reader.GetDataTypeName(i).ToUpper(Application.CurrentCulture);
+                                columns[i, 1] = reader.GetDataTypeName(i).ToUpper(Application.CurrentCulture);
                                 insertInto += "@" + reader.GetName(i) + ", ";
                             }
                             insertInto = insertInto.TrimEnd(", ".ToCharArray());
@@ -3562,8 +3560,8 @@ namespace BriviTor
         private class ComItem
         {
             /// <summary>
-            /// An entry in the column chooser list. Ord is the column index in clickedGrid, and ToString
-            /// supplies the text the list shows.
+            /// An entry in the column chooser list. Ord is the column index in clickedGrid, and
+            /// ToString supplies the text the list shows.
             /// </summary>
             public ComItem(int Ord, string Name)
             {
